@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB.Analysis;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB.Events;
+using DOT_Tool.UI.CopyParameter;
+using DotTool.Commands;
+
+namespace DOT_Tool.Handler
+{
+    public class ExecutionHandler
+    {
+        public ExecutionHandler()
+        {
+        }
+
+        public static List<string> GetNotReadOnlyParamNames(IList<Element> lstElements)
+        {
+            var firstElement = lstElements.FirstOrDefault();
+            var _lstParameter = firstElement.Parameters.OfType<Parameter>().ToList();
+            var paramNames = _lstParameter.Select(c => c.Definition.Name).ToList();
+            paramNames.Sort();
+            return paramNames;
+        }
+
+        public static List<string> GetNotReadOnlyParamsAndValues(IList<Element> lstElements,
+            Dictionary<string, List<string>> dicParamValue)
+        {
+            var params_values = new List<string>();
+            var firstElement = lstElements.FirstOrDefault();
+            var doc = firstElement.Document;
+            bool flag = false;
+            var firstElmType = doc.GetElement(firstElement.GetTypeId());
+            if (firstElmType != null)
+            {
+                lstElements.Add(firstElmType);
+                flag = true;
+            }
+
+            foreach (var element in lstElements)
+            {
+                var _lstParameter = element.Parameters.OfType<Parameter>().ToList();
+                foreach (var param in _lstParameter)
+                {
+                    if (!param.IsReadOnly)
+                    {
+                        if (!dicParamValue.ContainsKey(param.Definition.Name))
+                        {
+                            string value = GetParameterValue(param);
+                            if (string.IsNullOrEmpty(value))
+                                value = StringResources.ReadString(1621);
+                            dicParamValue.Add(param.Definition.Name, new List<string>() {value});
+                        }
+                        else if (dicParamValue.ContainsKey(param.Definition.Name))
+                        {
+                            var lstValue = dicParamValue[param.Definition.Name];
+                            string value = GetParameterValue(param);
+                            if (string.IsNullOrEmpty(value)) value = StringResources.ReadString(1621);
+                            lstValue.Add(value);
+                            dicParamValue[param.Definition.Name] = lstValue;
+                        }
+                    }
+                }
+            }
+
+            if (flag)
+            {
+                lstElements.RemoveAt(lstElements.Count - 1);
+            }
+
+            params_values.AddRange(dicParamValue.Keys.ToList());
+            params_values.Sort();
+            return params_values;
+        }
+
+        public static string GetParameterValue(Parameter param)
+        {
+            string value = string.Empty;
+            if (param.StorageType == StorageType.ElementId)
+                value = param.AsValueString();
+            else if (param.StorageType == StorageType.String)
+                value = param.AsValueString() != null ? param.AsValueString() : param.AsString();
+            else if (param.StorageType == StorageType.Double)
+                value = param.AsDouble().ToString();
+            else if (param.StorageType == StorageType.Integer)
+                value = param.AsInteger().ToString();
+
+            return value;
+        }
+
+        #region Coordinate Referenece System
+
+        public static XYZ GetProjectBasePoint(Document doc)
+        {
+            var basePoints = new FilteredElementCollector(doc)
+                .OfClass(typeof(BasePoint))
+                .ToList();
+            var projectBasePoint = basePoints
+                .Where(x => x is BasePoint && !(x as BasePoint).IsShared).FirstOrDefault();
+
+            var point = projectBasePoint.get_BoundingBox(doc.ActiveView).Min;
+            var position = doc.ActiveProjectLocation.GetProjectPosition(point);
+
+            return new XYZ(position.EastWest, position.NorthSouth, position.Elevation);
+        }
+
+        public static XYZ GetSharedCoordinates(Document doc)
+        {
+            var projectLocation = doc.ActiveProjectLocation;
+            var position = projectLocation.GetProjectPosition(XYZ.Zero);
+            return new XYZ(position.EastWest, position.NorthSouth, position.Elevation);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,295 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.IO;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using Autodesk.Revit;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Selection;
+using Autodesk.Revit.Attributes;
+using EvtaRia;
+using DOT_Tool;
+using DOT_Tool_Utils;
+using Forms = System.Windows.Forms;
+using static DOT_Tool_Utils.ConstantData;
+using static DOT_Tool_Utils.ExceptionLogHelper;
+using static DOT_Tool_Utils.CommonData;
+using static DOT_Tool_Utils.RevitHelpers;
+using static DOT_Tool_Utils.RevitHelpers.HostHelpers;
+using static DOT_Tool_Utils.RevitHelpers.ParameterHelpers;
+using static DOT_Tool_Utils.FileHelpers;
+using static DOT_Tool.Handler.ExecutionHandler;
+using GalriDor;
+using GalriDor.Common;
+using GalriDor.ViewModel;
+using UICommonData = GalriDor.Common.UI_Common.UICommonData;
+ 
+namespace DotTool.Commands
+{
+    [Transaction(TransactionMode.Manual)]
+    internal class ProximityParameterMapperCommand : IExternalCommand
+    {
+        public int CallCount = 0;
+
+        public List<Tuple<string, ElementId>> UnloadedLinkEntries = new List<Tuple<string, ElementId>>();
+
+        public Result Execute(ExternalCommandData commandData,
+                                    ref string message,
+                                    ElementSet elements)
+        {           //Load License
+
+            if ((int)AccessibleData.CheckLicense() != 3 && (int)AccessibleData.CheckLicense() != 0)
+            {
+                UICommonData.ShowErrorMessage("Licensing", "Please activate your license for tool activation.");
+                return Result.Cancelled;
+            }
+
+            LogWriter_Error logWriter_Error = new LogWriter_Error();
+            bool _linkModelAvailable = true;
+
+            CommonDataObj.uiApp = commandData.Application;
+            //Assign the active Revit document
+            Document _document = commandData.Application.ActiveUIDocument.Document;
+
+            Selection selection = commandData.Application.ActiveUIDocument.Selection;
+            Reference _srcElementRef = null;
+            Document _sourceHostModel = null;
+            XYZ cutLocation = new XYZ();
+
+            #region Linked Model Instance
+            List<RevitLinkInstance> linkedInstances = new FilteredElementCollector(_document)
+                                                        .WhereElementIsNotElementType()
+                                                        .OfCategory(BuiltInCategory.OST_RvtLinks)
+                                                        .OfType<RevitLinkInstance>()
+                                                        .ToList();
+
+            if (linkedInstances == null || linkedInstances.Any() == false || linkedInstances.All(c => c.GetLinkDocument() == null))
+            {
+                _linkModelAvailable = false;
+            }
+            #endregion
+
+            #region Collect all available parameters from the Host and Link Model Element
+            Dictionary<string, List<string>> dicSrcHostElementColl = new Dictionary<string, List<string>>();
+            Dictionary<string, List<string>> dicSrcLinkedElementColl = new Dictionary<string, List<string>>();
+
+            foreach (BuiltInCategory category in GetAllBuiltInCategory())
+            {
+                List<string> hostElements = new List<string>();
+                List<string> linkedElements = new List<string>();
+
+                IList<Element> hostElementCollector = new FilteredElementCollector(_document)
+                                                .WhereElementIsNotElementType()
+                                                .OfCategory(category).ToElements();
+                IList<Element> linkElementCollector = new List<Element>();
+                if (hostElementCollector.Any())
+                {
+                    hostElements = GetNotReadOnlyParamNames(hostElementCollector);
+                }
+
+                foreach (RevitLinkInstance linkedModel in linkedInstances)
+                {
+                    Document linkDocument = linkedModel.GetLinkDocument();
+                    if (linkDocument != null)
+                    {
+                        linkElementCollector = new FilteredElementCollector(linkDocument)
+                                                   .WhereElementIsNotElementType()
+                                                   .OfCategory(category).ToElements();
+
+                        if (linkElementCollector.Any())
+                        {
+                            linkedElements = GetNotReadOnlyParamNames(linkElementCollector);
+                            break;
+                        }
+                        else
+                        {
+                            if (!UnloadedLinkEntries.Any(c => c.Item2 == linkedModel.Id))
+                                UnloadedLinkEntries.Add(System.Tuple.Create(linkedModel.Name, linkedModel.Id));
+                        }
+                    }
+                }
+
+                dicSrcHostElementColl.Add(GetQualifiedCategoryName(category), hostElements);
+                if (linkedElements != null) dicSrcLinkedElementColl.Add(GetQualifiedCategoryName(category), linkedElements);
+
+            }
+            #endregion
+
+            #region Get Element Parameter Name and Value
+            List<Tuple<string, int, List<string>>> dicElementColl = new List<Tuple<string, int, List<string>>>();
+            Dictionary<string, Dictionary<string, List<string>>> dicElementParameterValue = new Dictionary<string, Dictionary<string, List<string>>>();
+
+            foreach (BuiltInCategory category in GetAllBuiltInCategory())
+            {
+                Dictionary<string, List<string>> paramValues = new Dictionary<string, List<string>>();
+                List<string> hostElementCount = new List<string>();
+                Dictionary<int, List<string>> hostElementList = new Dictionary<int, List<string>>();
+
+                IList<Element> hostElementCollector = new FilteredElementCollector(_document)
+                                                .WhereElementIsNotElementType()
+                                                .OfCategory(category).ToElements();
+                if (hostElementCollector.Any())
+                {
+                    hostElementCount = GetNotReadOnlyParamsAndValues(hostElementCollector, paramValues);
+
+                    hostElementList.Add(hostElementCollector.Count(), hostElementCount);
+                }
+                dicElementParameterValue.Add(GetQualifiedCategoryName(category), paramValues);
+
+                dicElementColl.Add(Tuple.Create(GetQualifiedCategoryName(category), hostElementCollector.Count, hostElementCount));
+
+            }
+            #endregion
+
+            #region Get all Levels
+            List<Tuple<string, double,double>> listLevels = new List<Tuple<string, double, double>>();
+            double newMax = 0;
+            IList<Level> allLevels = new FilteredElementCollector(_document)
+                                     .OfClass(typeof(Level))
+                                     .Cast<Level>()
+                                     .ToList();
+            int levelLoopStartIndex = 0;
+
+            foreach (Autodesk.Revit.DB.Level level in allLevels)
+            {
+                levelLoopStartIndex++;
+
+                if (levelLoopStartIndex < allLevels.Count)
+                {
+                    var nextLevel = allLevels[levelLoopStartIndex];
+                    newMax = nextLevel.Elevation;
+                    listLevels.Add(Tuple.Create(level.Name,level.Elevation, newMax));
+                }
+                
+            }
+            UICommonData.LevelInfo = listLevels;
+            #endregion
+
+            if (dicElementColl.Any())
+            {
+                ProximityParameterMapperViewModel._dicSrcHostElementColl = dicSrcHostElementColl;
+
+                ProximityParameterMapperViewModel._dicSrcLinkedElementColl = dicSrcLinkedElementColl;
+
+                ProximityParameterMapperViewModel._dicElementColl = dicElementColl;
+
+                ProximityParameterMapperViewModel._dicElementParameterValue = dicElementParameterValue;
+
+                ProximityParameterMapperViewModel._linkModelAvailable = _linkModelAvailable;
+
+            }
+            else
+            {
+                var result = MessageBox.Show("No Revit link is loaded! Continue with Host Model!", "Message");
+            }
+            #region Main UI Window
+
+            MainWindow mainWindow = new MainWindow(DOT_PushButton.ProximityParameterMapper);
+            MainWindowViewModel viewModel = new MainWindowViewModel();
+
+            bool success = CommonDataObj.GetRevitHandle();
+            viewModel.SetOwner(mainWindow, CommonDataObj.windowHandle);
+            var logic = mainWindow.ShowDialog();
+
+            if (logic == true)
+            {
+                List<ExportStructure> parameterList = new List<ExportStructure>();
+
+                ProximityParameterMapperViewModel tempViewModel = mainWindow._mainvm.CurrentViewModel as ProximityParameterMapperViewModel;
+
+                if (tempViewModel.RadioHostModel == true && tempViewModel.SelectedSourceElementType != "- None -")
+                {
+                    _sourceHostModel = _document;
+                    UICommonData.LinkModelmethod(_sourceHostModel, tempViewModel, dicElementColl);
+                }
+                else
+                {
+                    try
+                    {
+                        if (UnloadedLinkEntries.Count == 1)
+                        {
+                            _srcElementRef = selection.PickObject(ObjectType.Element, "Please select your source Linked Model Instance");
+                            if (_srcElementRef != null)
+                            {
+                                var selectedInstance = _document.GetElement(_srcElementRef.ElementId);
+                                if (!(selectedInstance is RevitLinkInstance))
+                                {
+                                    var result = MessageBox.Show("Not a Linked Model! Closing the tool!", "Message");
+                                    return Result.Succeeded;
+                                }
+                            }
+
+                            ElementId linkInstanceId = _srcElementRef.ElementId;
+                            Element linkInstanceElement = _document.GetElement(linkInstanceId);
+                            RevitLinkInstance selectedLinkInstance = linkInstanceElement as RevitLinkInstance;
+
+                            try
+                            {
+                                if (selectedLinkInstance != null)
+                                {
+                                    _sourceHostModel = selectedLinkInstance.GetLinkDocument(); // Get the link document reference
+                                }
+
+                                UICommonData.LinkModelmethod(_sourceHostModel, tempViewModel, dicElementColl);
+                            }
+                            catch (Exception ex)
+                            {
+                                LogWriter_Error.LogWriter?.Invoke(ex, CommonData.CommonDataObj.AppData, CommonDataObj.GetErrorLogDirectory());
+                            }
+                        }
+                        else if (UnloadedLinkEntries.Count > 1)
+                        {
+                            try
+                            {
+                                ShowLinkModelWindow(tempViewModel, dicElementColl);
+                            }
+                            catch (Exception ex)
+                            {
+                                LogWriter_Error.LogWriter?.Invoke(ex, CommonData.CommonDataObj.AppData, CommonDataObj.GetErrorLogDirectory());
+                            }
+
+                        }
+                    }
+                    catch (Exception)
+                    {
+
+                    }
+
+                }
+
+            }
+            return Result.Succeeded;
+            #endregion
+
+        }
+
+
+        public void ShowLinkModelWindow(ProximityParameterMapperViewModel param, List<Tuple<string, int, List<string>>> families)
+        {
+            try
+            {
+
+                MainWindow mainWindow = new MainWindow((DOT_PushButton)(-1));
+                MainWindowViewModel viewModel = new MainWindowViewModel();
+
+                ProximityLinkModelViewModel linkUI = new ProximityLinkModelViewModel(viewModel, mainWindow, CommonDataObj.uiApp, UnloadedLinkEntries, param, families);
+
+                viewModel.Title = "Visibility Parameter List";
+                viewModel.CurrentViewModel = linkUI;
+                mainWindow.DataContext = viewModel;
+
+                bool success = CommonDataObj.GetRevitHandle();
+                viewModel.SetOwner(mainWindow, CommonDataObj.windowHandle);
+                mainWindow.Show();
+            }
+            catch (Exception ex)
+            {
+                LogWriter_Error.LogWriter?.Invoke(ex, CommonData.CommonDataObj.AppData, CommonDataObj.GetErrorLogDirectory());
+            }
+        }
+    }
+}

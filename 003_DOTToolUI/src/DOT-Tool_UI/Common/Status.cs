@@ -1,0 +1,9 @@
+namespace DOT_Tool
+{
+    public enum AutoSelection
+    {
+        AutoProximity,
+        AutoSet,
+        None = -1
+    }
+}

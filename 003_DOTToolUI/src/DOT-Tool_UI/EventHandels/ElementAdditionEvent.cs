@@ -1,0 +1,557 @@
+using Autodesk.Revit.DB;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using DOT_Tool;
+using GalriDor;
+using GalriDor.Common;
+using GalriDor.Common.UI_Common;
+using GalriDor.ViewModel;
+using EvtaRia;
+using DOT_Tool_Utils;
+using static GalriDor.Common.UI_Common.UICommonData;
+using DOT_Tool.Handler;
+using GalriDor.View;
+using Autodesk.Revit.UI;
+
+namespace DOT_Tool
+{
+    public class ElementAdditionEvent : IUpdater
+    {
+        EventHandlerWithAuto eventhandle;
+        public void Execute(UpdaterData data)
+        {
+
+            try
+            {
+                eventhandle = new EventHandlerWithAuto();
+                _elementAdditionEvent = this;
+
+                LogWriter_Error log = new LogWriter_Error();
+                doc = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
+                List<ElementId> lstElements = data.GetAddedElementIds().ToList();
+                ele = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document.GetElement(lstElements[0]);
+
+                #region Element Creation || Auto Parameter Mapping
+
+                activeView = doc.ActiveView;
+                List<Grid> gridmapped = new List<Grid>();
+                List<Tuple<IntersectionResult, List<string>, double>> mapgrids = new List<Tuple<IntersectionResult, List<string>, double>>();
+                if (auto_ProximityParameterMapper != null && auto_ProximityParameterMapper.autoProximityChecked == true)
+                {
+                    #region Grid Intersection
+                    if (auto_ProximityParameterMapper.SrcEleType == ele.Category.Name)
+                    {
+                        Grid grid = ele as Grid;
+                        mapgrids = UICommonData.GridIntersection(grid, gridColl.Cast<Grid>().ToList());
+                    }
+                    #endregion
+
+                    else
+                    {
+                        #region Auto Proximity
+                        foreach (var builtinCat in ConstantData.GetAllBuiltInCategory())
+                        {
+                            if (auto_ProximityParameterMapper.DestEleType == ConstantData.GetQualifiedCategoryName(builtinCat))
+                            {
+                                if ((int)builtinCat == (ele.Category?.Id.IntegerValue))
+                                {
+                                    AutoProximity(ele);
+                                }
+                            }
+                        }
+                        #endregion
+                    }
+                }
+                #endregion
+
+                #region Auto Set Mapper
+                if (auto_SetParameterSetterMapping != null && auto_SetParameterSetterMapping.AutoSetMapping_Checked)
+                {
+                    foreach (var builtinCat in ConstantData.GetAllBuiltInCategory())
+                    {
+                        if (auto_SetParameterSetterMapping.DestEleType == ConstantData.GetQualifiedCategoryName(builtinCat))
+                        {
+                            if ((int)builtinCat == (ele.Category?.Id.IntegerValue))
+                            {
+                                AutoSet();
+                            }
+                        }
+                    }
+                }
+                #endregion
+
+                eventhandle.Raise(_elementAdditionEvent, CommonData.CommonDataObj.uiApp);
+            }
+            catch (Exception ex)
+            {
+                LogWriter_Error.LogWriter?.Invoke(ex, "Execute" + "", CommonData.CommonDataObj.GetErrorLogDirectory());
+            }
+        }
+
+        public static List<NewElement> newElements = new List<NewElement>();
+        public static List<NewElement> NewElementsGrid = new List<NewElement>();
+        public static ElementAdditionEvent _elementAdditionEvent = null;
+
+        private void AutoSet()
+        {
+            foreach (var pair in newElements)
+            {
+                if (pair.destionationElement.Id == ele.Id)
+                {
+                    switch (pair.autoSelection)
+                    {
+                        case AutoSelection.None:
+                            pair.autoSelection = AutoSelection.AutoSet;
+                            break;
+                    }
+                    
+
+                }
+            }
+            if (!newElements.Any(x => x.destionationElement.Id == ele.Id))
+            {
+                newElements.Add(new NewElement { sourceElement = null, destionationElement = ele, autoSelection = AutoSelection.AutoSet, });
+            }
+        }
+        AddInId m_appId;
+        UpdaterId m_updaterId = null;
+
+        int numberofelementAdded = 0;
+
+        public ElementAdditionEvent(AddInId id)
+        {
+            m_appId = id;
+            m_updaterId = new UpdaterId(m_appId, new Guid(Constants.c_DUCT_INSULATION_UPDATER_GUID));
+        }
+
+        private List<Tuple<string ,string ,Element>> proximity_params_with_val = new List<Tuple<string, string, Element>>();
+        public GalriDor.ViewModel.AutoProximityViewModel AutoProximityMapping = null;
+        public Document linkDoc = null;
+        public Document doc = null;
+        private Autodesk.Revit.DB.View activeView = null;
+        public Element ele = null;
+        public Element srcElement = null;
+
+        public void AutoProximity(Element ele)
+        {
+            try
+            {
+
+                IList<Parameter> parameters = ele.GetParameters("Mark");
+                Parameter levelParameter = parameters.Where(p => p.HasValue).Select(p => p).FirstOrDefault();
+
+                if (auto_ProximityParameterMapper.RadioBtnLink)
+                {
+                    FamilyInstance hostwall = ele as FamilyInstance;
+                    if (hostwall.Host is RevitLinkInstance link)
+                    {
+                        linkDoc = link.GetLinkDocument();
+                        UICommonData.linkDoc = linkDoc;
+                    }
+                    else
+                    {
+                        var all_links = new FilteredElementCollector(doc).OfClass(typeof(RevitLinkInstance));
+                        foreach (RevitLinkInstance link_inst in all_links)
+                        {
+                            var rvt_link = link_inst;
+                            linkDoc = rvt_link.GetLinkDocument();
+                            UICommonData.linkDoc = linkDoc;
+                            break;
+                        }
+                    }
+                }
+                else
+                {
+                    linkDoc = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
+                }
+
+                Level level = (linkDoc.GetElement(levelParameter.AsElementId()) as Level);
+
+                BoundingBoxXYZ abc = ele.get_BoundingBox(null);
+
+                IList<Element> lstLevel = new List<Element>();
+                List<Element> sheetElements = new List<Element>();
+
+                min = max = new XYZ();
+                double bottomElevation = 0;
+                double TopElevation = 0;
+
+                double Distance = UICommonData.DistFromSrc;
+
+                GetZValue(abc.Min.Z, abc.Max.Z, level.Name, Distance, out bottomElevation, out TopElevation);
+
+                min = new XYZ(abc.Min.X - Distance, abc.Min.Y - Distance, bottomElevation);
+                max = new XYZ(abc.Max.X + Distance, abc.Max.Y + Distance, TopElevation);
+
+                List<Element> grids_get = new List<Element>();
+                List<XYZ> mindistpt = new List<XYZ>();
+                List<Tuple<IntersectionResult, List<string>>> mappedgrids = new List<Tuple<IntersectionResult, List<string>>>();
+
+                #region Category
+                if (auto_ProximityParameterMapper.SrcEleType == ConstantData.ProjectInformation)
+                {
+                    BuiltInCategory builtInCategory = ConstantData.GetAllBuiltInCategory()
+                        .Where(x => ConstantData.GetQualifiedCategoryName(x) == auto_ProximityParameterMapper.SrcEleType)
+                        .Select(x => x).FirstOrDefault();
+
+                    grids_get = new FilteredElementCollector(linkDoc)
+                    .WhereElementIsNotElementType()
+                    .OfCategory(builtInCategory).ToList();
+
+                    lstLevel = grids_get.ToList();
+                }
+                #endregion
+
+                #region View
+                else if (auto_ProximityParameterMapper.SrcEleType == ConstantData.Views)
+                {
+                    var associatedLevelId_1 = ele.GetParameters("Mark");
+                    var levelParameter_1 = associatedLevelId_1.Where(p => p.HasValue).Select(p => p).FirstOrDefault();
+
+                    Level level_1 = (linkDoc.GetElement(levelParameter_1.AsElementId()) as Level);
+
+                    ElementId id = level_1.FindAssociatedPlanViewId();
+                    View get_ViewElement = (linkDoc.GetElement(id) as View);
+                    lstLevel.Add(get_ViewElement);
+                }
+                #endregion
+
+                #region Sheets
+                else if (auto_ProximityParameterMapper.SrcEleType == ConstantData.Sheets)
+                {
+                    string viewTitle = null;
+                    string paddedNumberAsString;
+                    sheetElements = new FilteredElementCollector(linkDoc)
+                            .WhereElementIsNotElementType()
+                            .OfCategory(BuiltInCategory.OST_Sheets).ToList();
+
+                    List<View> numbersList = new List<View>();
+
+                    IEnumerable<View> allViewsWhereAllElementsVisible = FindAllViewsWhereAllElementsVisible(ele);
+
+                    foreach (View view in allViewsWhereAllElementsVisible)
+                    {
+                        Parameter viewTitle1 = view.GetParameters("Sheet Number").FirstOrDefault();
+                        Parameter viewName = view.GetParameters("Sheet Name").FirstOrDefault();
+
+                        if ((viewName != null) && (viewTitle1 != null))
+                        {
+                            viewTitle = viewTitle1.AsString();
+                            paddedNumberAsString = viewName.AsString();
+
+                            if ((paddedNumberAsString != null) && (viewTitle != null))
+                            {
+                                if (proximity_params_with_val.Any(t => t.Item1.Contains(viewTitle)) == false)
+                                {
+                                    proximity_params_with_val.Add(Tuple.Create(viewTitle, paddedNumberAsString, sheetElements[0]));
+                                }
+                            }
+                        }
+                    }
+
+                    UICommonData.sheetscat = proximity_params_with_val;
+                }
+                #endregion
+
+                #region Grids
+                else if (auto_ProximityParameterMapper.SrcEleType == ConstantData.Grids)
+                {
+                    using (Outline outline = new Outline(min, max))
+                    {
+                        if (intersectgrids != null)
+                        {
+                            bool collides = false;
+                            foreach (var list_mapped in intersectgrids)
+                            {
+                                XYZ point_1 = list_mapped.Item1.XYZPoint;
+                                XYZ point_2 = list_mapped.Item1.XYZPoint;
+
+
+                                XYZ point1 = new XYZ(point_1.X, point_1.Y, point_1.Z);
+
+                                XYZ point2 = new XYZ(point_2.X, point_2.Y, list_mapped.Item3);
+                                Outline myOutLn = new Outline(point1, point2);
+                                collides = outline.Intersects(myOutLn, 0.0);
+
+                                if (collides == true)
+                                {
+                                    SourceParameterValue = list_mapped.Item2[0] + Constants.Colon + list_mapped.Item2[1];
+                                    mindistpt.Add(list_mapped.Item1.XYZPoint);
+                                    mappedgrids.Add(Tuple.Create(list_mapped.Item1, list_mapped.Item2.ToList()));
+                                    UICommonData.gridmap.Add(Tuple.Create(list_mapped.Item1, list_mapped.Item2.ToList()));
+                                }
+                            }
+                            UICommonData.Gridmapcoll = mappedgrids;
+                        }
+                    }
+                }
+                #endregion
+
+                #region FamilyInstance
+                else
+                {
+                    BoundingBoxIntersectsFilter intersectsFilter = null;
+                    using (Outline outline = new Outline(min, max))
+                    {
+                        if (ConstantData.GetFamilyInstanceCategory().Contains(auto_ProximityParameterMapper.SrcEleType) || ConstantData.GetSysyemInstsnceList().Contains(auto_ProximityParameterMapper.SrcEleType))
+                        {
+                            intersectsFilter = new BoundingBoxIntersectsFilter(outline);
+                        }
+                        BuiltInCategory builtInCategory = ConstantData.GetAllBuiltInCategory()
+                            .Where(x => ConstantData.GetQualifiedCategoryName(x) == auto_ProximityParameterMapper.SrcEleType)
+                            .Select(x => x).FirstOrDefault();
+
+                        lstLevel = new FilteredElementCollector(linkDoc)
+                        .WhereElementIsNotElementType()
+                        .OfCategory(builtInCategory).WherePasses(intersectsFilter).ToElements();
+                    }
+                }
+                #endregion
+
+                #region Grid/Category/System Instance - Number of elements count operation
+                if (mindistpt.Count != 0)
+                {
+                    if (mindistpt.Count == 1)
+                    {
+                        newElements.Add(new NewElement { sourceElement = null, destionationElement = ele, sourceParamValue = SourceParameterValue, autoSelection = AutoSelection.AutoProximity, });
+
+                    }
+                    else if (mindistpt.Count > 1)
+                    {
+                        List<string> mappedvalues = new List<string>();
+
+                        if (gridmap != null)
+                        {
+                            foreach (var getmappedvalue in gridmap)
+                            {
+                                mappedvalues.Add(getmappedvalue.Item2[0] + Constants.Colon + getmappedvalue.Item2[1]);
+                            }
+
+                            MainWindow mainWindow = new MainWindow(DOT_PushButton.None);
+                            MainWindowViewModel viewModel = new MainWindowViewModel();
+
+                            AutoProximityMapping = new GalriDor.ViewModel.AutoProximityViewModel(viewModel, mainWindow, parameteruiratesettingvalues: mappedvalues, UIRATEEnable: Visibility.Collapsed, Project_location_Visible: Visibility.Collapsed, typevisible: Visibility.Visible, activeView: activeView,doc:doc,link_file:linkDoc);
+
+                            viewModel.Title = "Auto Set Election";
+                            AutoProximityMapping.OKBtnAction += OKComandHandler;
+                            viewModel.CurrentViewModel = AutoProximityMapping;
+
+                            mainWindow.DataContext = viewModel;
+
+                            bool done = CommonData.CommonDataObj.GetRevitHandle();
+                            viewModel.SetOwner(mainWindow, CommonData.CommonDataObj.windowHandle);
+                            mainWindow.Show();
+                        }
+                    }
+                    else if (mindistpt.Count == 0)
+                    {
+                        newElements.Add(new NewElement { sourceElement = null, destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
+
+                    }
+                }
+                #endregion
+
+                #region Count operation for Categories which has Sheet number and Sheet name
+                else if (proximity_params_with_val.Count != 0) //sheets element 
+                {
+                    if (proximity_params_with_val.Count == 1)
+                    {
+                        newElements.Add(new NewElement { sourceElement = sheetElements[0], destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
+                    }
+                    else if (proximity_params_with_val.Count > 1)
+                    {
+                        List<string> mappedvalues = new List<string>();
+
+                        foreach (var getmappedvalue in proximity_params_with_val)
+                        {
+                            mappedvalues.Add(getmappedvalue.Item1);
+                        }
+                        
+                        MainWindow mainWindow = new MainWindow(DOT_PushButton.None);
+                        MainWindowViewModel viewModel = new MainWindowViewModel();
+
+                        AutoProximityMapping = new GalriDor.ViewModel.AutoProximityViewModel(viewModel, mainWindow, parameteruiratesettingvalues: mappedvalues, UIRATEEnable: Visibility.Collapsed, Project_location_Visible: Visibility.Visible, typevisible: Visibility.Collapsed, activeView: activeView,doc:doc,link_file:linkDoc);
+
+                        viewModel.Title = "Auto Set Election";
+                        AutoProximityMapping.OKBtnAction += OKComandHandler;
+                        viewModel.CurrentViewModel = AutoProximityMapping;
+
+                        mainWindow.DataContext = viewModel;
+
+                        bool done = CommonData.CommonDataObj.GetRevitHandle();
+                        viewModel.SetOwner(mainWindow, CommonData.CommonDataObj.windowHandle);
+                        mainWindow.Show();
+
+                        
+                    }
+                    else if (proximity_params_with_val.Count == 0)
+                    {
+                        newElements.Add(new NewElement { sourceElement = null, destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
+
+                    }
+                }
+                #endregion
+
+                #region Count operation for Categories other than Grid/System instance/Category/Not mapped with View or Sheet
+                else
+                {
+                    if (lstLevel.Count == 1)
+                    {
+                        newElements.Add(new NewElement { sourceElement = lstLevel[0], destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
+                    }
+                    else if (lstLevel.Count > 1)
+                    {
+                        var value = lstLevel.Select(x => x.Id.ToString()).ToList();
+
+                        MainWindow mainWindow = new MainWindow(DOT_PushButton.None);
+                        MainWindowViewModel viewModel = new MainWindowViewModel();
+
+                        AutoProximityMapping = new GalriDor.ViewModel.AutoProximityViewModel(viewModel, mainWindow, parameteruiratesettingvalues: value, UIRATEEnable: Visibility.Visible, Project_location_Visible: Visibility.Collapsed, typevisible: Visibility.Collapsed, activeView: activeView,doc:doc,link_file:linkDoc);
+
+                        viewModel.Title = "Auto Set Election";
+                        AutoProximityMapping.OKBtnAction += OKComandHandler;
+                        viewModel.CurrentViewModel = AutoProximityMapping;
+
+                        mainWindow.DataContext = viewModel;
+
+                        bool done = CommonData.CommonDataObj.GetRevitHandle();
+                        viewModel.SetOwner(mainWindow, CommonData.CommonDataObj.windowHandle);
+                        mainWindow.Show();
+                    }
+                    else if (lstLevel.Count == 0)
+                    {
+                        newElements.Add(new NewElement { sourceElement = null, destionationElement = ele, autoSelection = AutoSelection.None, });
+                    }
+                }
+                #endregion
+
+            }
+            catch (Exception ex)
+            {
+                LogWriter_Error.LogWriter?.Invoke(ex, "Execute" + "", CommonData.CommonDataObj.GetErrorLogDirectory());
+            }
+        }
+
+        
+        public void OKComandHandler()
+        {
+            if (auto_ProximityParameterMapper.SrcEleType == ConstantData.Grids)
+            {
+                if (AutoProximityView.dataGrid2.SelectedItem != null)
+                {
+                    Document doc_1 = null;
+                    if (auto_ProximityParameterMapper.RadioBtnLink)
+                    {
+                        doc_1 = UICommonData.linkDoc;
+                    }
+                    else if (auto_ProximityParameterMapper.RadioBtnHost)
+                    {
+                        doc_1 = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
+                    }
+
+                    GridIntersection gridIntersection = AutoProximityView.dataGrid2.SelectedItem as GridIntersection;
+                    if (doc_1 != null)
+                    {
+                        string nameparameter = gridIntersection.IntersectingGrids;
+                        newElements.Add(new NewElement { sourceElement = null, destionationElement = ele, sourceParamValue = nameparameter, autoSelection = AutoSelection.AutoProximity, });
+
+                    }
+                }
+            }
+            else if (auto_ProximityParameterMapper.SrcEleType == ConstantData.Sheets)
+            {
+                if (AutoProximityView.dataGrid3?.SelectedItem != null)
+                {
+                    Document doc_1 = null;
+                    if (auto_ProximityParameterMapper.RadioBtnLink)
+                    {
+                        doc_1 = UICommonData.linkDoc;
+                    }
+                    else if (auto_ProximityParameterMapper.RadioBtnHost)
+                    {
+                        doc_1 = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
+                    }
+
+                    SheetElementData sheetElement = AutoProximityView.dataGrid3.SelectedItem as SheetElementData;
+                    ElementId elementId = new ElementId(int.Parse(sheetElement.elementId));
+                    if (doc_1 != null)
+                    {
+                        srcElement = doc_1.GetElement(elementId);
+                        newElements.Add(new NewElement { sourceElement = srcElement, destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
+                    }
+                }
+            }
+            else
+            {
+                if (AutoProximityView.dataGrid1.SelectedItem != null)
+                {
+                    Document doc_1 = null;
+                    if (auto_ProximityParameterMapper.RadioBtnLink)
+                    {
+                        doc_1 = UICommonData.linkDoc;
+                    }
+                    else if (auto_ProximityParameterMapper.RadioBtnHost)
+                    {
+                        doc_1 = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
+                    }
+
+                    LinearElementData linearElement = AutoProximityView.dataGrid1.SelectedItem as LinearElementData;
+                    ElementId elementId = new ElementId(int.Parse(linearElement.elementId));
+                    if (doc_1 != null)
+                    {
+                        srcElement = doc_1.GetElement(elementId);
+                        newElements.Add(new NewElement { sourceElement = srcElement, destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
+                    }
+                }
+            }
+        }
+
+        public IEnumerable<View> FindAllViewsWhereAllElementsVisible(Element elements)
+        {
+            if (elements == null) throw new ArgumentNullException("elements");
+
+            IEnumerable<View> allViews = FindAllViewsThatCanDisplayElements();
+
+            ElementId elementId = elements.Id;
+
+            return allViews
+                .Select(v => new { v, idList = new FilteredElementCollector(doc, v.Id).WhereElementIsNotElementType().ToElementIds() })
+                .Where(x => x.idList.Contains(elementId))
+                .Select(x => x.v);
+        }
+        public IEnumerable<View> FindAllViewsThatCanDisplayElements()
+        {
+            ElementMulticlassFilter ClassFilter1 = new ElementMulticlassFilter(new List<Type>() { typeof(ViewPlan) });
+            return new FilteredElementCollector(doc)
+               .WherePasses(ClassFilter1).Cast<View>()
+               .Where(x => x.IsTemplate == false);
+        }
+
+        public XYZ min;
+        public XYZ max;
+
+        public UpdaterId GetUpdaterId()
+        {
+            return m_updaterId;
+        }
+
+        public ChangePriority GetChangePriority()
+        {
+            return ChangePriority.MEPAccessoriesFittingsSegmentsWires;
+        }
+
+        public string GetUpdaterName()
+        {
+            return "";
+        }
+
+        public string GetAdditionalInformation()
+        {
+            return "";
+        }
+        public string SourceParameterValue;
+
+    }
+}

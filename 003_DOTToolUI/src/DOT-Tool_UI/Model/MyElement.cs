@@ -1,0 +1,9 @@
+using Autodesk.Revit.DB;
+
+namespace GalriDor.model
+{
+    public struct MyElement
+    {
+        public Element element;
+    }
+}

@@ -1,0 +1,252 @@
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using System.Windows.Input;
+using System.Windows.Media;
+using Application = Autodesk.Revit.ApplicationServices.Application;
+using DataGrid = System.Windows.Controls.DataGrid;
+using MessageBox = System.Windows.MessageBox;
+using Path = System.IO.Path;
+using Timer = System.Windows.Forms.Timer;
+using System.Windows;
+using GalriDor.Common;
+using GalriDor.Externalevent;
+using GalriDor.View;
+using DOT_Tool_Utils;
+using System.Collections.ObjectModel;
+using EvtaRia;
+
+namespace GalriDor.ViewModel
+{
+    public class ProximityLinkModelViewModel : ViewModelBase
+    {
+        MainWindowViewModel _mainVM;
+        public MainWindow _mainWindow;
+        UIApplication _uiApp;
+        public System.Action OKBtnAction;
+        public string _destinationParam;
+        List<Tuple<string, ElementId>> _RvtLinkMnames = new List<Tuple<string, ElementId>>();
+        ProximityParameterMapperViewModel _proximityParameterMapper;
+        private Brush _lblWarning_Foreground;
+        private string _lblWarning;
+        private List<ElementId> _LElemntIds;
+        private ExternalEvent_HighlightElement _exHighLightEvent;
+        private ProximityParameter_ExternalEvents _ExternalEventProximityParam;
+        private List<Tuple<string, int, List<string>>> _dicElementColl;
+        private List<LinkElementData> _linkElementDataList = new List<LinkElementData>();
+        private Visibility _lblWarning_Visibility = Visibility.Collapsed;
+        public ProximityLinkModelViewModel(MainWindowViewModel mainVM, MainWindow mainWindow, UIApplication uiApp, List<Tuple<string, ElementId>> rvtlinkName, ProximityParameterMapperViewModel proximityParameterMapper, List<Tuple<string, int, List<string>>> dicElementColl)
+        {
+            _mainVM = mainVM;
+            _mainWindow = mainWindow;
+            LogWriter_Error logError = new LogWriter_Error();
+            _uiApp = uiApp;
+            _RvtLinkMnames = rvtlinkName;
+            _proximityParameterMapper = proximityParameterMapper;
+            _dicElementColl = dicElementColl;
+            ShowBtnCommand = new RelayCommand(ShowBtnAction, null);
+            OKBtnCommand = new RelayCommand(OKBtnCommandAction, null);
+            _exHighLightEvent = new ExternalEvent_HighlightElement();
+            _ExternalEventProximityParam = new ProximityParameter_ExternalEvents();
+            BindData();
+            SettingForm();
+        }
+
+        public ICommand OKBtnCommand { get; set; }
+        public ICommand ShowBtnCommand { get; set; }
+
+        public List<LinkElementData> LinkElementDataList
+        {
+            get
+            {
+                return _linkElementDataList;
+            }
+
+            set
+            {
+                _linkElementDataList = value;
+                RaisePropertyChanged("LinkElementDataList");
+            }
+        }
+
+        public Brush LblWarning_Foreground
+        {
+            get
+            {
+                return _lblWarning_Foreground;
+            }
+
+            set
+            {
+                _lblWarning_Foreground = value;
+                RaisePropertyChanged("LblWarning_Foreground");
+            }
+        }
+
+        public string LblWarning
+        {
+            get
+            {
+                return _lblWarning;
+            }
+
+            set
+            {
+                _lblWarning = value;
+                RaisePropertyChanged("LblWarning");
+            }
+        }
+
+        public Visibility LblWarning_Visibility
+        {
+            get
+            {
+                return _lblWarning_Visibility;
+            }
+
+            set
+            {
+                _lblWarning_Visibility = value;
+                RaisePropertyChanged("LblWarning_Visibility");
+            }
+        }
+
+        public void BindData()
+        {
+            List<LinkElementData> linksModelNames = new List<LinkElementData>();
+            int Sno = 0;
+            foreach (var l in _RvtLinkMnames)
+            {
+                linksModelNames.Add(new LinkElementData { number = (Sno + 1).ToString(), name = GetLinkModelName(l.Item1), elementId = l.Item2.ToString() });
+                Sno++;
+            }
+            LinkElementDataList = null;
+            LinkElementDataList = linksModelNames;
+        }
+
+        public string GetLinkModelName(string name)
+        {
+            var strName = name.Substring(0, name.IndexOf(':') + 4);
+            var final = strName.Trim();
+            return final;
+        }
+
+        private void ShowBtnAction(object obj)
+        {
+            try
+            {
+                var selectElementObj = (LinkElementData)ProximityLinkModelView.dataGrid.SelectedItem;
+                var elementId = selectElementObj.elementId;
+                int elementId1 = int.Parse(elementId);
+
+                List<ElementId> lElemntIds = new List<ElementId>();
+                lElemntIds.Add(new ElementId(elementId1));
+                UIDocument uiDoc = CommonData.CommonDataObj.uiApp.ActiveUIDocument;
+                uiDoc.Selection.SetElementIds(lElemntIds);
+                uiDoc.ShowElements(lElemntIds);
+            }
+            catch (Exception ex)
+            {
+                LogWriter_Error.LogWriter?.Invoke(ex, "GalriDor.ViewModel.ProximityLinkModelViewModel.ShowBtnAction",CommonData.CommonDataObj.GetErrorLogDirectory());
+            }
+        }
+        public void Headerchkbx_Checked_Handler(DataGrid datagrid1)
+        {
+            try
+            {
+                ObservableCollection<LinkElementData> list = new ObservableCollection<LinkElementData>();
+                foreach (LinkElementData dataObj in datagrid1.ItemsSource)
+                {
+                    list.Add(new LinkElementData() { Checked = true, number = dataObj.number, name = dataObj.name, elementId = dataObj.elementId });
+                    foreach (var data in LinkElementDataList)
+                    {
+                        if (dataObj.elementId == data.elementId)
+                        {
+                            data.Checked = true;
+                        }
+                    }
+                }
+                ProximityLinkModelView.dataGrid.ItemsSource = null;
+                ProximityLinkModelView.dataGrid.ItemsSource = list;
+
+            }
+            catch (Exception ex)
+            {
+                LogWriter_Error.LogWriter?.Invoke(ex, "GalriDor.ViewModel.ProximityLinkModelViewModel.Headerchkbx_Checked_Handler", CommonData.CommonDataObj.GetErrorLogDirectory());
+            }
+        }
+        public void Headerchkbx_UnChecked_Handler(DataGrid datagrid1)
+        {
+            try
+            {
+                ObservableCollection<LinkElementData> list = new ObservableCollection<LinkElementData>();
+                foreach (LinkElementData dataObj in datagrid1.ItemsSource)
+                {
+                    list.Add(new LinkElementData() { Checked = false, number = dataObj.number, name = dataObj.name, elementId = dataObj.elementId });
+                    foreach (var data in LinkElementDataList)
+                    {
+                        if (dataObj.elementId == data.elementId)
+                        {
+                            data.Checked = false;
+                        }
+                    }
+                }
+                ProximityLinkModelView.dataGrid.ItemsSource = list;
+
+            }
+            catch (Exception ex)
+            {
+                LogWriter_Error.LogWriter?.Invoke(ex, "GalriDor.ViewModel.ProximityLinkModelViewModel.Headerchkbx_UnChecked_Handler", CommonData.CommonDataObj.GetErrorLogDirectory());
+            }
+        }
+
+        private void OKBtnCommandAction(object obj)
+        {
+            _LElemntIds = new List<ElementId>();
+            var linkElement = LinkElementDataList.Where(LinkElementObj => LinkElementObj.Checked == true).ToList();
+            if (linkElement.Count == 0)
+            {
+                LblVisibility();
+            }
+            else
+            {
+                _mainWindow.Close();
+                foreach (var dataObj in linkElement)
+                {
+                    var eIdStr = dataObj.elementId;
+                    int eId = int.Parse(eIdStr);
+                    _LElemntIds.Add(new ElementId(eId));
+                }
+              if(_LElemntIds.Any())
+                _ExternalEventProximityParam.Raise(this, _uiApp, _LElemntIds, _proximityParameterMapper, _dicElementColl);
+            }          
+        }
+        public void LblVisibility()
+        {
+            LblWarning_Visibility = Visibility.Visible;
+            LblWarning = "Please select atleast one element";
+            LblWarning_Foreground = new SolidColorBrush(Colors.Red);
+            Timer timer = new Timer { Interval = 5000 };
+            timer.Tick += (s, args) => { LblWarning_Visibility = Visibility.Collapsed; timer.Stop(); };
+            timer.Start();
+        }
+
+        private void SettingForm()
+        {
+            _mainWindow.SizeToContent = SizeToContent.WidthAndHeight;
+            _mainWindow.Title = "Pick Revit link";
+            CenterWindowOnScreen(_mainWindow);
+        }
+
+        public void CenterWindowOnScreen(MainWindow mainWindow)
+        {
+            System.Windows.Rect workingArea = System.Windows.SystemParameters.WorkArea;
+            mainWindow.WindowStartupLocation = WindowStartupLocation.Manual;
+            mainWindow.Left = workingArea.Left;
+            mainWindow.Top = workingArea.Top;
+        }
+    }
+}

@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Forms;
+using EvtaRia;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using GalriDor.Common;
+using GalriDor.Common.UI_Common;
+using GalriDor.Externalevent;
+using GalriDor.View;
+using DOT_Tool_Utils.CommonData;
+using Application = Autodesk.Revit.ApplicationServices.Application;
+using Path = System.IO.Path;
+using Task = System.Threading.Tasks.Task;
+
+namespace GalriDor.ViewModel
+{
+    public class FamilyConfiguratorHelperViewModel : ViewModelBase
+    {
+        private MainWindowViewModel mainWindowViewModelGlobal;
+        public MainWindow _mainWindow;
+        private EventHandlerWithFamily eventHandlerWithFamily;
+        public List<string> _familyNames = null;
+        private FamilyConfiguratorViewModel _familyConfiguratorViewModel = null;
+        private int i = 0;
+
+
+        private string _familyTypeTxt;
+        public static FamilyConfiguratorHelperViewModel _familyConfiguratorHelperViewModel;
+
+        public string familyName;
+        public string typeName;
+        public string familyandTypeName;
+
+        public FamilySymbol familyfound;
+        public FamilyConfiguratorHelperViewModel(MainWindowViewModel mainVM, MainWindow mainWindow,
+            FamilyConfiguratorViewModel familyConfiguratorViewModel)
+        {
+            mainWindowViewModelGlobal = mainVM;
+            _mainWindow = mainWindow;
+            LogWriter_Error logWriter_Error = new LogWriter_Error();
+
+            _familyConfiguratorViewModel = familyConfiguratorViewModel;
+
+
+            _familyConfiguratorHelperViewModel = this;
+            PreviousBtnCommand = new RelayCommand(this.PreviousBtnHandler);
+            NextBtnCommand = new RelayCommand(this.NextBtnHandler);
+            
+            BindData();
+            
+            WindowProps();
+        }
+
+        public string FamilyTypeTxt
+        {
+            get => _familyTypeTxt;
+            set
+            {
+                _familyTypeTxt = value;
+                RaisePropertyChanged(nameof(FamilyTypeTxt));
+
+            }
+        }
+        public System.Windows.Input.ICommand PreviousBtnCommand { get; set; }
+        public System.Windows.Input.ICommand NextBtnCommand { get; set; }
+
+        public void BindData()
+        {
+            try
+            {
+                FamilyTypeTxt = _familyConfiguratorViewModel.SelectedFamilyTypeValue[i];
+                FamilyText();
+            }
+            catch (Exception ex)
+            {
+                EvtaRia.LogWriter_Error.LogWriter?.Invoke(ex, "ERROR_LOGFILE_NAME",
+                    CommonDataObj.GetErrorLogDirectory());
+            }
+
+        }
+
+        
+
+        public void PreviousBtnHandler(object obj)
+        {
+            try
+            {
+                if (i == 0)
+                {
+                    i = 5;
+
+
+                }
+
+                else if (i != 0)
+                    i--;
+                FamilyTypeTxt = _familyConfiguratorViewModel.SelectedFamilyTypeValue[i];
+                FamilyText();
+                UICommonData.eventHandlerWithFamily.Raise(this, CommonDataObj.uiApp, _familyConfiguratorViewModel);
+            }
+            catch (Exception ex)
+            {
+                EvtaRia.LogWriter_Error.LogWriter?.Invoke(ex, "ERROR_LOGFILE_NAME",
+                    CommonDataObj.GetErrorLogDirectory());
+            }
+        }
+
+        public void NextBtnHandler(object obj)
+        {
+            try
+            {
+                if (i != 5)
+                {
+                    i += 1;
+                }
+                else if (i == 5)
+                    i = 0;
+                FamilyTypeTxt = _familyConfiguratorViewModel.SelectedFamilyTypeValue[i];
+                FamilyText();
+                UICommonData.eventHandlerWithFamily.Raise(this, CommonDataObj.uiApp, _familyConfiguratorViewModel);
+            }
+            catch (Exception ex)
+            {
+                EvtaRia.LogWriter_Error.LogWriter?.Invoke(ex, "ERROR_LOGFILE_NAME",
+                    CommonDataObj.GetErrorLogDirectory());
+            }
+        }
+        public void FamilyText()
+        {
+            try
+            {
+
+                familyandTypeName = FamilyTypeTxt.Trim();
+                familyName = FamilyTypeTxt.Substring(0, FamilyTypeTxt.IndexOf("FAMILY_NAME_SEPARATOR"));
+                familyName = familyName.Trim();
+                typeName = FamilyTypeTxt.Substring((FamilyTypeTxt.IndexOf("FAMILY_NAME_SEPARATOR") + 2));
+                typeName= typeName.Trim();
+
+            }
+            catch (Exception ex)
+            {
+                EvtaRia.LogWriter_Error.LogWriter?.Invoke(ex, "ERROR_LOGFILE_NAME",
+                    CommonDataObj.GetErrorLogDirectory());
+
+            }
+        }
+
+        private void WindowProps()
+        {
+            mainWindowViewModelGlobal.Title = "Family Configurator";
+            mainWindowViewModelGlobal.Height = 150;
+            mainWindowViewModelGlobal.Width = 270;
+            _mainWindow.Width = 270;
+            _mainWindow.Height = 150;
+            _mainWindow.Title = "Family Configurator";
+            CenterWindowOnScreen(_mainWindow);
+        }
+
+        public void CenterWindowOnScreen(MainWindow mainWindow)
+        {
+            var workArea = SystemParameters.WorkArea;
+            mainWindow.WindowStartupLocation = WindowStartupLocation.Manual;
+            mainWindow.Left = workArea.Left;
+            mainWindow.Top = workArea.Top;
+        }
+
+
+
+    }
+}
