@@ -5,17 +5,18 @@ using GalriDor.Externalevent;
 using GalriDor.ViewModel;
 using DOT_Tool_Utils;
 using DOT_Tool_Utils.Extension;
-using FailurePreprocessor;
+using GalriDor.Common.FailurePreprocessor;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
 using EvtaRia;
-using static DOT_Tool_Utils.CommonData;
+using DOT_Tool_Utils.CommonData;
 
 namespace GalriDor.Common
 {
+    using View = Autodesk.Revit.DB.View;
     public class UI_Common
     {
         RegisterIUpdaterEvents registerUpdaterEvent = new RegisterIUpdaterEvents();
@@ -53,6 +54,7 @@ namespace GalriDor.Common
 
         private List<Tuple<IntersectionResult, List<string>, double>> intersectgrid { get; set; }
         public double DistFromSrc;
+        public string cbxValidationEnabled = "Only the elements whose validation parameter has the selected value will be renumbered.";
         public XYZ parambasePoint { get; set; }
 
         Document doc;
@@ -114,7 +116,7 @@ namespace GalriDor.Common
                                     if (parameterValueSetter.SelectedDestinationElementType == ConstantData.GetQualifiedCategoryName(category))
                                     {
                                         lstMEPSpaceElements = new FilteredElementCollector(doc, doc.ActiveView.Id).WhereElementIsNotElementType().OfCategory(category).ToElements();
-                                        SetConcurrentParameter(doc, lstElements, parameterValueSetter);
+                                        SetConcurrentParameter(doc, lstMEPSpaceElements, parameterValueSetter);
                                     }
                                 }
                                 break;
@@ -324,7 +326,7 @@ namespace GalriDor.Common
                             else
                                 max = gridOutline.MaximumPoint.Z;
                             if (IsContainIntersectingGrids(gridnames) == false)
-                                intersectgrids.Add(Tuple.Create(iResult, gridnames, max));
+                                intersectgrid.Add(Tuple.Create(iResult, gridnames, max));
                         }
                     }
                 }

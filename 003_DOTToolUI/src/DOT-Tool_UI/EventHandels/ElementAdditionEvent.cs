@@ -6,11 +6,10 @@ using System.Windows;
 using DOT_Tool;
 using GalriDor;
 using GalriDor.Common;
-using GalriDor.Common.UI_Common;
+using static GalriDor.Common.UI_Common;
 using GalriDor.ViewModel;
 using EvtaRia;
 using DOT_Tool_Utils;
-using static GalriDor.Common.UI_Common.UICommonData;
 using DOT_Tool.Handler;
 using GalriDor.View;
 using Autodesk.Revit.UI;
@@ -38,13 +37,13 @@ namespace DOT_Tool
                 activeView = doc.ActiveView;
                 List<Grid> gridmapped = new List<Grid>();
                 List<Tuple<IntersectionResult, List<string>, double>> mapgrids = new List<Tuple<IntersectionResult, List<string>, double>>();
-                if (auto_ProximityParameterMapper != null && auto_ProximityParameterMapper.autoProximityChecked == true)
+                if (UICommonData.auto_ProximityParameterMapper != null && UICommonData.auto_ProximityParameterMapper.autoProximityChecked == true)
                 {
                     #region Grid Intersection
-                    if (auto_ProximityParameterMapper.SrcEleType == ele.Category.Name)
+                    if (UICommonData.auto_ProximityParameterMapper.SrcEleType == ele.Category.Name)
                     {
                         Grid grid = ele as Grid;
-                        mapgrids = UICommonData.GridIntersection(grid, gridColl.Cast<Grid>().ToList());
+                        mapgrids = UICommonData.GridIntersection(grid, UICommonData.gridColl.Cast<Grid>().ToList());
                     }
                     #endregion
 
@@ -53,7 +52,7 @@ namespace DOT_Tool
                         #region Auto Proximity
                         foreach (var builtinCat in ConstantData.GetAllBuiltInCategory())
                         {
-                            if (auto_ProximityParameterMapper.DestEleType == ConstantData.GetQualifiedCategoryName(builtinCat))
+                            if (UICommonData.auto_ProximityParameterMapper.DestEleType == ConstantData.GetQualifiedCategoryName(builtinCat))
                             {
                                 if ((int)builtinCat == (ele.Category?.Id.IntegerValue))
                                 {
@@ -67,11 +66,11 @@ namespace DOT_Tool
                 #endregion
 
                 #region Auto Set Mapper
-                if (auto_SetParameterSetterMapping != null && auto_SetParameterSetterMapping.AutoSetMapping_Checked)
+                if (UICommonData.auto_SetParameterSetterMapping != null && UICommonData.auto_SetParameterSetterMapping.AutoSetMapping_Checked)
                 {
                     foreach (var builtinCat in ConstantData.GetAllBuiltInCategory())
                     {
-                        if (auto_SetParameterSetterMapping.DestEleType == ConstantData.GetQualifiedCategoryName(builtinCat))
+                        if (UICommonData.auto_SetParameterSetterMapping.DestEleType == ConstantData.GetQualifiedCategoryName(builtinCat))
                         {
                             if ((int)builtinCat == (ele.Category?.Id.IntegerValue))
                             {
@@ -139,10 +138,10 @@ namespace DOT_Tool
             try
             {
 
-                IList<Parameter> parameters = ele.GetParameters("Mark");
+                IList<Parameter> parameters = ele.GetParameters("Level");
                 Parameter levelParameter = parameters.Where(p => p.HasValue).Select(p => p).FirstOrDefault();
 
-                if (auto_ProximityParameterMapper.RadioBtnLink)
+                if (UICommonData.auto_ProximityParameterMapper.RadioBtnLink)
                 {
                     FamilyInstance hostwall = ele as FamilyInstance;
                     if (hostwall.Host is RevitLinkInstance link)
@@ -167,7 +166,7 @@ namespace DOT_Tool
                     linkDoc = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
                 }
 
-                Level level = (linkDoc.GetElement(levelParameter.AsElementId()) as Level);
+                Level level = (doc.GetElement(levelParameter.AsElementId()) as Level);
 
                 BoundingBoxXYZ abc = ele.get_BoundingBox(null);
 
@@ -180,7 +179,7 @@ namespace DOT_Tool
 
                 double Distance = UICommonData.DistFromSrc;
 
-                GetZValue(abc.Min.Z, abc.Max.Z, level.Name, Distance, out bottomElevation, out TopElevation);
+                UICommonData.GetZValue(abc.Min.Z, abc.Max.Z, level.Name, Distance, out bottomElevation, out TopElevation);
 
                 min = new XYZ(abc.Min.X - Distance, abc.Min.Y - Distance, bottomElevation);
                 max = new XYZ(abc.Max.X + Distance, abc.Max.Y + Distance, TopElevation);
@@ -190,10 +189,10 @@ namespace DOT_Tool
                 List<Tuple<IntersectionResult, List<string>>> mappedgrids = new List<Tuple<IntersectionResult, List<string>>>();
 
                 #region Category
-                if (auto_ProximityParameterMapper.SrcEleType == ConstantData.ProjectInformation)
+                if (UICommonData.auto_ProximityParameterMapper.SrcEleType == ConstantData.ProjectInformation)
                 {
                     BuiltInCategory builtInCategory = ConstantData.GetAllBuiltInCategory()
-                        .Where(x => ConstantData.GetQualifiedCategoryName(x) == auto_ProximityParameterMapper.SrcEleType)
+                        .Where(x => ConstantData.GetQualifiedCategoryName(x) == UICommonData.auto_ProximityParameterMapper.SrcEleType)
                         .Select(x => x).FirstOrDefault();
 
                     grids_get = new FilteredElementCollector(linkDoc)
@@ -205,9 +204,9 @@ namespace DOT_Tool
                 #endregion
 
                 #region View
-                else if (auto_ProximityParameterMapper.SrcEleType == ConstantData.Views)
+                else if (UICommonData.auto_ProximityParameterMapper.SrcEleType == ConstantData.Views)
                 {
-                    var associatedLevelId_1 = ele.GetParameters("Mark");
+                    var associatedLevelId_1 = ele.GetParameters("Level");
                     var levelParameter_1 = associatedLevelId_1.Where(p => p.HasValue).Select(p => p).FirstOrDefault();
 
                     Level level_1 = (linkDoc.GetElement(levelParameter_1.AsElementId()) as Level);
@@ -219,7 +218,7 @@ namespace DOT_Tool
                 #endregion
 
                 #region Sheets
-                else if (auto_ProximityParameterMapper.SrcEleType == ConstantData.Sheets)
+                else if (UICommonData.auto_ProximityParameterMapper.SrcEleType == ConstantData.Sheets)
                 {
                     string viewTitle = null;
                     string paddedNumberAsString;
@@ -256,14 +255,14 @@ namespace DOT_Tool
                 #endregion
 
                 #region Grids
-                else if (auto_ProximityParameterMapper.SrcEleType == ConstantData.Grids)
+                else if (UICommonData.auto_ProximityParameterMapper.SrcEleType == ConstantData.Grids)
                 {
                     using (Outline outline = new Outline(min, max))
                     {
-                        if (intersectgrids != null)
+                        if (UICommonData.intersectgrids != null)
                         {
                             bool collides = false;
-                            foreach (var list_mapped in intersectgrids)
+                            foreach (var list_mapped in UICommonData.intersectgrids)
                             {
                                 XYZ point_1 = list_mapped.Item1.XYZPoint;
                                 XYZ point_2 = list_mapped.Item1.XYZPoint;
@@ -295,12 +294,12 @@ namespace DOT_Tool
                     BoundingBoxIntersectsFilter intersectsFilter = null;
                     using (Outline outline = new Outline(min, max))
                     {
-                        if (ConstantData.GetFamilyInstanceCategory().Contains(auto_ProximityParameterMapper.SrcEleType) || ConstantData.GetSysyemInstsnceList().Contains(auto_ProximityParameterMapper.SrcEleType))
+                        if (ConstantData.GetFamilyInstanceCategory().Contains(UICommonData.auto_ProximityParameterMapper.SrcEleType) || ConstantData.GetSysyemInstsnceList().Contains(UICommonData.auto_ProximityParameterMapper.SrcEleType))
                         {
                             intersectsFilter = new BoundingBoxIntersectsFilter(outline);
                         }
                         BuiltInCategory builtInCategory = ConstantData.GetAllBuiltInCategory()
-                            .Where(x => ConstantData.GetQualifiedCategoryName(x) == auto_ProximityParameterMapper.SrcEleType)
+                            .Where(x => ConstantData.GetQualifiedCategoryName(x) == UICommonData.auto_ProximityParameterMapper.SrcEleType)
                             .Select(x => x).FirstOrDefault();
 
                         lstLevel = new FilteredElementCollector(linkDoc)
@@ -322,9 +321,9 @@ namespace DOT_Tool
                     {
                         List<string> mappedvalues = new List<string>();
 
-                        if (gridmap != null)
+                        if (UICommonData.gridmap != null)
                         {
-                            foreach (var getmappedvalue in gridmap)
+                            foreach (var getmappedvalue in UICommonData.gridmap)
                             {
                                 mappedvalues.Add(getmappedvalue.Item2[0] + Constants.Colon + getmappedvalue.Item2[1]);
                             }
@@ -332,7 +331,7 @@ namespace DOT_Tool
                             MainWindow mainWindow = new MainWindow(DOT_PushButton.None);
                             MainWindowViewModel viewModel = new MainWindowViewModel();
 
-                            AutoProximityMapping = new GalriDor.ViewModel.AutoProximityViewModel(viewModel, mainWindow, parameteruiratesettingvalues: mappedvalues, UIRATEEnable: Visibility.Collapsed, Project_location_Visible: Visibility.Collapsed, typevisible: Visibility.Visible, activeView: activeView,doc:doc,link_file:linkDoc);
+                            AutoProximityMapping = new GalriDor.ViewModel.AutoProximityViewModel(viewModel, mainWindow, elementIds: mappedvalues, dataGridVisibilityGrid: Visibility.Collapsed, sheetdataGridVisibilityGrid: Visibility.Collapsed, gridVisibilityDataGrid: Visibility.Visible, view: activeView,doc:doc,linkDoc:linkDoc);
 
                             viewModel.Title = "Auto Set Election";
                             AutoProximityMapping.OKBtnAction += OKComandHandler;
@@ -372,7 +371,7 @@ namespace DOT_Tool
                         MainWindow mainWindow = new MainWindow(DOT_PushButton.None);
                         MainWindowViewModel viewModel = new MainWindowViewModel();
 
-                        AutoProximityMapping = new GalriDor.ViewModel.AutoProximityViewModel(viewModel, mainWindow, parameteruiratesettingvalues: mappedvalues, UIRATEEnable: Visibility.Collapsed, Project_location_Visible: Visibility.Visible, typevisible: Visibility.Collapsed, activeView: activeView,doc:doc,link_file:linkDoc);
+                        AutoProximityMapping = new GalriDor.ViewModel.AutoProximityViewModel(viewModel, mainWindow, elementIds: mappedvalues, dataGridVisibilityGrid: Visibility.Collapsed, sheetdataGridVisibilityGrid: Visibility.Visible, gridVisibilityDataGrid: Visibility.Collapsed, view: activeView,doc:doc,linkDoc:linkDoc);
 
                         viewModel.Title = "Auto Set Election";
                         AutoProximityMapping.OKBtnAction += OKComandHandler;
@@ -408,7 +407,7 @@ namespace DOT_Tool
                         MainWindow mainWindow = new MainWindow(DOT_PushButton.None);
                         MainWindowViewModel viewModel = new MainWindowViewModel();
 
-                        AutoProximityMapping = new GalriDor.ViewModel.AutoProximityViewModel(viewModel, mainWindow, parameteruiratesettingvalues: value, UIRATEEnable: Visibility.Visible, Project_location_Visible: Visibility.Collapsed, typevisible: Visibility.Collapsed, activeView: activeView,doc:doc,link_file:linkDoc);
+                        AutoProximityMapping = new GalriDor.ViewModel.AutoProximityViewModel(viewModel, mainWindow, elementIds: value, dataGridVisibilityGrid: Visibility.Visible, sheetdataGridVisibilityGrid: Visibility.Collapsed, gridVisibilityDataGrid: Visibility.Collapsed, view: activeView,doc:doc,linkDoc:linkDoc);
 
                         viewModel.Title = "Auto Set Election";
                         AutoProximityMapping.OKBtnAction += OKComandHandler;
@@ -437,16 +436,16 @@ namespace DOT_Tool
         
         public void OKComandHandler()
         {
-            if (auto_ProximityParameterMapper.SrcEleType == ConstantData.Grids)
+            if (UICommonData.auto_ProximityParameterMapper.SrcEleType == ConstantData.Grids)
             {
                 if (AutoProximityView.dataGrid2.SelectedItem != null)
                 {
                     Document doc_1 = null;
-                    if (auto_ProximityParameterMapper.RadioBtnLink)
+                    if (UICommonData.auto_ProximityParameterMapper.RadioBtnLink)
                     {
                         doc_1 = UICommonData.linkDoc;
                     }
-                    else if (auto_ProximityParameterMapper.RadioBtnHost)
+                    else if (UICommonData.auto_ProximityParameterMapper.RadioBtnHost)
                     {
                         doc_1 = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
                     }
@@ -460,16 +459,16 @@ namespace DOT_Tool
                     }
                 }
             }
-            else if (auto_ProximityParameterMapper.SrcEleType == ConstantData.Sheets)
+            else if (UICommonData.auto_ProximityParameterMapper.SrcEleType == ConstantData.Sheets)
             {
                 if (AutoProximityView.dataGrid3?.SelectedItem != null)
                 {
                     Document doc_1 = null;
-                    if (auto_ProximityParameterMapper.RadioBtnLink)
+                    if (UICommonData.auto_ProximityParameterMapper.RadioBtnLink)
                     {
                         doc_1 = UICommonData.linkDoc;
                     }
-                    else if (auto_ProximityParameterMapper.RadioBtnHost)
+                    else if (UICommonData.auto_ProximityParameterMapper.RadioBtnHost)
                     {
                         doc_1 = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
                     }
@@ -488,11 +487,11 @@ namespace DOT_Tool
                 if (AutoProximityView.dataGrid1.SelectedItem != null)
                 {
                     Document doc_1 = null;
-                    if (auto_ProximityParameterMapper.RadioBtnLink)
+                    if (UICommonData.auto_ProximityParameterMapper.RadioBtnLink)
                     {
                         doc_1 = UICommonData.linkDoc;
                     }
-                    else if (auto_ProximityParameterMapper.RadioBtnHost)
+                    else if (UICommonData.auto_ProximityParameterMapper.RadioBtnHost)
                     {
                         doc_1 = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
                     }
@@ -506,6 +505,7 @@ namespace DOT_Tool
                     }
                 }
             }
+            eventhandle.Raise(this, CommonData.CommonDataObj.uiApp);
         }
 
         public IEnumerable<View> FindAllViewsWhereAllElementsVisible(Element elements)

@@ -4,7 +4,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using GalriDor.Common;
 using GalriDor.Common.FailurePreprocessor;
-using GalriDor.Common.UI_Common;
+using static GalriDor.Common.UI_Common;
 using GalriDor.ViewModel;
 using DOT_Tool_Utils.CommonData;
 using System;

@@ -1,7 +1,7 @@
 using EvtaRia;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using GalriDor.Common.UI_Common;
+using static GalriDor.Common.UI_Common;
 using GalriDor.ViewModel;
 using DOT_Tool_Utils.CommonData;
 using System;

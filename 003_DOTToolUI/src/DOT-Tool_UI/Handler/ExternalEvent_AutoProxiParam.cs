@@ -2,7 +2,7 @@ using EvtaRia;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using GalriDor.Common.FailurePreprocessor;
-using GalriDor.Common.UI_Common;
+using static GalriDor.Common.UI_Common;
 using GalriDor.ViewModel;
 using System;
 using System.IO;

@@ -3,7 +3,7 @@ using Autodesk.Revit.UI;
 using System;
 using System.Collections.Generic;
 using EvtaRia;
-using GalriDor.Common.UI_Common;
+using static GalriDor.Common.UI_Common;
 using GalriDor.ViewModel;
 using Autodesk.Revit.Attributes;
 using DOT_Tool_Utils.CommonData;

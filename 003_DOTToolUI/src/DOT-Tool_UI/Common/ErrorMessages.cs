@@ -1,0 +1,7 @@
+namespace GalriDor.Common
+{
+    public static class ErrorMessages
+    {
+        public const string WARNING_MESSAGE = "Warning";
+    }
+}
