@@ -10,6 +10,8 @@ namespace LicensingCore
     //Decryption/Unhashing Class
     public class DALTATRO_DData
     {
+        public static string UniqueSeperator => StringDecryptor.GetString(1);
+
         /// <summary>
         /// UnHash Input
         /// </summary>

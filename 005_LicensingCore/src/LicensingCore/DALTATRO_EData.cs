@@ -15,6 +15,8 @@ namespace LicensingCore
     //Encryption
     public class DALTATRO_EData
     {
+        public static string LicenseSeed => StringDecryptor.GetString(10);
+
         /// <summary>
         /// Hashing Input
         /// </summary>

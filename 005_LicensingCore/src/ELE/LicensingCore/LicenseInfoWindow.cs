@@ -51,7 +51,7 @@ namespace LicensingCore
             {
                 string reg_hash_code = DALTATRO_EData.GetDALTATROHashCode(DALTATRO_EData.LicenseSeed + ProductName + base.ProductName);
 
-                Microsoft.Win32.RegistryKey regKeyApp = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE", true);
+                Microsoft.Win32.RegistryKey regKeyApp = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(StringDecryptor.GetString(64), true);
                 if (regKeyApp == null)
                 {
                     txt_TotalDays.Text = "N/A";
