@@ -326,7 +326,7 @@ namespace GalriDor.Common
                             else
                                 max = gridOutline.MaximumPoint.Z;
                             if (IsContainIntersectingGrids(gridnames) == false)
-                                intersectgrid.Add(Tuple.Create(iResult, gridnames, max));
+                                intersectgrids.Add(Tuple.Create(iResult, gridnames, max));
                         }
                     }
                 }
@@ -335,7 +335,7 @@ namespace GalriDor.Common
             {
                 LogWriter_Error.LogWriter?.Invoke(ex, "UI_Common_Line 678", CommonDataObj.GetErrorLogDirectory());
             }
-            return intersectgrid;
+            return intersectgrids;
         }
 
 
