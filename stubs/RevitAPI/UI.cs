@@ -116,6 +116,7 @@ namespace Autodesk.Revit.UI.Selection
         public void AddPick(params Reference[] references) => picks.Enqueue(references);
         public Reference PickObject(ObjectType objectType) => NextPick().First();
         public Reference PickObject(ObjectType objectType, string statusPrompt) => PickObject(objectType);
+        public IList<Reference> PickObjects(ObjectType objectType) => NextPick().ToList();
         public IList<Reference> PickObjects(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt) =>
             NextPick().Where(r => selectionFilter.AllowElement(uiDocument.Document.GetElement(r.ElementId))).ToList();
         public void SetElementIds(ICollection<ElementId> elementIds) => selected = elementIds.ToList();

@@ -1,6 +1,6 @@
 namespace DOT_Tool_Utils
 {
-    public class Extension
+    namespace Extension
     {
         public enum Direction
         {
@@ -8,11 +8,14 @@ namespace DOT_Tool_Utils
             Linear = 1,
             ClickAndGo = 2,
             None = -1,
+            Null = None,
         }
         public enum HelperButtonAction
         {
             Finish = 0,
             Cancel = 1,
+            Revert = Cancel,
+            SelectElem = Finish,
         }
         public enum HostElementType
         {
@@ -196,6 +199,10 @@ namespace DOT_Tool_Utils
             /// No selection method
             /// </summary>
             None = -1,
+            Validation = Project,
+            UsingFilter = Project,
+            SelectionInView = View,
+            SelectionInModel = Selection,
         }
         public enum SelectionType
         {
@@ -215,14 +222,20 @@ namespace DOT_Tool_Utils
             /// For no selection
             /// </summary>
             None = -1,
+            Validation = Project,
+            Null = None,
         }
         public enum SortingFilter
         {
-            X_Ascend = 0,
-            X_Descend = 1,
-            Y_Ascend = 2,
-            Y_Descend = 3,
-            None = -1,
+            XAscend = 0,
+            XDescend = 1,
+            YAscend = 2,
+            YDescend = 3,
+            Null = -1,
+            YdescXAsc = XAscend,
+            YascXAsc = XDescend,
+            YdescXDsc = YAscend,
+            YascXDsc = YDescend,
         }
 
         public enum SourceElementType
@@ -367,6 +380,7 @@ namespace DOT_Tool_Utils
             /// To specify View 
             /// </summary>
             View = 34,
+            ViewPlans = 35,
         }
         public enum SourceModelType
         {
