@@ -1,8 +1,10 @@
 // Stand-in for the Autodesk Revit API (Revit is not available here): only what DOT-Tool calls, over an in-memory model.
 // Building a model (tests, examples): `var doc = new Document();` then `doc.Add(new Element { Category = new Category(BuiltInCategory.OST_Doors, "Doors"), Name = "D1" })`
-// (also Level, ViewPlan, Grid(Line.CreateBound(a, b)), FamilyInstance, FamilySymbol, Wall, RevitLinkInstance(linkDoc), BasePoint, ElementType);
-// parameters: `element.AddParameter("Mark", StorageType.String, "A1")`; model box: `element.Bounds`; location: `element.Location = new LocationPoint(p)`.
-// Host side (UI.cs): `new UIApplication(new UIDocument(doc))`, picks queued with `Selection.AddPick(...)`, raised external events run by `ExternalEvent.RunPendingHandlers(uiApp)`.
+// (also Level, ViewPlan { LevelId }, Grid(Line.CreateBound(a, b)), FamilyInstance, FamilySymbol, Wall, RevitLinkInstance(linkDoc), BasePoint, ElementType);
+// parameters: `element.AddParameter("Mark", StorageType.String, "A1")`; model box: `element.Bounds`; location: `element.Location = new LocationPoint(p)`;
+// type: `element.TypeId = type.Id`; view-owned: `element.OwnerViewId`. Added inside an open Transaction, an element is a change (rolled back, seen by updaters).
+// Host side (UI.cs): `new UIApplication(new UIDocument(doc))`, picks queued with `Selection.AddPick(...)`, placements with `UIDocument.AddPlacement(point)`,
+// raised external events run by `ExternalEvent.RunPendingHandlers(uiApp)` (the host being idle).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -66,7 +68,8 @@ namespace Autodesk.Revit.DB
         public bool IsActive { get; private set; }
         public void Activate()
         {
-            Document.Modify(() => IsActive = false);
+            var old = IsActive;
+            Document.Modify(() => IsActive = old);
             IsActive = true;
         }
     }

@@ -28,13 +28,14 @@ namespace Autodesk.Revit.UI
         public View ActiveView
         {
             get => Document.ActiveView;
-            set
-            {
-                Document.ActiveView = value;
-                if (!openViews.Any(v => v.ViewId == value.Id)) openViews.Add(new UIView(value.Id));
-            }
+            set { Document.ActiveView = value; Open(value); }
         }
-        public IList<UIView> GetOpenUIViews() => openViews.ToList();
+        // the views opened so far: each view that has been active keeps its window
+        public IList<UIView> GetOpenUIViews() { Open(ActiveView); return openViews.ToList(); }
+        void Open(View view)
+        {
+            if (view != null && !openViews.Any(v => v.ViewId == view.Id)) openViews.Add(new UIView(view.Id));
+        }
         public void ShowElements(ICollection<ElementId> elementIds) { }
 
         // points the user will click when asked to place a family instance
