@@ -2,7 +2,8 @@
 // Building a model (tests, examples): `var doc = new Document();` then `doc.Add(new Element { Category = new Category(BuiltInCategory.OST_Doors, "Doors"), Name = "D1" })`
 // (also Level, ViewPlan { LevelId }, Grid(Line.CreateBound(a, b)), FamilyInstance, FamilySymbol, Wall, RevitLinkInstance(linkDoc), BasePoint, ElementType);
 // parameters: `element.AddParameter("Mark", StorageType.String, "A1")`; model box: `element.Bounds`; location: `element.Location = new LocationPoint(p)`;
-// type: `element.TypeId = type.Id`; view-owned: `element.OwnerViewId`. Added inside an open Transaction, an element is a change (rolled back, seen by updaters).
+// type: `element.TypeId = type.Id`; view-owned: `element.OwnerViewId`; give each element the category Revit gives it (links: OST_RvtLinks).
+// Added inside an open Transaction, an element is a change (rolled back, seen by updaters).
 // Host side (UI.cs): `new UIApplication(new UIDocument(doc))`, picks queued with `Selection.AddPick(...)`, placements with `UIDocument.AddPlacement(point)`,
 // raised external events run by `ExternalEvent.RunPendingHandlers(uiApp)` (the host being idle).
 using System;
