@@ -1,7 +1,6 @@
 using EvtaRia;
 using Autodesk.Revit.DB;
 using GalriDor.Common;
-using GalriDor.Common.UI_Common;
 using DOT_Tool_Utils;
 using DOT_Tool_Utils.Extension;
 using System;
@@ -1291,7 +1290,7 @@ namespace GalriDor.ViewModel
       MainWindow mainWindow = new MainWindow(DOT_PushButton.None);
       MainWindowViewModel mainWindowViewModel = new MainWindowViewModel();
       mainWindowViewModel.Title = "Renumber Parameter - DOT Tool";
-      BaseViewModel baseViewModel = (BaseViewModel) new MessageBoxViewModel(mainWindowViewModel, mainWindow, message, "OK", (ICommand) null, mainWindowViewModel.Title);
+      ViewModelBase baseViewModel = (ViewModelBase) new MessageBoxViewModel(mainWindowViewModel, mainWindow, message, "OK", (ICommand) null, mainWindowViewModel.Title);
       mainWindowViewModel.CurrentViewModel = baseViewModel;
       mainWindow.DataContext = (object) mainWindowViewModel;
       mainWindow.ShowDialog();

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Interop;
-using GalriDor.ExternalEvents;
 using GalriDor.Externalevent;
 
 namespace GalriDor.ViewModel

@@ -5,7 +5,7 @@ using System.Windows.Media;
 using System.Windows.Input;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using VALVAVAN_Tool_Utils;
+using DOT_Tool_Utils;
 using System.Windows;
 using GalriDor.Common;
 using System.Windows.Controls;

@@ -6,7 +6,7 @@ using EvtaRia;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using GalriDor.Common;
-using GalriDor.Common.UI_Common;
+using static GalriDor.Common.UI_Common;
 using GalriDor.Externalevent;
 using GalriDor.View;
 using DOT_Tool_Utils.CommonData;
@@ -133,9 +133,9 @@ namespace GalriDor.ViewModel
             {
 
                 familyandTypeName = FamilyTypeTxt.Trim();
-                familyName = FamilyTypeTxt.Substring(0, FamilyTypeTxt.IndexOf("FAMILY_NAME_SEPARATOR"));
+                familyName = FamilyTypeTxt.Substring(0, FamilyTypeTxt.IndexOf("-"));
                 familyName = familyName.Trim();
-                typeName = FamilyTypeTxt.Substring((FamilyTypeTxt.IndexOf("FAMILY_NAME_SEPARATOR") + 2));
+                typeName = FamilyTypeTxt.Substring((FamilyTypeTxt.IndexOf("-") + 2));
                 typeName= typeName.Trim();
 
             }

@@ -169,8 +169,7 @@ namespace GalriDor.ViewModel
                         }
                     }
                 }
-                ProximityLinkModelView.dataGrid.ItemsSource = null;
-                ProximityLinkModelView.dataGrid.ItemsSource = list;
+                LinkElementDataList = LinkElementDataList.ToList();
 
             }
             catch (Exception ex)
@@ -194,7 +193,7 @@ namespace GalriDor.ViewModel
                         }
                     }
                 }
-                ProximityLinkModelView.dataGrid.ItemsSource = list;
+                LinkElementDataList = LinkElementDataList.ToList();
 
             }
             catch (Exception ex)

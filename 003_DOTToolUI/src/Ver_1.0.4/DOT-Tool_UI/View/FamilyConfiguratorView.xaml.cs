@@ -1,6 +1,4 @@
-using GalriDor.Utlis;
 using GalriDor.ViewModel;
-using DOTTool_Utils;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -14,7 +14,7 @@ namespace GalriDor.View
     public partial class ProximityParameterMapperView : UserControl
     {
         private ProximityParameterMapperViewModel viewModel;
-        static readonly Regex rgx = new Regex(@"^[0-9]+$");
+        static readonly Regex rgx = new Regex(@"^[0-9.-]+$");
         // These variables should never change, they are hard coded for the user experience
         private const string _zAxisTooltipContent = "The Z axis elevation default value is 100";
         private const string _outlineTooltipContent = "The Distance from Source Element default value is 0.5";
@@ -164,7 +164,7 @@ namespace GalriDor.View
         {
             ComboBox comboBox = sender as ComboBox;
             viewModel = this.DataContext as ProximityParameterMapperViewModel;
-            viewModel?.CmbBoxSelectionChanged(comboBox.SelectedItem.ToString());
+            viewModel?.CmbBoxSelectionChanged(comboBox.SelectedItem?.ToString());
         }
 
         private void TxtConfig_PreviewTextInput(object sender, TextCompositionEventArgs e)

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DOT_Tool_Utils.Data;
 using GalriDor.ViewModel;
 
 namespace GalriDor.View

@@ -103,7 +103,7 @@ namespace GalriDor.View
             ComboBox cmbbox = sender as ComboBox;
             viewModel = this.DataContext as ParameterSetterViewModel;
             if(viewModel != null)
-            viewModel.CmbBoxSelectionChanged(cmbbox.SelectedItem.ToString());
+            viewModel.CmbBoxSelectionChanged(cmbbox.SelectedItem?.ToString());
         }
 
         private void SrcParamText_TextChanged(object sender, TextChangedEventArgs e)
