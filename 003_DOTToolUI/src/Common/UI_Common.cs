@@ -494,7 +494,7 @@ namespace GalriDor.Common
                     else if (sortingFilter == SortingFilter.YascXAsc)
                         xyz_SortedList = elementXY.OrderByDescending(c => c.Key.X).Select(c => c.Value).ToList();
                     else if (sortingFilter == SortingFilter.YascXDsc)
-                        xyz_SortedList = elementXY.OrderByDescending(c => c.Key.X).Select(c => c.Value).ToList();
+                        xyz_SortedList = elementXY.OrderByDescending(c => c.Key.Y).Select(c => c.Value).ToList();
                 }
                 else
                     xyz_SortedList = lstElements;
