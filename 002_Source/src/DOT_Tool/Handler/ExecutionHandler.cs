@@ -9,7 +9,6 @@ using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB.Analysis;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB.Events;
-using DOT_Tool.UI.CopyParameter;
 using DotTool.Commands;
 
 namespace DOT_Tool.Handler

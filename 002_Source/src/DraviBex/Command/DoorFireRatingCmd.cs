@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Documents;
 using Autodesk.Revit;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -16,22 +14,17 @@ using DOT_Tool;
 using DOT_Tool_Utils;
 using Forms = System.Windows.Forms;
 using static DOT_Tool_Utils.ConstantData;
-using static DOT_Tool_Utils.ExceptionLogHelper;
-using static DOT_Tool_Utils.CommonData;
-using static DOT_Tool_Utils.RevitHelpers;
-using static DOT_Tool_Utils.RevitHelpers.HostHelpers;
-using static DOT_Tool_Utils.RevitHelpers.ParameterHelpers;
-using static DOT_Tool_Utils.FileHelpers;
+using DOT_Tool_Utils.CommonData;
 using static DOT_Tool.Handler.ExecutionHandler;
 using GalriDor;
 using GalriDor.Common;
 using GalriDor.ViewModel;
-using UICommonData = GalriDor.Common.UI_Common.UICommonData;
+using static GalriDor.Common.UI_Common;
  
 namespace DotTool.Commands
 {
     [Transaction(TransactionMode.Manual)]
-    internal class ProximityParameterMapperCommand : IExternalCommand
+    public class ProximityParameterMapperCommand : IExternalCommand
     {
         public int CallCount = 0;
 
@@ -44,7 +37,7 @@ namespace DotTool.Commands
 
             if ((int)AccessibleData.CheckLicense() != 3 && (int)AccessibleData.CheckLicense() != 0)
             {
-                UICommonData.ShowErrorMessage("Licensing", "Please activate your license for tool activation.");
+                UICommonData.ShowErrorMessage("Please activate your license for tool activation.", "Licensing");
                 return Result.Cancelled;
             }
 

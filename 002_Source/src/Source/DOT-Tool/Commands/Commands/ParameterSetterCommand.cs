@@ -8,7 +8,7 @@ using DOT_Tool.Handler;
 using DOT_Tool.UpdaterEvents;
 using GalriDor;
 using GalriDor.Common;
-using GalriDor.Common.UI_Common;
+using static GalriDor.Common.UI_Common;
 using GalriDor.ViewModel;
 using DOT_Tool_Utils;
 using DotTool.Commands;
@@ -65,7 +65,7 @@ namespace DOT_Tool.Commands
                 ParameterSetterViewModel._dicElementParameterValue = dicElementParameterValue;
             }            
 
-            var ms = new MainWindow(DOT_PushButton.DOTParameterSetter);
+            var ms = new MainWindow(DOT_PushButton.ParameterSetter);
             var windowVm = new MainWindowViewModel();
 
             var isRevitHandle = CommonData.CommonDataObj.GetRevitHandle();

@@ -10,16 +10,15 @@ using Autodesk.Revit.DB;
 using DOT_Tool_Utils;
 using GalriDor.ViewModel;
 using System.Windows.Forms;
-using GalriDor.Common.UI_Common;
+using static GalriDor.Common.UI_Common;
 using DOT_Tool;
 using DOT_Tool.Handler;
-using DOT_Tool.Handler.ParamSetter;
 using DOT_Tool.UpdaterEvents;
 
 namespace DotTool.Commands
 {
     [Transaction(TransactionMode.Manual)]
-    class MainWindowCommand : IExternalCommand
+    public class MainWindowCommand : IExternalCommand
     {
         bool _linkModelAvailable = true;
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
@@ -112,7 +111,7 @@ namespace DotTool.Commands
 
 
 
-            var mw = new MainWindow(DOT_PushButton.DOTTool);
+            var mw = new MainWindow(DOT_PushButton.ManualMapperSettings);
             var windowVm = new MainWindowViewModel();
 
             var isRevitHandle = CommonData.CommonDataObj.GetRevitHandle();
