@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.Reflection;
+using Autodesk.Revit.DB;
+using DOT_Tool.Handler;
+using Xunit;
+
+namespace DOT_Tool.Tests
+{
+    // What the commands hand their screens: parameter names and values per category (ExecutionHandler), and the add-in's string data
+    public class CommandTests
+    {
+        [Fact]
+        public void ParamsAndValues_ValuesPerParameter_EmptyAsNA_ElementListLeftAsItWas()
+        {
+            var doc = new Document();
+            var type = doc.Add(new ElementType());
+            type.AddParameter("Fire Rating", StorageType.String, "60 min");
+            var first = doc.Add(new FamilyInstance { TypeId = type.Id });
+            first.AddParameter("Mark", StorageType.String, "A1");
+            first.AddParameter("Width", StorageType.Double, 2.5);
+            var second = doc.Add(new FamilyInstance { TypeId = type.Id });
+            second.AddParameter("Mark", StorageType.String);
+            second.AddParameter("Width", StorageType.Double, 3.0);
+            second.AddParameter("Area", StorageType.Double, 1.0, true);
+            var elements = new List<Element> { first, second };
+            var values = new Dictionary<string, List<string>>();
+
+            Assert.Equal(new[] { "Fire Rating", "Mark", "Width" }, ExecutionHandler.GetNotReadOnlyParamsAndValues(elements, values));
+            Assert.Equal(new[] { "A1", "NA" }, values["Mark"]);
+            Assert.Equal(new[] { "2.5", "3" }, values["Width"]);
+            Assert.Equal(new[] { "60 min" }, values["Fire Rating"]);
+            Assert.Equal(new Element[] { first, second }, elements);
+            Assert.Equal(new[] { "Mark", "Width" }, ExecutionHandler.GetNotReadOnlyParamNames(elements));
+        }
+
+        [Theory]
+        [InlineData(1621, "NA")]
+        [InlineData(1630, "License isn't Valid")]
+        [InlineData(1669, "Information")]
+        public void StringResources_ReadsTheShippedStrings(int offset, string text)
+        {
+            var readString = typeof(ExecutionHandler).Assembly.GetType("DotTool.Commands.StringResources").GetMethod("ReadString", BindingFlags.Static | BindingFlags.NonPublic);
+            Assert.Equal(text, readString.Invoke(null, new object[] { offset }));
+        }
+    }
+}
