@@ -185,10 +185,3 @@ namespace Autodesk.Revit.Creation
         }
     }
 }
-
-// namespaces Revit has and the project imports without using a type from them
-namespace Autodesk.Revit.DB.Structure { public enum StructuralType { NonStructural } }
-namespace Autodesk.Revit.DB.Mechanical { public enum DuctSystemType { UndefinedSystemType } }
-namespace Autodesk.Revit.DB.Electrical { public enum ElectricalSystemType { UndefinedSystemType } }
-namespace Autodesk.Revit.DB.Analysis { public enum AnalysisDisplayStyleMarkerType { Circle } }
-namespace Autodesk.Revit.DB.ExtensibleStorage { public enum AccessLevel { Public } }

@@ -4,7 +4,6 @@ namespace GalriDor.Externalevent
     using GalriDor.ViewModel;
     using GalriDor.Common;
     using Autodesk.Revit.DB;
-    using Autodesk.Revit.DB.Structure;
     using Autodesk.Revit.UI;
     using DOT_Tool_Utils;
     using EvtaRia;

@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using EvtaRia;
 using Autodesk.Revit.Attributes;
-using Autodesk.Revit.DB.Structure;
 using System.Windows;
 using DOT_Tool_Utils;
 using GalriDor.ViewModel;

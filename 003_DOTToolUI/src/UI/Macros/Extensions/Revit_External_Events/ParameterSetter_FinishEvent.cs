@@ -1,7 +1,6 @@
 using EvtaRia;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
 using static GalriDor.Common.UI_Common;
 using GalriDor.Externalevent;

@@ -17,11 +17,7 @@ using Document = Autodesk.Revit.DB.Document;
 using System.Collections;
 using Color = System.Windows.Media.Color;
 using Application = Autodesk.Revit.ApplicationServices.Application;
-using Autodesk.Revit.DB.ExtensibleStorage;
 using GalriDor.Common.FailurePreprocessor;
-using Autodesk.Revit.DB.Mechanical;
-using Autodesk.Revit.DB.Structure;
-using Autodesk.Revit.DB.Electrical;
 using DB = Autodesk.Revit.DB;
 
 
