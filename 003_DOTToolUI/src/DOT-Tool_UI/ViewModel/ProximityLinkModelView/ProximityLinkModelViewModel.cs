@@ -140,13 +140,7 @@ namespace GalriDor.ViewModel
             {
                 var selectElementObj = (LinkElementData)ProximityLinkModelView.dataGrid.SelectedItem;
                 var elementId = selectElementObj.elementId;
-                int elementId1 = int.Parse(elementId);
-
-                List<ElementId> lElemntIds = new List<ElementId>();
-                lElemntIds.Add(new ElementId(elementId1));
-                UIDocument uiDoc = CommonData.CommonDataObj.uiApp.ActiveUIDocument;
-                uiDoc.Selection.SetElementIds(lElemntIds);
-                uiDoc.ShowElements(lElemntIds);
+                _exHighLightEvent.Raise(this, CommonData.CommonDataObj.uiApp, elementId);
             }
             catch (Exception ex)
             {
