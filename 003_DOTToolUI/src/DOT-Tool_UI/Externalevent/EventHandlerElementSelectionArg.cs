@@ -29,7 +29,7 @@ namespace GalriDor.Externalevent
             count = 0;
             try
             {
-                int eleCatId = (int)ConstantData.GetAllBuiltInCategory().FirstOrDefault(x => ConstantData.GetQualifiedCategoryName(x) == hostElementType);
+                int eleCatId = ConstantData.GetCategoryId(hostElementType);
                 while (!helperUI.isClosed && count < elementsCount)
                 {
                     helperUI.LblCount = hostElementType + " Selected: " + count.ToString();

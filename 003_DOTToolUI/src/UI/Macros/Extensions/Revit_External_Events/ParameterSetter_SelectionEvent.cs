@@ -25,7 +25,7 @@ namespace GalriDor.Externalevent
             Document document = uiApp.ActiveUIDocument.Document;
             try
             {
-                int eleCatId = (int)ConstantData.GetAllBuiltInCategory().FirstOrDefault(x => ConstantData.GetQualifiedCategoryName(x) == parameterSetterViewModel.SelectedDestinationElementType);
+                int eleCatId = ConstantData.GetCategoryId(parameterSetterViewModel.SelectedDestinationElementType);
                 var references = uiApp.ActiveUIDocument.Selection.PickObjects(ObjectType.Element);
 
                 OverrideGraphicSettings graphicSettings = new OverrideGraphicSettings();
