@@ -110,7 +110,6 @@ namespace Autodesk.Revit.UI.Selection
     {
         readonly UIDocument uiDocument;
         readonly Queue<IList<Reference>> picks = new Queue<IList<Reference>>();
-        ICollection<ElementId> selected = new List<ElementId>();
         internal Selection(UIDocument uiDocument) { this.uiDocument = uiDocument; }
 
         // what the user will pick next: one call answers one PickObject (its first reference) or one PickObjects; nothing queued = the user cancels
@@ -120,8 +119,7 @@ namespace Autodesk.Revit.UI.Selection
         public IList<Reference> PickObjects(ObjectType objectType) => NextPick().ToList();
         public IList<Reference> PickObjects(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt) =>
             NextPick().Where(r => selectionFilter.AllowElement(uiDocument.Document.GetElement(r.ElementId))).ToList();
-        public void SetElementIds(ICollection<ElementId> elementIds) => selected = elementIds.ToList();
-        public ICollection<ElementId> GetElementIds() => selected.ToList();
+        public void SetElementIds(ICollection<ElementId> elementIds) { }
 
         IList<Reference> NextPick() => picks.Count > 0 ? picks.Dequeue() : throw new Exceptions.OperationCanceledException("The user aborted the pick operation.");
     }

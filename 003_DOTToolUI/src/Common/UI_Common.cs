@@ -697,6 +697,7 @@ namespace GalriDor.Common
                         foreach (Element ele in coll)
                         {
                             #region Variables
+                            index = 0;
                             SourceEleTypeStruct sourceEleTypeStruct = new SourceEleTypeStruct();
                             List<DesEleTypeStruct> desEleTypeStructs = new List<DesEleTypeStruct>();
 
@@ -719,12 +720,12 @@ namespace GalriDor.Common
                             if (parameters != null && parameters.Count != 0)
                             {
                                 var param = parameters.Where(x => x.HasValue).Select(x => x).FirstOrDefault();
-                                level = doc.GetElement(param.AsElementId()) as Level;
+                                level = linkDoc.GetElement(param.AsElementId()) as Level;
 
                             }
                             else
                             {
-                                level = doc.GetElement(ele.LevelId) as Level;
+                                level = linkDoc.GetElement(ele.LevelId) as Level;
 
                             }
 
@@ -1135,9 +1136,9 @@ namespace GalriDor.Common
 
                 if (i == 0)
                 {
-                    sourceParam_Value.Add(new ParamValue { parameter = proximityParameterMapper.SelectedCmbSrcParam1, value = DestinationValue });
+                    sourceParam_Value.Add(new ParamValue { parameter = linkParam.Definition.Name, value = DestinationValue });
                 }
-                desParam_Value.Add(new ParamValue { parameter = proximityParameterMapper.SelectedCmbDesParam1, value = DestinationValue });
+                desParam_Value.Add(new ParamValue { parameter = destinatonParamName, value = DestinationValue });
             }
             catch (Exception ex)
             {

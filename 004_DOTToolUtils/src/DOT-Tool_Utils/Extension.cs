@@ -9,6 +9,7 @@ namespace DOT_Tool_Utils
             ClickAndGo = 2,
             None = -1,
             Null = None,
+            AcrossFloors = ClickAndGo,
         }
         public enum HelperButtonAction
         {

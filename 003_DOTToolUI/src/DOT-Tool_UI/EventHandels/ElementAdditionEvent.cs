@@ -209,7 +209,7 @@ namespace DOT_Tool
                     var associatedLevelId_1 = ele.GetParameters("Level");
                     var levelParameter_1 = associatedLevelId_1.Where(p => p.HasValue).Select(p => p).FirstOrDefault();
 
-                    Level level_1 = (linkDoc.GetElement(levelParameter_1.AsElementId()) as Level);
+                    Level level_1 = (doc.GetElement(levelParameter_1.AsElementId()) as Level);
 
                     ElementId id = level_1.FindAssociatedPlanViewId();
                     View get_ViewElement = (linkDoc.GetElement(id) as View);

@@ -54,7 +54,7 @@ namespace GalriDor.Externalevent
             XYZ buildpointMin = new XYZ(buildbb.Min.X, buildbb.Min.Y, buildbb.Min.Z);
             XYZ buildpointMax = new XYZ(buildbb.Max.X, buildbb.Max.Y, buildbb.Max.Z);
             Outline walloutline = new Outline(buildpointMin, buildpointMax);
-            Level level = this.doc.GetElement(wallhost.LevelId) as Level;
+            Level level = new FilteredElementCollector(this.doc).OfClass(typeof(Level)).Cast<Level>().FirstOrDefault(l => l.Name == linkDoc.GetElement(wallhost.LevelId).Name);
 
             try
             {

@@ -6,7 +6,7 @@ namespace LicensingCore
 {
     public class LicenseActivationWindow : Form
     {
-        string productName, mailID;
+        string productName;
 
         private GroupBox groupBox1;
         private Label lbl_LicenseKey;
@@ -17,7 +17,6 @@ namespace LicensingCore
         public LicenseActivationWindow(string productName, string mailID)
         {
             this.productName = productName;
-            this.mailID = mailID;
             InitializeComponent();
             this.BackColor = Color.FromArgb(205, 224, 247);
             groupBox1.BackColor = Color.FromArgb(224, 236, 249);

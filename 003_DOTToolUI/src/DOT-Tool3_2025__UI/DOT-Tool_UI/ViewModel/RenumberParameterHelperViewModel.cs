@@ -87,7 +87,7 @@ namespace GalriDor.ViewModel
             _ZigZag_SelectionEvent = new ZigZag_SelectionEvent();
             _ZigZag_FinishEvent = new ZigZag_FinishEvent();
 
-            if (_rFADirection == Direction.ClickAndGo)
+            if (_rFADirection == Direction.AcrossFloors)
             {
                 _EventHandlerElementSelectionArg.Raise(this, uiApp, renumberParameterViewModel, numberingList, elementsCount, destinationParam, hostElementType);
             }
@@ -146,7 +146,7 @@ namespace GalriDor.ViewModel
                     System.Windows.Forms.SendKeys.SendWait("{ENTER}");
                     CommonDataObj.timer.Stop();
                 };
-                if (_rFADirection == Direction.ClickAndGo)
+                if (_rFADirection == Direction.AcrossFloors)
                 {
                     _myExternalEvent.Raise(this, CommonDataObj.uiApp, dic_elementIds, _buttonActon, _rFADirection);
                 }

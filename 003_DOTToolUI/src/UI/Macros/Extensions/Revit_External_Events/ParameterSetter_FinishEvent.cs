@@ -7,6 +7,8 @@ using GalriDor.Externalevent;
 using GalriDor.ViewModel;
 using DOT_Tool_Utils.CommonData;
 using DOT_Tool_Utils.Extension;
+using DOT_Tool_Utils;
+using DOT_Tool.UpdaterEvents;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -211,6 +213,8 @@ namespace GalriDor.Externalevent
             if (dlgresult == true)
             {
                 UICommonData.ExecuteParamValueSetterResult(document, ParameterSetterViewModel._parameterSetterViewModel, dlgresult);
+                if (UICommonData.auto_SetParameterSetterMapping.AutoSetMapping_Checked)
+                    new RegisterIUpdaterEvents().RegisterAdditionEvent(UICommonData.additionElement, (BuiltInCategory)ConstantData.GetCategoryId(UICommonData.auto_SetParameterSetterMapping.DestEleType));
             }
 
            
