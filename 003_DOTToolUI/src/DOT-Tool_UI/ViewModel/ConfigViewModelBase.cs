@@ -7,13 +7,21 @@ using System.Xml.Serialization;
 namespace GalriDor.ViewModel
 {
     /// <summary>
-    /// Named configurations of a screen, saved as XML files of T in its own folder.
+    /// Named configurations of a screen, saved as XML files (a one-entry list of T) in its own folder.
     /// </summary>
     public abstract class ConfigViewModelBase<T> : ViewModelBase where T : new()
     {
         protected T _data = new T();
         private readonly string _folderName;
+        private List<string> _cmbExistingConfig;
+        private string _selectedExistingConfig;
+        private bool _createConfig_Checkbox;
+        private string _txt_Config;
+        private bool _saveBtn_Enable;
+        private bool _updateBtn_Enable;
+        private bool _deletebtn_Enable;
 
+        #region Constructors
         protected ConfigViewModelBase(string folderName)
         {
             _folderName = folderName;
@@ -24,19 +32,26 @@ namespace GalriDor.ViewModel
             CmbExistingConfig = SetComboBox(Directory.GetFiles(CommonData.CommonDataObj.GetFolderPath(folderName), "*.config").Select(Path.GetFileNameWithoutExtension).ToList());
             SelectedExistingConfig = "None";
         }
+        #endregion
 
+        #region Properties
+        public List<string> CmbExistingConfig { get => _cmbExistingConfig; set { _cmbExistingConfig = value; RaisePropertyChanged("CmbExistingConfig"); } }
+        public string SelectedExistingConfig { get => _selectedExistingConfig ?? "None"; set { _selectedExistingConfig = value; RaisePropertyChanged("SelectedExistingConfig"); } }
+        public bool CreateConfig_Checkbox { get => _createConfig_Checkbox; set { _createConfig_Checkbox = value; RaisePropertyChanged("CreateConfig_Checkbox"); } }
+        public string Txt_Config { get => _txt_Config; set { _txt_Config = value; RaisePropertyChanged("Txt_Config"); } }
+        public bool SaveBtn_Enable { get => _saveBtn_Enable; set { _saveBtn_Enable = value; RaisePropertyChanged("SaveBtn_Enable"); } }
+        public bool UpdateBtn_Enable { get => _updateBtn_Enable; set { _updateBtn_Enable = value; RaisePropertyChanged("UpdateBtn_Enable"); } }
+        public bool Deletebtn_Enable { get => _deletebtn_Enable; set { _deletebtn_Enable = value; RaisePropertyChanged("Deletebtn_Enable"); } }
+        #endregion
+
+        #region ICommands
         public ICommand OKBtnCommand { get; set; }
         public ICommand SaveBtnCommand { get; set; }
         public ICommand UpdateBtnCommand { get; set; }
         public ICommand DeleteBtnCommand { get; set; }
-        public List<string> CmbExistingConfig { get => Get<List<string>>(); set => Set(value); }
-        public string SelectedExistingConfig { get => Get<string>() ?? "None"; set => Set(value); }
-        public bool CreateConfig_Checkbox { get => Get<bool>(); set => Set(value); }
-        public string Txt_Config { get => Get<string>(); set => Set(value); }
-        public bool SaveBtn_Enable { get => Get<bool>(); set => Set(value); }
-        public bool UpdateBtn_Enable { get => Get<bool>(); set => Set(value); }
-        public bool Deletebtn_Enable { get => Get<bool>(); set => Set(value); }
+        #endregion
 
+        #region Methods
         protected abstract void OK(object parameter);
 
         public abstract bool ErrorMessage();
@@ -46,6 +61,15 @@ namespace GalriDor.ViewModel
         /// </summary>
         protected virtual void ConfigLoaded(T data)
         {
+        }
+
+        /// <summary>
+        /// Reads a saved configuration file: a one-entry list of T.
+        /// </summary>
+        protected virtual List<T> ReadConfig(string filePath)
+        {
+            using (var stream = File.OpenRead(filePath))
+                return (List<T>)new XmlSerializer(typeof(List<T>)).Deserialize(stream);
         }
 
         public List<string> SetComboBox(List<string> list)
@@ -76,12 +100,9 @@ namespace GalriDor.ViewModel
             Deletebtn_Enable = SelectedExistingConfig != "None";
             if (Deletebtn_Enable)
             {
-                using (var stream = File.OpenRead(ConfigPath(SelectedExistingConfig)))
-                {
-                    var data = (T)new XmlSerializer(typeof(T)).Deserialize(stream);
-                    ConfigLoaded(data);
-                    _data = data;
-                }
+                var data = ReadConfig(ConfigPath(SelectedExistingConfig))[0];
+                ConfigLoaded(data);
+                _data = data;
                 RaisePropertyChanged(string.Empty);
             }
             UpdateBtn_Enable = false;
@@ -90,7 +111,7 @@ namespace GalriDor.ViewModel
         private void SaveConfig(string configName)
         {
             using (var stream = File.Create(ConfigPath(configName)))
-                new XmlSerializer(typeof(T)).Serialize(stream, _data);
+                new XmlSerializer(typeof(List<T>)).Serialize(stream, new List<T> { _data });
         }
 
         private void AddnewConfig(object parameter)
@@ -118,5 +139,6 @@ namespace GalriDor.ViewModel
             CmbExistingConfig = CmbExistingConfig.Where(cmbText => cmbText != SelectedExistingConfig).ToList();
             SelectedExistingConfig = "None";
         }
+        #endregion
     }
 }

@@ -15,7 +15,10 @@ namespace GalriDor.ViewModel
         public Dictionary<string, List<FamilySymbol>> FamilyTypeSecurityDevice = GetFamilyTypes(ConstantData.SecurityDevice);
         public Dictionary<string, List<FamilySymbol>> FamilyTypeElectricalFixture = GetFamilyTypes(ConstantData.ElectricalFixture);
         public Dictionary<string, List<FamilySymbol>> FamilyTypeElectricalEquipment = GetFamilyTypes(ConstantData.ElectricalEquipment);
+        private List<string> _hostModelElementTypeCollection;
+        private List<string> _familyTypeCollection;
 
+        #region Constructors
         public FamilyConfiguratorViewModel(MainWindowViewModel mainVM, MainWindow mainWindow) : base("FamilyConfiguratorConfig")
         {
             _mainVM = mainVM;
@@ -26,10 +29,12 @@ namespace GalriDor.ViewModel
             _mainVM.Title = _mainWindow.Title = "Family Configurator - DOT Tool";
             _mainWindow.SizeToContent = System.Windows.SizeToContent.WidthAndHeight;
         }
+        #endregion
 
-        public List<string> HostModelElementTypeCollection { get => Get<List<string>>(); set => Set(value); }
+        #region Properties
+        public List<string> HostModelElementTypeCollection { get => _hostModelElementTypeCollection; set { _hostModelElementTypeCollection = value; RaisePropertyChanged("HostModelElementTypeCollection"); } }
         public string SelectedHostModelElementType { get => _data.HostEleType ?? "None"; set { _data.HostEleType = value; RaisePropertyChanged(); } }
-        public List<string> FamilyTypeCollection { get => Get<List<string>>(); set => Set(value); }
+        public List<string> FamilyTypeCollection { get => _familyTypeCollection; set { _familyTypeCollection = value; RaisePropertyChanged("FamilyTypeCollection"); } }
         public bool ClickandGoRadiobtn_Checked { get => _data.RadioBtnClickaddGo; set { _data.RadioBtnClickaddGo = value; RaisePropertyChanged(); } }
         public bool DoorRadiobtn_Checked { get => _data.RadioBtnDoor; set { _data.RadioBtnDoor = value; RaisePropertyChanged(); } }
         public bool ValidationChxBox { get => _data.ValidationChxBox; set { _data.ValidationChxBox = value; RaisePropertyChanged(); } }
@@ -50,8 +55,9 @@ namespace GalriDor.ViewModel
         public string FamilyTypeVal5 { get => _data.FamilyTypeVal5; set { _data.FamilyTypeVal5 = value; RaisePropertyChanged(); } }
         public string FamilyTypeVal6 { get => _data.FamilyTypeVal6; set { _data.FamilyTypeVal6 = value; RaisePropertyChanged(); } }
         public IList<string> SelectedFamilyTypeValue => new List<string> { FamilyTypeVal1, FamilyTypeVal2, FamilyTypeVal3, FamilyTypeVal4, FamilyTypeVal5, FamilyTypeVal6 };
-        public bool AutoProximity_Checked { get => Get<bool>(); set => Set(value); }
+        #endregion
 
+        #region Methods
         /// <summary>
         /// The family types of a category, by family name.
         /// </summary>
@@ -122,24 +128,8 @@ namespace GalriDor.ViewModel
             if (ErrorMessage())
                 return;
             UICommonData.eventHandlerWithFamily = new EventHandlerWithFamily();
-            UICommonData.familyConfiguratorAutoSetting = new Structure_FamilyConfiguratorAutoSetting
-            {
-                ConfigName = SelectedExistingConfig,
-                RadioBtnDoor = DoorRadiobtn_Checked,
-                RadioBtnClickaddGo = ClickandGoRadiobtn_Checked,
-                ValidationChxBox = ValidationChxBox,
-                DistanceFromFeet = DistanceFromRefText,
-                ValidationParam = SelectedValidationParam,
-                HostEleType = SelectedHostModelElementType,
-                UpperLeftChxBox = UpperLeft_Checked, UpperLeft = SelectedUpperLeft,
-                UpperRightChxBox = UpperRight_Checked, UpperRight = SelectedUpperRight,
-                LeftSideChxBox = LeftSide_Checked, LeftSide = SelectedLeftSide,
-                RightSideChxBox = RightSide_Checked, RightSide = SelectedRightSide,
-                FamilyTypeVal1 = FamilyTypeVal1, FamilyTypeVal2 = FamilyTypeVal2, FamilyTypeVal3 = FamilyTypeVal3,
-                FamilyTypeVal4 = FamilyTypeVal4, FamilyTypeVal5 = FamilyTypeVal5, FamilyTypeVal6 = FamilyTypeVal6,
-                AutoProximityChxbox = AutoProximity_Checked
-            };
             _mainWindow.DialogResult = true;
         }
+        #endregion
     }
 }

@@ -13,7 +13,9 @@ namespace GalriDor.ViewModel
         private ParameterSetterViewModel _parameterSetterViewModel;
         public HelperButtonAction _buttonAction;
         public bool isClosed;
+        private string _lblCount;
 
+        #region Constructors
         public ParameterSetterHelperViewModel(MainWindowViewModel mainVM, MainWindow mainWindow, ParameterSetterViewModel parameterSetterViewModel)
         {
             _mainWindowViewModel = mainVM;
@@ -28,12 +30,18 @@ namespace GalriDor.ViewModel
             mainVM.Title = mainWindow.Title = "Parameter Setter - DOT Tool";
             mainWindow.Height = 140; mainWindow.Width = 270;
         }
+        #endregion
 
-        public string LblCount { get => Get<string>(); set => Set(value); }
+        #region Properties
+        public string LblCount { get => _lblCount; set { _lblCount = value; RaisePropertyChanged("LblCount"); } }
+        #endregion
 
+        #region ICommands
         public ICommand CancelBtnCommand { get; set; }
         public ICommand FinishBtnCommand { get; set; }
+        #endregion
 
+        #region Methods
         /// <summary>
         /// Ends the pending pick (ENTER once this window is closed) and hands the selection back to the Parameter Setter.
         /// </summary>
@@ -51,5 +59,6 @@ namespace GalriDor.ViewModel
             _mainWindowViewModel._paramValueSetter_FinishEvent.Raise(this, CommonDataObj.uiApp, buttonAction, _parameterSetterViewModel);
             _mainWindow.Close();
         }
+        #endregion
     }
 }

@@ -19,7 +19,26 @@ namespace GalriDor.ViewModel
         public SelectionMethod SelectionMethod = SelectionMethod.UsingFilter;
         public List<Element> selectedElements = new List<Element>();
         public List<string> lstNotReadOnlyParam = new List<string>();
+        private List<string> _destinationElementTypeCollection;
+        private List<string> _cmbValidationParam;
+        private List<string> _cmbValidationParamValue;
+        private List<string> _cmbDesParam1;
+        private List<string> _cmbDesParam2;
+        private List<string> _cmbDesParam3;
+        private List<string> _cmbDesParam4;
+        private List<string> _cmbDesParam5;
+        private List<string> _cmbDesParam6;
+        private List<string> _cmbDesParam7;
+        private List<string> _cmbDesParam8;
+        private bool _autoSetMapping_Checked;
+        private string _setElementsCount;
+        private Brush _lblWarning_Foreground;
+        private bool _desParamBorder_Enable;
+        private bool _chooseValidatationParamBorder_Enable;
+        private bool _autoSyncMappingBorder_Enable;
+        private bool _importScrParamBorder_Enable;
 
+        #region Constructors
         public ParameterSetterViewModel(MainWindowViewModel mainVM, MainWindow mainWindow) : base("ParameterSetterConfig")
         {
             _mainVM = mainVM;
@@ -30,23 +49,25 @@ namespace GalriDor.ViewModel
             _mainVM.Title = _mainWindow.Title = "Parameter Setter - DOT Tool";
             _mainWindow.SizeToContent = System.Windows.SizeToContent.WidthAndHeight;
         }
+        #endregion
 
-        public List<string> DestinationElementTypeCollection { get => Get<List<string>>(); set => Set(value); }
+        #region Properties
+        public List<string> DestinationElementTypeCollection { get => _destinationElementTypeCollection; set { _destinationElementTypeCollection = value; RaisePropertyChanged("DestinationElementTypeCollection"); } }
         public string SelectedDestinationElementType { get => _data.DestEleType ?? "None"; set { _data.DestEleType = value; RaisePropertyChanged(); } }
         public bool ValidationCheckbox_IsChecked { get => _data.validationChxbox; set { _data.validationChxbox = value; RaisePropertyChanged(); } }
         public bool ValidationNeeded => ValidationCheckbox_IsChecked;
-        public List<string> CmbValidationParam { get => Get<List<string>>(); set => Set(value); }
+        public List<string> CmbValidationParam { get => _cmbValidationParam; set { _cmbValidationParam = value; RaisePropertyChanged("CmbValidationParam"); } }
         public string SelectedValidationParam { get => _data.ValidationParam ?? "None"; set { _data.ValidationParam = value; RaisePropertyChanged(); } }
-        public List<string> CmbValidationParamValue { get => Get<List<string>>(); set => Set(value); }
+        public List<string> CmbValidationParamValue { get => _cmbValidationParamValue; set { _cmbValidationParamValue = value; RaisePropertyChanged("CmbValidationParamValue"); } }
         public string SelectedValidationParamValue { get => _data.ParamValue ?? "None"; set { _data.ParamValue = value; RaisePropertyChanged(); } }
-        public List<string> CmbDesParam1 { get => Get<List<string>>(); set => Set(value); }
-        public List<string> CmbDesParam2 { get => Get<List<string>>(); set => Set(value); }
-        public List<string> CmbDesParam3 { get => Get<List<string>>(); set => Set(value); }
-        public List<string> CmbDesParam4 { get => Get<List<string>>(); set => Set(value); }
-        public List<string> CmbDesParam5 { get => Get<List<string>>(); set => Set(value); }
-        public List<string> CmbDesParam6 { get => Get<List<string>>(); set => Set(value); }
-        public List<string> CmbDesParam7 { get => Get<List<string>>(); set => Set(value); }
-        public List<string> CmbDesParam8 { get => Get<List<string>>(); set => Set(value); }
+        public List<string> CmbDesParam1 { get => _cmbDesParam1; set { _cmbDesParam1 = value; RaisePropertyChanged("CmbDesParam1"); } }
+        public List<string> CmbDesParam2 { get => _cmbDesParam2; set { _cmbDesParam2 = value; RaisePropertyChanged("CmbDesParam2"); } }
+        public List<string> CmbDesParam3 { get => _cmbDesParam3; set { _cmbDesParam3 = value; RaisePropertyChanged("CmbDesParam3"); } }
+        public List<string> CmbDesParam4 { get => _cmbDesParam4; set { _cmbDesParam4 = value; RaisePropertyChanged("CmbDesParam4"); } }
+        public List<string> CmbDesParam5 { get => _cmbDesParam5; set { _cmbDesParam5 = value; RaisePropertyChanged("CmbDesParam5"); } }
+        public List<string> CmbDesParam6 { get => _cmbDesParam6; set { _cmbDesParam6 = value; RaisePropertyChanged("CmbDesParam6"); } }
+        public List<string> CmbDesParam7 { get => _cmbDesParam7; set { _cmbDesParam7 = value; RaisePropertyChanged("CmbDesParam7"); } }
+        public List<string> CmbDesParam8 { get => _cmbDesParam8; set { _cmbDesParam8 = value; RaisePropertyChanged("CmbDesParam8"); } }
         public string param1 { get => _data.DesParam1 ?? "None"; set { _data.DesParam1 = value; RaisePropertyChanged(); } }
         public string param2 { get => _data.DesParam2 ?? "None"; set { _data.DesParam2 = value; RaisePropertyChanged(); } }
         public string param3 { get => _data.DesParam3 ?? "None"; set { _data.DesParam3 = value; RaisePropertyChanged(); } }
@@ -63,14 +84,16 @@ namespace GalriDor.ViewModel
         public string value6 { get => _data.SrcParam6; set { _data.SrcParam6 = value; RaisePropertyChanged(); } }
         public string value7 { get => _data.SrcParam7; set { _data.SrcParam7 = value; RaisePropertyChanged(); } }
         public string value8 { get => _data.SrcParam8; set { _data.SrcParam8 = value; RaisePropertyChanged(); } }
-        public bool AutoSetMapping_Checked { get => Get<bool>(); set => Set(value); }
-        public string SetElementsCount { get => Get<string>(); set => Set(value); }
-        public Brush LblWarning_Foreground { get => Get<Brush>(); set => Set(value); }
-        public bool DesParamBorder_Enable { get => Get<bool>(); set => Set(value); }
-        public bool ChooseValidatationParamBorder_Enable { get => Get<bool>(); set => Set(value); }
-        public bool AutoSyncMappingBorder_Enable { get => Get<bool>(); set => Set(value); }
-        public bool ImportScrParamBorder_Enable { get => Get<bool>(); set => Set(value); }
+        public bool AutoSetMapping_Checked { get => _autoSetMapping_Checked; set { _autoSetMapping_Checked = value; RaisePropertyChanged("AutoSetMapping_Checked"); } }
+        public string SetElementsCount { get => _setElementsCount; set { _setElementsCount = value; RaisePropertyChanged("SetElementsCount"); } }
+        public Brush LblWarning_Foreground { get => _lblWarning_Foreground; set { _lblWarning_Foreground = value; RaisePropertyChanged("LblWarning_Foreground"); } }
+        public bool DesParamBorder_Enable { get => _desParamBorder_Enable; set { _desParamBorder_Enable = value; RaisePropertyChanged("DesParamBorder_Enable"); } }
+        public bool ChooseValidatationParamBorder_Enable { get => _chooseValidatationParamBorder_Enable; set { _chooseValidatationParamBorder_Enable = value; RaisePropertyChanged("ChooseValidatationParamBorder_Enable"); } }
+        public bool AutoSyncMappingBorder_Enable { get => _autoSyncMappingBorder_Enable; set { _autoSyncMappingBorder_Enable = value; RaisePropertyChanged("AutoSyncMappingBorder_Enable"); } }
+        public bool ImportScrParamBorder_Enable { get => _importScrParamBorder_Enable; set { _importScrParamBorder_Enable = value; RaisePropertyChanged("ImportScrParamBorder_Enable"); } }
+        #endregion
 
+        #region Methods
         private void SetParameterComboBoxes(Structure_ParameterSetter data)
         {
             lstNotReadOnlyParam = _dicElementColl.TryGetValue(data.DestEleType ?? "None", out var dicElementCollection) && dicElementCollection.Any() ? dicElementCollection.ElementAt(0).Value : new List<string>();
@@ -179,5 +202,6 @@ namespace GalriDor.ViewModel
             };
             _mainWindow.DialogResult = true;
         }
+        #endregion
     }
 }

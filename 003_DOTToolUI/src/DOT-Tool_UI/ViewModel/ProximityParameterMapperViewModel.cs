@@ -15,7 +15,17 @@ namespace GalriDor.ViewModel
         public static List<Tuple<string, int, List<string>>> _dicElementColl;
         public static Dictionary<string, Dictionary<string, List<string>>> _dicElementParameterValue;
         public static bool _linkModelAvailable;
+        private List<string> _sourceElementTypeCollection;
+        private List<string> _destinationElementTypeCollection;
+        private List<string> _cmbValidationParam;
+        private List<string> _cmbValidationParamValue;
+        private bool _autoChkbxChecked;
+        private bool _exportCheckbox_Checked;
+        private string _exportSrcTxt;
+        private List<string> _cmbSrcParam;
+        private List<string> _cmbDesParam;
 
+        #region Constructors
         public ProximityParameterMapperViewModel(MainWindowViewModel mainVM, MainWindow mainWindow) : base("ProximityParameterMapperConfig")
         {
             _mainVM = mainVM;
@@ -27,26 +37,28 @@ namespace GalriDor.ViewModel
             _mainVM.Title = _mainWindow.Title = "Proximity Parameter Mapper - DOT Tool";
             _mainWindow.SizeToContent = System.Windows.SizeToContent.WidthAndHeight;
         }
+        #endregion
 
+        #region Properties
         public bool LinkModelAvailable => _linkModelAvailable;
         public bool RadioLinkModel { get => _data.radioLinkModel; set { _data.radioLinkModel = value; RaisePropertyChanged(); } }
         public bool RadioHostModel { get => _data.radioHostModel; set { _data.radioHostModel = value; RaisePropertyChanged(); } }
-        public List<string> SourceElementTypeCollection { get => Get<List<string>>(); set => Set(value); }
+        public List<string> SourceElementTypeCollection { get => _sourceElementTypeCollection; set { _sourceElementTypeCollection = value; RaisePropertyChanged("SourceElementTypeCollection"); } }
         public string SelectedSourceElementType { get => _data.SrcEleType ?? "None"; set { _data.SrcEleType = value; RaisePropertyChanged(); } }
-        public List<string> DestinationElementTypeCollection { get => Get<List<string>>(); set => Set(value); }
+        public List<string> DestinationElementTypeCollection { get => _destinationElementTypeCollection; set { _destinationElementTypeCollection = value; RaisePropertyChanged("DestinationElementTypeCollection"); } }
         public string SelectedDestinationElementType { get => _data.DestEleType ?? "None"; set { _data.DestEleType = value; RaisePropertyChanged(); } }
         public string DistanceFromSource { get => _data.DistanceFromSource; set { _data.DistanceFromSource = value; RaisePropertyChanged(); } }
         public double outline => double.TryParse(DistanceFromSource, out var distance) ? distance : 0.5;
         public bool Validation_Checkbox { get => _data.ValidationChxBox; set { _data.ValidationChxBox = value; RaisePropertyChanged(); } }
-        public List<string> CmbValidationParam { get => Get<List<string>>(); set => Set(value); }
+        public List<string> CmbValidationParam { get => _cmbValidationParam; set { _cmbValidationParam = value; RaisePropertyChanged("CmbValidationParam"); } }
         public string SelectedValidationParam { get => _data.ValidationParam ?? "None"; set { _data.ValidationParam = value; RaisePropertyChanged(); } }
-        public List<string> CmbValidationParamValue { get => Get<List<string>>(); set => Set(value); }
+        public List<string> CmbValidationParamValue { get => _cmbValidationParamValue; set { _cmbValidationParamValue = value; RaisePropertyChanged("CmbValidationParamValue"); } }
         public string SelectedValidationParamValue { get => _data.ParamValue ?? "None"; set { _data.ParamValue = value; RaisePropertyChanged(); } }
-        public bool AutoChkbxChecked { get => Get<bool>(); set => Set(value); }
-        public bool ExportCheckbox_Checked { get => Get<bool>(); set => Set(value); }
-        public string ExportSrcTxt { get => Get<string>(); set => Set(value); }
-        public List<string> CmbSrcParam { get => Get<List<string>>(); set => Set(value); }
-        public List<string> CmbDesParam { get => Get<List<string>>(); set => Set(value); }
+        public bool AutoChkbxChecked { get => _autoChkbxChecked; set { _autoChkbxChecked = value; RaisePropertyChanged("AutoChkbxChecked"); } }
+        public bool ExportCheckbox_Checked { get => _exportCheckbox_Checked; set { _exportCheckbox_Checked = value; RaisePropertyChanged("ExportCheckbox_Checked"); } }
+        public string ExportSrcTxt { get => _exportSrcTxt; set { _exportSrcTxt = value; RaisePropertyChanged("ExportSrcTxt"); } }
+        public List<string> CmbSrcParam { get => _cmbSrcParam; set { _cmbSrcParam = value; RaisePropertyChanged("CmbSrcParam"); } }
+        public List<string> CmbDesParam { get => _cmbDesParam; set { _cmbDesParam = value; RaisePropertyChanged("CmbDesParam"); } }
         public string SelectedCmbSrcParam1 { get => _data.SrcParam1 ?? "None"; set { _data.SrcParam1 = value; RaisePropertyChanged(); } }
         public string SelectedCmbSrcParam2 { get => _data.SrcParam2 ?? "None"; set { _data.SrcParam2 = value; RaisePropertyChanged(); } }
         public string SelectedCmbSrcParam3 { get => _data.SrcParam3 ?? "None"; set { _data.SrcParam3 = value; RaisePropertyChanged(); } }
@@ -63,7 +75,9 @@ namespace GalriDor.ViewModel
         public string SelectedCmbDesParam6 { get => _data.DesParam6 ?? "None"; set { _data.DesParam6 = value; RaisePropertyChanged(); } }
         public string SelectedCmbDesParam7 { get => _data.DesParam7 ?? "None"; set { _data.DesParam7 = value; RaisePropertyChanged(); } }
         public string SelectedCmbDesParam8 { get => _data.DesParam8 ?? "None"; set { _data.DesParam8 = value; RaisePropertyChanged(); } }
+        #endregion
 
+        #region Methods
         private void SetParameterComboBoxes(Structure_ProximityParameterMapper data)
         {
             var dicSrcElementColl = data.radioHostModel ? _dicSrcHostElementColl : _dicSrcLinkedElementColl;
@@ -154,5 +168,6 @@ namespace GalriDor.ViewModel
             UICommonData.DistFromSrc = outline;
             _mainWindow.DialogResult = true;
         }
+        #endregion
     }
 }
