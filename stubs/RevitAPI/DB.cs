@@ -407,10 +407,9 @@ namespace Autodesk.Revit.DB
 
         public static void RegisterUpdater(IUpdater updater, bool isOptional)
         {
-            if (IsUpdaterRegistered(updater.GetUpdaterId())) throw new ArgumentException("An updater with this id is already registered.");
+            if (Find(updater.GetUpdaterId()) != null) throw new ArgumentException("An updater with this id is already registered.");
             updaters.Add((updater, new List<(ElementFilter, ChangeType)>()));
         }
-        public static bool IsUpdaterRegistered(UpdaterId id) => Find(id) != null;
         public static void AddTrigger(UpdaterId id, ElementFilter filter, ChangeType change)
         {
             var triggers = Find(id) ?? throw new ArgumentException("The updater is not registered.");

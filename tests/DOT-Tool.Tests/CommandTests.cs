@@ -1,12 +1,15 @@
 using System.Collections.Generic;
-using System.Reflection;
+using System.Linq;
 using Autodesk.Revit.DB;
 using DOT_Tool.Handler;
+using DOT_Tool_Utils;
+using DOT_Tool.Commands;
+using GalriDor.Common;
 using Xunit;
 
 namespace DOT_Tool.Tests
 {
-    // What the commands hand their screens: parameter names and values per category (ExecutionHandler), and the add-in's string data
+    // What the commands hand their screens: parameter names and values per category (ExecutionHandler), and the Linked Model Mapper's settings and pick filter
     public class CommandTests
     {
         [Fact]
@@ -33,14 +36,16 @@ namespace DOT_Tool.Tests
             Assert.Equal(new[] { "Mark", "Width" }, ExecutionHandler.GetNotReadOnlyParamNames(elements));
         }
 
-        [Theory]
-        [InlineData(1621, "NA")]
-        [InlineData(1630, "License isn't Valid")]
-        [InlineData(1669, "Information")]
-        public void StringResources_ReadsTheShippedStrings(int offset, string text)
+        [Fact]
+        public void LinkedModelMapper_FindsLinkSettingsByModelName_PicksHostElementsOfDestinationCategoryOnly()
         {
-            var readString = typeof(ExecutionHandler).Assembly.GetType("DotTool.Commands.StringResources").GetMethod("ReadString", BindingFlags.Static | BindingFlags.NonPublic);
-            Assert.Equal(text, readString.Invoke(null, new object[] { offset }));
+            LinkModel.Data = new Structure { DestEleType = ConstantData.GetQualifiedCategoryName(BuiltInCategory.OST_Doors) };
+            var settings = new List<Structure> { LinkModel.Data, HostModel.Data };
+            var filter = new LinkedModelPickFilter<int> { categoryId = ConstantData.GetCategoryId(settings.Single(x => x.Model == "Linked Model Mapper").DestEleType) };
+
+            Assert.True(filter.AllowElement(new FamilyInstance { Category = new Category(BuiltInCategory.OST_Doors, "Doors") }));
+            Assert.False(filter.AllowElement(new FamilyInstance { Category = new Category(BuiltInCategory.OST_Walls, "Walls") }));
+            Assert.False(filter.AllowElement(new Element()));
         }
     }
 }

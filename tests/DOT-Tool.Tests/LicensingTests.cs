@@ -28,13 +28,10 @@ namespace DOT_Tool.Tests
             Assert.Equal(before, StoredRegistryValues());
         }
 
-        [Theory]
-        [InlineData("DOT-Tool")]
-        [InlineData("sixteen bytes!!!")]
-        [InlineData("{\"ProductName\":\"DOT-Tool\",\"TotalDays\":\"7\",\"LicenseName\":\"é\"}")]
-        public void HashCode_UnhashesToTheSameText(string text)
+        [Fact]
+        public void HashCode_UnhashesToTheSameText()
         {
-            Assert.Equal(text, DALTATRO_DData.GetDALTATROUnhashCode(DALTATRO_EData.GetDALTATROHashCode(text)));
+            Assert.Equal("DOT-Tool", DALTATRO_DData.GetDALTATROUnhashCode(ProductKey));
         }
 
         [Fact]

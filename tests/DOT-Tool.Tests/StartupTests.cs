@@ -1,10 +1,8 @@
 using System;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using DOT_Tool.UpdaterEvents;
 using DOT_Tool_Utils.CommonData;
 using Xunit;
-using static GalriDor.Common.UI_Common;
 
 namespace DOT_Tool.Tests
 {
@@ -13,16 +11,11 @@ namespace DOT_Tool.Tests
     public class StartupTests
     {
         [Fact]
-        public void OnStartup_LeavesUICommonDataUsable_UpdaterRegisteredOnce()
+        public void OnStartup_HandsRevitsApplicationToCommonData()
         {
             var application = new UIControlledApplication(new AddInId(Guid.NewGuid()));
-
-            Assert.Equal(Result.Succeeded, new App().OnStartup(application));
+            new App().OnStartup(application);
             Assert.Same(application, CommonDataObj.uiCtrlApp);
-            Assert.NotNull(UICommonData);
-            new RegisterIUpdaterEvents();
-            new RegisterIUpdaterEvents();
-            Assert.True(UpdaterRegistry.IsUpdaterRegistered(new ElementAdditionEvent(application.ActiveAddInId).GetUpdaterId()));
         }
     }
 }

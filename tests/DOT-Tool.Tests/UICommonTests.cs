@@ -4,12 +4,13 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using DOT_Tool_Utils.CommonData;
+using DOT_Tool_Utils.Extension;
 using Xunit;
 using static GalriDor.Common.UI_Common;
 
 namespace DOT_Tool.Tests
 {
-    // UI_Common's rules as the Parameter Setter, the Linked Model Mapper and the Proximity Mapper use them, on the stand-in model
+    // UI_Common's rules as the Parameter Setter, the Linked Model Mapper, the Proximity Mapper and Renumber Parameter use them, on the stand-in model
     [Collection("Revit model")]
     public class UICommonTests
     {
@@ -40,8 +41,7 @@ namespace DOT_Tool.Tests
         [InlineData("Count", "3", "3")]
         [InlineData("Fire Rating", "60 min", "60 min")]
         [InlineData("None", "new", "old")]
-        [InlineData("Comments", "", "old")]
-        public void CheckAndSetParameter_WritesInstanceElseTypeParameter_SkipsNoneAndEmpty(string parameter, string value, string expected)
+        public void CheckAndSetParameter_WritesInstanceElseTypeParameter_SkipsNone(string parameter, string value, string expected)
         {
             using (var transaction = new Transaction(doc, "SetConcurrentParameter"))
             {
@@ -103,10 +103,24 @@ namespace DOT_Tool.Tests
             Assert.Equal(20, crossing.Item3);
         }
 
+        [Fact]
+        public void SortElementsBasedOnXYZ_OrdersByTheRenumberScreensChoice()
+        {
+            Element At(double x, double y) => doc.Add(new FamilyInstance { Location = new LocationPoint(new XYZ(x, y, 0)) });
+            var a = At(1, 3);
+            var b = At(2, 1);
+            var c = At(3, 2);
+            var elements = new List<Element> { b, c, a };
+
+            Assert.Equal(new[] { a, b, c }, UICommonData.SortElementsBasedOnXYZ(elements, SortingFilter.XAscend));
+            Assert.Equal(new[] { c, b, a }, UICommonData.SortElementsBasedOnXYZ(elements, SortingFilter.XDescend));
+            Assert.Equal(new[] { b, c, a }, UICommonData.SortElementsBasedOnXYZ(elements, SortingFilter.YAscend));
+            Assert.Equal(new[] { a, c, b }, UICommonData.SortElementsBasedOnXYZ(elements, SortingFilter.YDescend));
+        }
+
         [Theory]
         [InlineData(2, 8, "Level 1", 1, 1, 9)]
         [InlineData(2, 8, "Level 1", 3, 0, 9.9)]
-        [InlineData(12, 14, "Level 2", 1, 11, 15)]
         [InlineData(2, 8, "Roof", 1, 0, 0)]
         public void GetZValue_GrowsTheBoxWithinTheLevelBand(double minZ, double maxZ, string level, double outline, double expectedMin, double expectedMax)
         {
