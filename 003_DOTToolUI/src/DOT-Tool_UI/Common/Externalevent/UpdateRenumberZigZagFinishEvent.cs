@@ -37,7 +37,7 @@ namespace GalriDor.Externalevent
             var renumberData = numberingList;
             try
             {
-                IList<Element> sortedElements = UI_Common.UICommonData.SortElementsBasedOnXYZ(lstSelectedElements, sortingFilter);
+                IList<Element> sortedElements = UI_Common.UICommonData.SortElementsBasedOnXYZ(lstSelectedElements, sortingFilter) ?? lstSelectedElements;
 
                 int i = 0;
                 using (var transGroup = new Transaction(doc, "Renumbering"))
