@@ -52,6 +52,7 @@ namespace Autodesk.Revit.DB
             resultArray.Results.Add(new IntersectionResult(p));
             return SetComparisonResult.Overlap;
         }
+        public XYZ Evaluate(double parameter, bool normalized) => Start + (End - Start) * (normalized ? parameter : parameter / (End - Start).GetLength());
     }
     public class Line : Curve
     {
@@ -96,6 +97,11 @@ namespace Autodesk.Revit.DB
     {
         public LocationPoint(XYZ point) { Point = point; }
         public XYZ Point { get; }
+    }
+    public class LocationCurve : Location
+    {
+        public LocationCurve(Curve curve) { Curve = curve; }
+        public Curve Curve { get; }
     }
 
     public class Options { public ViewDetailLevel DetailLevel { get; set; } }

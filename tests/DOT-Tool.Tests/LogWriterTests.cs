@@ -32,5 +32,17 @@ namespace DOT_Tool.Tests
             Assert.True(File.Exists(Path.Combine(dir, "EvtaRia_Error_From_Additional_Errors.txt")));
             Assert.False(LogWriter_Error.isExceptionFound);
         }
+
+        [Fact]
+        public void DebugWriter_WritesEachToolIntoItsOwnDirectory()
+        {
+            var first = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            var second = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            new LogWriter_Debug();
+            LogWriter_Debug.Debug_LogWriter("first run", "DOT-Tool", first);
+            LogWriter_Debug.Debug_LogWriter("second run", "Renumber", second);
+            Assert.Contains("second run", File.ReadAllText(Assert.Single(Directory.GetFiles(second, "Renumber_Debug_*.txt"))));
+            Assert.DoesNotContain("second run", File.ReadAllText(Assert.Single(Directory.GetFiles(first))));
+        }
     }
 }

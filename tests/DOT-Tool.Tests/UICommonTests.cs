@@ -104,12 +104,12 @@ namespace DOT_Tool.Tests
         }
 
         [Fact]
-        public void SortElementsBasedOnXYZ_OrdersByTheRenumberScreensChoice()
+        public void SortElementsBasedOnXYZ_OrdersPointAndCurveElementsByTheRenumberScreensChoice()
         {
             Element At(double x, double y) => doc.Add(new FamilyInstance { Location = new LocationPoint(new XYZ(x, y, 0)) });
             var a = At(1, 3);
             var b = At(2, 1);
-            var c = At(3, 2);
+            var c = doc.Add(new Wall { Location = new LocationCurve(Line.CreateBound(new XYZ(2, 1, 0), new XYZ(4, 3, 0))) });
             var elements = new List<Element> { b, c, a };
 
             Assert.Equal(new[] { a, b, c }, UICommonData.SortElementsBasedOnXYZ(elements, SortingFilter.XAscend));

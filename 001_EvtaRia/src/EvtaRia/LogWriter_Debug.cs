@@ -32,13 +32,12 @@ namespace EvtaRia
             logWriter_ERR = new LogWriter_Error();
         }
 
-        //Property to return file path if exist else create on
+        //Property to return file path for the current tool name, directory and hour
         public static string filePath
         {
             get
             {
-                if (_filePath == null)
-                    _filePath = Create_Debug_Log_File();
+                _filePath = Create_Debug_Log_File();
                 return _filePath;
             }
         }

@@ -240,7 +240,7 @@ namespace GalriDor.Common
 
             if (param == null)
             {
-                param = typeElement.GetParameters(destinatonParamName).FirstOrDefault();
+                param = typeElement?.GetParameters(destinatonParamName).FirstOrDefault();
             }
 
             var value = UICommonData.SetParamValue(linkParam, param);
@@ -263,7 +263,7 @@ namespace GalriDor.Common
                     if (param.StorageType == StorageType.String || param.StorageType == StorageType.ElementId)
                     {
                         var ok = param.Set(value);
-                        newValue = value;
+                        if (ok) newValue = value;
                     }
 
                     else if (param.StorageType == StorageType.Double)
@@ -412,7 +412,7 @@ namespace GalriDor.Common
                 var param = ele.GetParameters(parameter).FirstOrDefault();
                 if (param == null)
                 {
-                    param = typeElement.GetParameters(parameter).FirstOrDefault();
+                    param = typeElement?.GetParameters(parameter).FirstOrDefault();
                 }
                 SetParamValue(value, param);
             }
@@ -481,19 +481,19 @@ namespace GalriDor.Common
                 {
                     if (element.Location != null)
                     {
-                        XYZ p = (element.Location as LocationPoint).Point;
+                        XYZ p = (element.Location as LocationPoint)?.Point ?? (element.Location as LocationCurve).Curve.Evaluate(0.5, true);
                         elementXY.Add(p, element);
                     }
                 }
                 if (elementXY.Count > 0)
                 {
-                    if (sortingFilter == SortingFilter.YdescXAsc)
+                    if (sortingFilter == SortingFilter.XAscend)
                         xyz_SortedList = elementXY.OrderBy(c => c.Key.X).Select(c => c.Value).ToList();
-                    else if (sortingFilter == SortingFilter.YdescXDsc)
+                    else if (sortingFilter == SortingFilter.YAscend)
                         xyz_SortedList = elementXY.OrderBy(c => c.Key.Y).Select(c => c.Value).ToList();
-                    else if (sortingFilter == SortingFilter.YascXAsc)
+                    else if (sortingFilter == SortingFilter.XDescend)
                         xyz_SortedList = elementXY.OrderByDescending(c => c.Key.X).Select(c => c.Value).ToList();
-                    else if (sortingFilter == SortingFilter.YascXDsc)
+                    else if (sortingFilter == SortingFilter.YDescend)
                         xyz_SortedList = elementXY.OrderByDescending(c => c.Key.Y).Select(c => c.Value).ToList();
                 }
                 else
@@ -518,9 +518,9 @@ namespace GalriDor.Common
             FileStream stm = new FileStream(filePath, FileMode.Open);
             byte[] b = new byte[stm.Length];
             int temp = stm.Read(b, 0, (int)stm.Length);
+            stm.Close();
             MemoryStream stmRead = new MemoryStream(b);
             List<Structure> newRasult = (List<Structure>)serializer.Deserialize(stmRead);
-            stm.Close();
             stmRead.Close();
             return newRasult;
         }
@@ -717,7 +717,7 @@ namespace GalriDor.Common
                             Level level = null;
                             IList<Parameter> parameters = ele.GetParameters("Level");
 
-                            if (parameters != null && parameters.Count != 0)
+                            if (parameters != null && parameters.Any(x => x.HasValue))
                             {
                                 var param = parameters.Where(x => x.HasValue).Select(x => x).FirstOrDefault();
                                 level = linkDoc.GetElement(param.AsElementId()) as Level;

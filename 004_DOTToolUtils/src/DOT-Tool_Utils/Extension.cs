@@ -233,10 +233,6 @@ namespace DOT_Tool_Utils
             YAscend = 2,
             YDescend = 3,
             Null = -1,
-            YdescXAsc = XAscend,
-            YascXAsc = XDescend,
-            YdescXDsc = YAscend,
-            YascXDsc = YDescend,
         }
 
         public enum SourceElementType

@@ -101,7 +101,7 @@ namespace DOT_Tool.Handler
             var projectBasePoint = basePoints
                 .Where(x => x is BasePoint && !(x as BasePoint).IsShared).FirstOrDefault();
 
-            var point = projectBasePoint.get_BoundingBox(doc.ActiveView).Min;
+            var point = projectBasePoint.get_BoundingBox(null).Min;
             var position = doc.ActiveProjectLocation.GetProjectPosition(point);
 
             return new XYZ(position.EastWest, position.NorthSouth, position.Elevation);

@@ -146,6 +146,7 @@ namespace DotTool.Commands
             IList<Level> allLevels = new FilteredElementCollector(_document)
                                      .OfClass(typeof(Level))
                                      .Cast<Level>()
+                                     .OrderBy(c => c.Elevation)
                                      .ToList();
             int levelLoopStartIndex = 0;
 

@@ -84,7 +84,7 @@ namespace GalriDor.ViewModel
     public string destinationParam;
     private int _allElementsCount;
     public int leadingZeros;
-    public int startingNumber;
+    public long startingNumber;
     public int incrementNumber;
     public int totalLength;
     public List<string> numberingList = new List<string>();
@@ -830,7 +830,7 @@ namespace GalriDor.ViewModel
     public void TextChanged()
     {
       string txtConfig = this.Txt_Config.Trim();
-      if (this.CmbExistingConfig.Where<string>((Func<string, bool>) (cmbText => cmbText.ToLower() == this.Txt_Config.ToLower())).Any<string>())
+      if (this.CmbExistingConfig.Where<string>((Func<string, bool>) (cmbText => cmbText.ToLower() == txtConfig.ToLower())).Any<string>())
       {
         if (this.SaveBtn_Enable)
           this.SaveBtn_Enable = false;
@@ -840,7 +840,7 @@ namespace GalriDor.ViewModel
       }
       else
       {
-        if (!string.IsNullOrEmpty(txtConfig))
+        if (!string.IsNullOrEmpty(txtConfig) && txtConfig.IndexOfAny(Path.GetInvalidFileNameChars()) < 0)
         {
           if (!this.SaveBtn_Enable)
             this.SaveBtn_Enable = true;
@@ -1207,7 +1207,7 @@ namespace GalriDor.ViewModel
     {
       this.numberingList = new List<string>();
       int num1 = 0;
-      int num2 = this.startingNumber;
+      long num2 = this.startingNumber;
       string str;
       do
       {
@@ -1229,7 +1229,7 @@ namespace GalriDor.ViewModel
     public void IncrementTxtBox_TextChanged(string IncrementNumber)
     {
       if (IncrementNumber != null && !string.IsNullOrEmpty(IncrementNumber))
-        this.incrementNumber = int.Parse(IncrementNumber);
+        int.TryParse(IncrementNumber, out this.incrementNumber);
       else
         this.PreviewText = string.Empty;
       if (!string.IsNullOrEmpty(this.StartingText))
@@ -1248,7 +1248,7 @@ namespace GalriDor.ViewModel
     {
       if (startingNum != null && !string.IsNullOrEmpty(startingNum))
       {
-        this.startingNumber = int.Parse(startingNum);
+        long.TryParse(startingNum, out this.startingNumber);
         this.totalLength = startingNum.Length;
         this.StripLeadingZeros(startingNum);
       }
@@ -1281,7 +1281,7 @@ namespace GalriDor.ViewModel
     private void IncrementTxtBoxText()
     {
       string str1 = this.startingNumber.ToString().PadLeft(this.leadingZeros + this.startingNumber.ToString().Length, '0');
-      string str2 = (this.startingNumber + this.incrementNumber).ToString().PadLeft(this.leadingZeros + (this.startingNumber + this.incrementNumber).ToString().Length, '0');
+      string str2 = (this.startingNumber + this.incrementNumber).ToString().PadLeft(this.totalLength, '0');
       this.PreviewText = this.PrefixText + str1 + this.SuffixText + " • " + this.PrefixText + str2 + this.SuffixText;
     }
 

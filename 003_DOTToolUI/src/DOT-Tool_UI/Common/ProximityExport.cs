@@ -48,7 +48,13 @@ namespace GalriDor.Common
 
         static string Row(string name, string elementId, List<ParamValue> paramValues)
         {
-            return string.Join(",", new[] { name, elementId }.Concat(paramValues.Select(x => x.parameter + "=" + x.value)));
+            return string.Join(",", new[] { name, elementId }.Concat(paramValues.Select(x => x.parameter + "=" + x.value)).Select(Field));
+        }
+
+        // a field holding a comma, quote or line break is quoted, its quotes doubled
+        static string Field(string text)
+        {
+            return text != null && text.IndexOfAny(new[] { ',', '"', '\r', '\n' }) >= 0 ? "\"" + text.Replace("\"", "\"\"") + "\"" : text;
         }
     }
 }

@@ -179,14 +179,13 @@ namespace GalriDor.Externalevent
                     var transactionStatusCommited = trans.Commit();
                 }
 
+                // Dialog Box
+                var dialogResult = System.Windows.Forms.MessageBox.Show("Renumber Completed!", "Renumber Tool");
             }
             catch (Exception error)
             {
                 LogWriter_Error.LogWriter?.Invoke(error, _logFile_ChangeParam, CommonDataObj.GetErrorLogDirectory());
             }
-
-            // Dialog Box
-            var dialogResult = System.Windows.Forms.MessageBox.Show("Renumber Completed!", "Renumber Tool");
 
             // Close Revit UI
             args._mainWindow.Close();

@@ -90,6 +90,7 @@ namespace DOT_Tool.Handler
                 catch (Exception ex)
                 {
                     LogWriter_Error.LogWriter?.Invoke(ex, MethodBase.GetCurrentMethod().DeclaringType.FullName, CommonDataObj.GetErrorLogDirectory());
+                    ElementAdditionEvent.newElements.Clear();
                 }
             }
         }
@@ -145,6 +146,7 @@ namespace DOT_Tool.Handler
         public void SetAutoProximity(Document doc, Element destionationElement, Element sourceElement)
         {
             Element typeElement = doc.GetElement(destionationElement.GetTypeId());
+            linkEleParam1 = linkEleParam2 = linkEleParam3 = linkEleParam4 = linkEleParam5 = linkEleParam6 = linkEleParam7 = linkEleParam8 = null;
 
             if (UICommonData.auto_ProximityParameterMapper.SrcParam1 != " ")
                 linkEleParam1 = sourceElement.GetParameters(UICommonData.auto_ProximityParameterMapper.SrcParam1).FirstOrDefault();
@@ -249,7 +251,7 @@ namespace DOT_Tool.Handler
             Parameter des_param = destionationElement.GetParameters(destinationParamName).FirstOrDefault();
             if (des_param == null)
             {
-                des_param = typeElement.GetParameters(destinationParamName).FirstOrDefault();
+                des_param = typeElement?.GetParameters(destinationParamName).FirstOrDefault();
 
             }
 

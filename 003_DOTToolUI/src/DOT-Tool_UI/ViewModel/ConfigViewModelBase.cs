@@ -87,7 +87,7 @@ namespace GalriDor.ViewModel
 
         public void TextChanged()
         {
-            SaveBtn_Enable = !string.IsNullOrWhiteSpace(Txt_Config) && !CmbExistingConfig.Any(cmbText => cmbText.ToLower() == Txt_Config.Trim().ToLower());
+            SaveBtn_Enable = !string.IsNullOrWhiteSpace(Txt_Config) && Txt_Config.IndexOfAny(Path.GetInvalidFileNameChars()) < 0 && !CmbExistingConfig.Any(cmbText => cmbText.ToLower() == Txt_Config.Trim().ToLower());
         }
 
         public void EnableUpdateButton()

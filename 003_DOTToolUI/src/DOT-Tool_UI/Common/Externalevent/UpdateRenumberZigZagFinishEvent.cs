@@ -58,7 +58,7 @@ namespace GalriDor.Externalevent
 
                         var paramAlreadyExists = ele.GetParameters(destinationParam).FirstOrDefault();
                         if (paramAlreadyExists == null)
-                            paramAlreadyExists = type.GetParameters(destinationParam).FirstOrDefault();
+                            paramAlreadyExists = type?.GetParameters(destinationParam).FirstOrDefault();
 
                         if (paramAlreadyExists != null)
                         {

@@ -108,10 +108,14 @@ namespace GalriDor.Externalevent
                     i++;
                 } while (elementsCount > i);
             }
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+            {
+            }
             catch (Exception appCrash)
             {
                 LogWriter_Error.LogWriter?.Invoke(appCrash, CommonMessages.APPLICATION_CRASH_MESSAGE, CommonDataObj.GetErrorLogDirectory());
             }
+            helperUI.LblCount = hostElementType.ToString() + " Selected: " + tempSelectedElementsList.Count.ToString();
         }
     }
 }

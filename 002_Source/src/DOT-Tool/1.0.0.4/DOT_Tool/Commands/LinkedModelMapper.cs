@@ -100,7 +100,7 @@ namespace DOT_Tool.Commands
                                                             if (desParam == null)
                                                             {
                                                                 var evlTyp = doc.GetElement(element.GetTypeId());
-                                                                desParam = evlTyp.GetParameters(structure.DesParam1).FirstOrDefault();
+                                                                desParam = evlTyp?.GetParameters(structure.DesParam1).FirstOrDefault();
                                                             }
                                                         }
                                                         if (srcParam != null && desParam != null)
@@ -116,7 +116,7 @@ namespace DOT_Tool.Commands
                                                             if (desParam2 == null)
                                                             {
                                                                 var evlTyp = doc.GetElement(element.GetTypeId());
-                                                                desParam2 = evlTyp.GetParameters(structure.DesParam2).FirstOrDefault();
+                                                                desParam2 = evlTyp?.GetParameters(structure.DesParam2).FirstOrDefault();
                                                             }
                                                         }
                                                         if (srcParam != null && desParam2 != null)
@@ -132,7 +132,7 @@ namespace DOT_Tool.Commands
                                                             if (desParam3 == null)
                                                             {
                                                                 var evlTyp = doc.GetElement(element.GetTypeId());
-                                                                desParam3 = evlTyp.GetParameters(structure.DesParam3).FirstOrDefault();
+                                                                desParam3 = evlTyp?.GetParameters(structure.DesParam3).FirstOrDefault();
                                                             }
                                                         }
                                                         if (srcParam != null && desParam3 != null)
@@ -148,7 +148,7 @@ namespace DOT_Tool.Commands
                                                             if (desParam4 == null)
                                                             {
                                                                 var evlTyp = doc.GetElement(element.GetTypeId());
-                                                                desParam4 = evlTyp.GetParameters(structure.DesParam4).FirstOrDefault();
+                                                                desParam4 = evlTyp?.GetParameters(structure.DesParam4).FirstOrDefault();
                                                             }
                                                         }
 
@@ -165,7 +165,7 @@ namespace DOT_Tool.Commands
                                                             if (desParam5 == null)
                                                             {
                                                                 var evlTyp = doc.GetElement(element.GetTypeId());
-                                                                desParam5 = evlTyp.GetParameters(structure.DesParam5).FirstOrDefault();
+                                                                desParam5 = evlTyp?.GetParameters(structure.DesParam5).FirstOrDefault();
                                                             }
                                                         }
                                                         if (srcParam != null && desParam5 != null)
@@ -182,7 +182,7 @@ namespace DOT_Tool.Commands
                                                             if (desParam6 == null)
                                                             {
                                                                 var evlTyp = doc.GetElement(element.GetTypeId());
-                                                                desParam6 = evlTyp.GetParameters(structure.DesParam6).FirstOrDefault();
+                                                                desParam6 = evlTyp?.GetParameters(structure.DesParam6).FirstOrDefault();
                                                             }
                                                         }
                                                         if (srcParam != null && desParam6 != null)
@@ -198,7 +198,7 @@ namespace DOT_Tool.Commands
                                                             if (desParam7 == null)
                                                             {
                                                                 var evlTyp = doc.GetElement(element.GetTypeId());
-                                                                desParam7 = evlTyp.GetParameters(structure.DesParam7).FirstOrDefault();
+                                                                desParam7 = evlTyp?.GetParameters(structure.DesParam7).FirstOrDefault();
                                                             }
                                                         }
                                                         if (srcParam != null && desParam7 != null)
@@ -214,7 +214,7 @@ namespace DOT_Tool.Commands
                                                             if (desParam8 == null)
                                                             {
                                                                 var evlTyp = doc.GetElement(element.GetTypeId());
-                                                                desParam8 = evlTyp.GetParameters(structure.DesParam8).FirstOrDefault();
+                                                                desParam8 = evlTyp?.GetParameters(structure.DesParam8).FirstOrDefault();
                                                             }
                                                         }
 

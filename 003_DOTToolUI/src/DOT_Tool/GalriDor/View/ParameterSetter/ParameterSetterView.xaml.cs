@@ -45,7 +45,7 @@ namespace GalriDor.View
         {
             ComboBox cmbbox = sender as ComboBox;
             viewModel = this.DataContext as ParameterSetterViewModel;
-            if (viewModel != null && cmbbox != null)
+            if (viewModel != null && cmbbox != null && cmbbox.SelectedItem != null)
             viewModel.DestinationElementType_SelectionChanged(cmbbox.SelectedItem.ToString());
         }
 

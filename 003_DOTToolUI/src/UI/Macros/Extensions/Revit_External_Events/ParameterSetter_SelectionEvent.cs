@@ -47,6 +47,9 @@ namespace GalriDor.Externalevent
                     transaction.Commit();
                 }
             }
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+            {
+            }
             catch (Exception ex)
             {
                 LogWriter_Error.LogWriter?.Invoke(ex, CommonMessages.APPLICATION_CRASH_MESSAGE, CommonDataObj.GetErrorLogDirectory());

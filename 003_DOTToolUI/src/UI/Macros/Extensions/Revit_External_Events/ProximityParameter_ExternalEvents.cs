@@ -142,7 +142,8 @@ namespace GalriDor.Externalevent
 
 
 
-                        UICommonData.LinkModelmethod(linkDoc, proximityParameterMapper, dicElementColl);
+                        if (element is RevitLinkInstance && linkDoc != null)
+                            UICommonData.LinkModelmethod(linkDoc, proximityParameterMapper, dicElementColl);
                     }
                
                
@@ -162,7 +163,7 @@ namespace GalriDor.Externalevent
             // Find the Project Base Point
             Element projectBasePoint = basePoints.Where(bp => bp is BasePoint && !(bp as BasePoint).IsShared).FirstOrDefault();
 
-            var pos = projectBasePoint.get_BoundingBox(doc.ActiveView).Min;
+            var pos = projectBasePoint.get_BoundingBox(null).Min;
             var pro_pos = doc.ActiveProjectLocation.GetProjectPosition(pos);
 
             return new XYZ(pro_pos.EastWest, pro_pos.NorthSouth, pro_pos.Elevation);
