@@ -1,6 +1,6 @@
 // Stand-in for the Autodesk Revit API (Revit is not available here): only what DOT-Tool calls, over an in-memory model.
 // Building a model (tests, examples): `var doc = new Document();` then `doc.Add(new Element { Category = new Category(BuiltInCategory.OST_Doors, "Doors"), Name = "D1" })`
-// (also Level, ViewPlan { LevelId }, Grid(Line.CreateBound(a, b)), FamilyInstance, FamilySymbol, Wall, RevitLinkInstance(linkDoc), BasePoint, ElementType);
+// (also Level, ViewPlan { LevelId }, Grid(Line.CreateBound(a, b)), FamilyInstance, FamilySymbol, Wall, RevitLinkInstance(linkDoc) { TotalTransform }, BasePoint, ElementType);
 // parameters: `element.AddParameter("Mark", StorageType.String, "A1")`; model box: `element.Bounds`; location: `element.Location = new LocationPoint(p)`;
 // type: `element.TypeId = type.Id`; view-owned: `element.OwnerViewId`; give each element the category Revit gives it (links: OST_RvtLinks).
 // Added inside an open Transaction, an element is a change (rolled back, seen by updaters).
@@ -101,6 +101,9 @@ namespace Autodesk.Revit.DB
         // name as Revit gives it: "File.rvt : 1 : location"; linkDocument null = unloaded link
         public RevitLinkInstance(Document linkDocument) { this.linkDocument = linkDocument; }
         public Document GetLinkDocument() => linkDocument;
+        // where the link sits in the host (link coordinates to host coordinates); identity = origin to origin
+        public Transform TotalTransform { get; set; } = new Transform();
+        public Transform GetTotalTransform() => TotalTransform;
     }
     public class View : Element
     {

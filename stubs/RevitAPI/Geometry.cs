@@ -30,6 +30,17 @@ namespace Autodesk.Revit.DB
         public static XYZ operator *(XYZ a, double f) => new XYZ(a.X * f, a.Y * f, a.Z * f);
     }
 
+    // like Revit's Transform: a point maps to Origin + BasisX * x + BasisY * y + BasisZ * z, a vector without the Origin
+    public class Transform
+    {
+        public XYZ Origin { get; set; } = XYZ.Zero;
+        public XYZ BasisX { get; set; } = XYZ.BasisX;
+        public XYZ BasisY { get; set; } = XYZ.BasisY;
+        public XYZ BasisZ { get; set; } = XYZ.BasisZ;
+        public XYZ OfPoint(XYZ point) => Origin + OfVector(point);
+        public XYZ OfVector(XYZ vector) => BasisX * vector.X + BasisY * vector.Y + BasisZ * vector.Z;
+    }
+
     public abstract class Curve
     {
         internal XYZ Start, End;

@@ -49,7 +49,9 @@ namespace GalriDor.Externalevent
             Element linkEle = linkDoc.GetElement(selRef.LinkedElementId);
 
             FamilyInstance familyInstance = linkEle as FamilyInstance;
-            Wall wallhost = familyInstance.Host as Wall;
+            Wall wallhost = familyInstance?.Host as Wall;
+            if (wallhost == null)
+                return;
             BoundingBoxXYZ buildbb = wallhost.get_BoundingBox(null);
             XYZ buildpointMin = new XYZ(buildbb.Min.X, buildbb.Min.Y, buildbb.Min.Z);
             XYZ buildpointMax = new XYZ(buildbb.Max.X, buildbb.Max.Y, buildbb.Max.Z);
@@ -135,6 +137,7 @@ namespace GalriDor.Externalevent
         {
             try
             {
+                familyConfiguratorHelperViewModel.familyfound = null;
 
 
                 if (this._familyConfiguratorViewModel.SelectedHostModelElementType == ConstantData.SecurityDevice)
@@ -219,7 +222,6 @@ namespace GalriDor.Externalevent
             {
                 LogWriter_Error.LogWriter?.Invoke(exception, "MethodName", CommonData.CommonDataObj.GetErrorLogDirectory());
             }
-            CommonData.CommonDataObj.uiApp.ActiveUIDocument.PromptForFamilyInstancePlacement(familyConfiguratorHelperViewModel.familyfound);
         }
 
 
@@ -274,6 +276,7 @@ namespace GalriDor.Externalevent
         {
             try
             {
+                familyfound = null;
                 if (this._familyConfiguratorViewModel.SelectedHostModelElementType == ConstantData.SecurityDevice)
                 {
                     foreach (KeyValuePair<string, List<FamilySymbol>> a in this._familyConfiguratorViewModel.FamilyTypeSecurityDevice)
@@ -359,19 +362,19 @@ namespace GalriDor.Externalevent
 
         public Orientation GetOrientation(FamilyInstance familyInstance)
         {
-            if (familyInstance.FacingOrientation.X == XYZ.BasisX.Negate().X && familyInstance.FacingOrientation.Y == XYZ.BasisX.Negate().Y && familyInstance.FacingOrientation.Z == XYZ.BasisX.Negate().Z)
+            if (IsEqual(familyInstance.FacingOrientation, XYZ.BasisX.Negate()))
             {
                 return Orientation.UnitXNegate;
             }
-            else if (familyInstance.FacingOrientation.X == XYZ.BasisX.X && familyInstance.FacingOrientation.Y == XYZ.BasisX.Y && familyInstance.FacingOrientation.Z == XYZ.BasisX.Z)
+            else if (IsEqual(familyInstance.FacingOrientation, XYZ.BasisX))
             {
                 return Orientation.UnitX;
             }
-            else if (familyInstance.FacingOrientation.X == XYZ.BasisY.X && familyInstance.FacingOrientation.Y == XYZ.BasisY.Y && familyInstance.FacingOrientation.Z == XYZ.BasisY.Z)
+            else if (IsEqual(familyInstance.FacingOrientation, XYZ.BasisY))
             {
                 return Orientation.UnitY;
             }
-            else if (familyInstance.FacingOrientation.X == XYZ.BasisY.Negate().X && familyInstance.FacingOrientation.Y == XYZ.BasisY.Negate().Y && familyInstance.FacingOrientation.Z == XYZ.BasisY.Negate().Z)
+            else if (IsEqual(familyInstance.FacingOrientation, XYZ.BasisY.Negate()))
             {
                 return Orientation.UnitYNegate;
             }
@@ -554,6 +557,7 @@ namespace GalriDor.Externalevent
 
                 Reference face = HostObjectUtils.GetSideFaces(wallhost, ShellLayerType.Interior).FirstOrDefault();
                 Reference rvtLinkRef = face.CreateLinkReference(rvtLinkIns);
+                Transform linkTransform = rvtLinkIns.GetTotalTransform();
 
 
                 bool cpInsideWall = false;
@@ -566,19 +570,19 @@ namespace GalriDor.Externalevent
                     {
                         if (p.Key == "LeftSideBoundingPoint")
                         {
-                            ElementId objtype = PlaceHostEleType1(this._familyConfiguratorViewModel.SelectedUpperLeft, p.Value, rvtLinkRef, refDir, level.Id);
+                            ElementId objtype = PlaceHostEleType1(this._familyConfiguratorViewModel.SelectedUpperLeft, linkTransform.OfPoint(p.Value), rvtLinkRef, linkTransform.OfVector(refDir), level.Id);
                         }
                         else if (p.Key == "UpperRightBoundingPoint")
                         {
-                            ElementId objtype = PlaceHostEleType1(this._familyConfiguratorViewModel.SelectedLeftSide, p.Value, rvtLinkRef, refDir, level.Id);
+                            ElementId objtype = PlaceHostEleType1(this._familyConfiguratorViewModel.SelectedLeftSide, linkTransform.OfPoint(p.Value), rvtLinkRef, linkTransform.OfVector(refDir), level.Id);
                         }
                         else if (p.Key == "RightSideBoundingPoint")
                         {
-                            ElementId objtype = PlaceHostEleType1(this._familyConfiguratorViewModel.SelectedUpperRight, p.Value, rvtLinkRef, refDir, level.Id);
+                            ElementId objtype = PlaceHostEleType1(this._familyConfiguratorViewModel.SelectedUpperRight, linkTransform.OfPoint(p.Value), rvtLinkRef, linkTransform.OfVector(refDir), level.Id);
                         }
                         else if (p.Key == "UpperLeftBoundingPoint")
                         {
-                            ElementId objtype = PlaceHostEleType1(this._familyConfiguratorViewModel.SelectedRightSide, p.Value, rvtLinkRef, refDir, level.Id);
+                            ElementId objtype = PlaceHostEleType1(this._familyConfiguratorViewModel.SelectedRightSide, linkTransform.OfPoint(p.Value), rvtLinkRef, linkTransform.OfVector(refDir), level.Id);
                         }
                     }
                 }
@@ -638,8 +642,8 @@ namespace GalriDor.Externalevent
         /// <returns>True if both comparisons are positive.</returns>
         public bool BoundingBoxXyzContains(BoundingBoxXYZ bb, XYZ p)
         {
-            return 0 < Compare(bb.Min, p)
-              && 0 < Compare(p, bb.Max);
+            return 0 < Compare(p, bb.Min)
+              && 0 < Compare(bb.Max, p);
         }
 
         /// <summary>

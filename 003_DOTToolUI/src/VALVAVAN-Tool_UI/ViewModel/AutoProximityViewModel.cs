@@ -216,11 +216,12 @@ namespace GalriDor.ViewModel
                             BoundingBoxXYZ boundingBox = linkElement.get_BoundingBox(null);
 
                             // Get the plan view of the element's level
-                            Autodesk.Revit.DB.Level hostlevel = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document.GetElement(linkElement.LevelId) as Autodesk.Revit.DB.Level;
+                            Autodesk.Revit.DB.Level hostlevel = new FilteredElementCollector(CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document).OfClass(typeof(Autodesk.Revit.DB.Level)).Cast<Autodesk.Revit.DB.Level>().FirstOrDefault(l => l.Name == UI_Common.UICommonData.linkDoc.GetElement(linkElement.LevelId).Name);
                             Autodesk.Revit.DB.View view = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document.GetElement(hostlevel.FindAssociatedPlanViewId()) as Autodesk.Revit.DB.View;
                             CommonData.CommonDataObj.uiApp.ActiveUIDocument.ActiveView = view;
                             var uiView = CommonData.CommonDataObj.uiApp.ActiveUIDocument?.GetOpenUIViews()?.FirstOrDefault(v => v.ViewId == view.Id);
-                            uiView.ZoomAndCenterRectangle(boundingBox.Min, boundingBox.Max);
+                            Autodesk.Revit.DB.Transform linkTransform = new FilteredElementCollector(CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document).OfClass(typeof(RevitLinkInstance)).Cast<RevitLinkInstance>().First(l => UI_Common.UICommonData.linkDoc.Equals(l.GetLinkDocument())).GetTotalTransform();
+                            uiView.ZoomAndCenterRectangle(linkTransform.OfPoint(boundingBox.Min), linkTransform.OfPoint(boundingBox.Max));
                         }
                         else if (UI_Common.UICommonData.auto_ProximityParameterMapper.RadioBtnHost)
                         {
