@@ -11,12 +11,12 @@ using static GalriDor.Common.UI_Common;
 
 namespace DOT_Tool.Tests
 {
-    // Parameter Setter auto-set: an element added later to the mapped category gets the values through ElementAdditionEvent and EventHandlerWithAuto
+    // Parameter Setter auto-set: each element added later to the mapped category gets the values through ElementAdditionEvent and EventHandlerWithAuto
     [Collection("Revit model")]
     public class UIAutoSetTests
     {
         [Fact]
-        public void AddedElementOfMappedCategory_GetsTheValues_OtherCategoryUntouched()
+        public void AddedElementsOfMappedCategory_AllGetTheValues_OtherCategoryUntouched()
         {
             var doc = new Document();
             CommonDataObj.uiCtrlApp = new UIControlledApplication(new AddInId(Guid.NewGuid()));
@@ -32,23 +32,27 @@ namespace DOT_Tool.Tests
             register.RegisterAdditionEvent(null, BuiltInCategory.OST_Doors);
             register.RegisterAdditionEvent(null, BuiltInCategory.OST_Walls);
 
-            Element Add(BuiltInCategory category, string name)
+            // each name is one element, all placed in one transaction (as a copy or array does)
+            Element[] Add(BuiltInCategory category, params string[] names)
             {
-                using (var transaction = new Transaction(doc, "Place " + name))
+                using (var transaction = new Transaction(doc, "Place " + names[0]))
                 {
                     transaction.Start();
-                    var element = new FamilyInstance { Category = new Category(category, name) };
-                    element.AddParameter("Comments", StorageType.String);
-                    doc.Add(element);
+                    var elements = names.Select(name => new FamilyInstance { Category = new Category(category, name) }).ToArray();
+                    foreach (var element in elements)
+                    {
+                        element.AddParameter("Comments", StorageType.String);
+                        doc.Add(element);
+                    }
                     transaction.Commit();
-                    return element;
+                    return elements;
                 }
             }
-            var wall = Add(BuiltInCategory.OST_Walls, "Walls");
-            var door = Add(BuiltInCategory.OST_Doors, "Doors");
+            var wall = Add(BuiltInCategory.OST_Walls, "Walls")[0];
+            var doors = Add(BuiltInCategory.OST_Doors, "Doors", "Doors");
             ExternalEvent.RunPendingHandlers(CommonDataObj.uiApp);
 
-            Assert.Equal("Fire door", door.GetParameters("Comments").Single().AsString());
+            Assert.All(doors, door => Assert.Equal("Fire door", door.GetParameters("Comments").Single().AsString()));
             Assert.Null(wall.GetParameters("Comments").Single().AsString());
         }
     }

@@ -30,56 +30,59 @@ namespace DOT_Tool
                 LogWriter_Error log = new LogWriter_Error();
                 doc = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
                 List<ElementId> lstElements = data.GetAddedElementIds().ToList();
-                ele = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document.GetElement(lstElements[0]);
-
-                #region Element Creation || Auto Parameter Mapping
-
-                activeView = doc.ActiveView;
-                List<Grid> gridmapped = new List<Grid>();
-                List<Tuple<IntersectionResult, List<string>, double>> mapgrids = new List<Tuple<IntersectionResult, List<string>, double>>();
-                if (UICommonData.auto_ProximityParameterMapper != null && UICommonData.auto_ProximityParameterMapper.autoProximityChecked == true)
+                foreach (ElementId addedId in lstElements)
                 {
-                    #region Grid Intersection
-                    if (UICommonData.auto_ProximityParameterMapper.SrcEleType == ele.Category.Name)
+                    ele = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document.GetElement(addedId);
+
+                    #region Element Creation || Auto Parameter Mapping
+
+                    activeView = doc.ActiveView;
+                    List<Grid> gridmapped = new List<Grid>();
+                    List<Tuple<IntersectionResult, List<string>, double>> mapgrids = new List<Tuple<IntersectionResult, List<string>, double>>();
+                    if (UICommonData.auto_ProximityParameterMapper != null && UICommonData.auto_ProximityParameterMapper.autoProximityChecked == true)
                     {
-                        Grid grid = ele as Grid;
-                        mapgrids = UICommonData.GridIntersection(grid, UICommonData.gridColl.Cast<Grid>().ToList());
+                        #region Grid Intersection
+                        if (UICommonData.auto_ProximityParameterMapper.SrcEleType == ele.Category.Name)
+                        {
+                            Grid grid = ele as Grid;
+                            mapgrids = UICommonData.GridIntersection(grid, UICommonData.gridColl.Cast<Grid>().ToList());
+                        }
+                        #endregion
+
+                        else
+                        {
+                            #region Auto Proximity
+                            foreach (var builtinCat in ConstantData.GetAllBuiltInCategory())
+                            {
+                                if (UICommonData.auto_ProximityParameterMapper.DestEleType == ConstantData.GetQualifiedCategoryName(builtinCat))
+                                {
+                                    if ((int)builtinCat == (ele.Category?.Id.IntegerValue))
+                                    {
+                                        AutoProximity(ele);
+                                    }
+                                }
+                            }
+                            #endregion
+                        }
                     }
                     #endregion
 
-                    else
+                    #region Auto Set Mapper
+                    if (UICommonData.auto_SetParameterSetterMapping != null && UICommonData.auto_SetParameterSetterMapping.AutoSetMapping_Checked)
                     {
-                        #region Auto Proximity
                         foreach (var builtinCat in ConstantData.GetAllBuiltInCategory())
                         {
-                            if (UICommonData.auto_ProximityParameterMapper.DestEleType == ConstantData.GetQualifiedCategoryName(builtinCat))
+                            if (UICommonData.auto_SetParameterSetterMapping.DestEleType == ConstantData.GetQualifiedCategoryName(builtinCat))
                             {
                                 if ((int)builtinCat == (ele.Category?.Id.IntegerValue))
                                 {
-                                    AutoProximity(ele);
+                                    AutoSet();
                                 }
                             }
                         }
-                        #endregion
                     }
+                    #endregion
                 }
-                #endregion
-
-                #region Auto Set Mapper
-                if (UICommonData.auto_SetParameterSetterMapping != null && UICommonData.auto_SetParameterSetterMapping.AutoSetMapping_Checked)
-                {
-                    foreach (var builtinCat in ConstantData.GetAllBuiltInCategory())
-                    {
-                        if (UICommonData.auto_SetParameterSetterMapping.DestEleType == ConstantData.GetQualifiedCategoryName(builtinCat))
-                        {
-                            if ((int)builtinCat == (ele.Category?.Id.IntegerValue))
-                            {
-                                AutoSet();
-                            }
-                        }
-                    }
-                }
-                #endregion
 
                 eventhandle.Raise(_elementAdditionEvent, CommonData.CommonDataObj.uiApp);
             }
@@ -144,7 +147,7 @@ namespace DOT_Tool
                 if (UICommonData.auto_ProximityParameterMapper.RadioBtnLink)
                 {
                     FamilyInstance hostwall = ele as FamilyInstance;
-                    if (hostwall.Host is RevitLinkInstance link)
+                    if (hostwall?.Host is RevitLinkInstance link)
                     {
                         linkDoc = link.GetLinkDocument();
                         UICommonData.linkDoc = linkDoc;
@@ -166,12 +169,13 @@ namespace DOT_Tool
                     linkDoc = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
                 }
 
-                Level level = (doc.GetElement(levelParameter.AsElementId()) as Level);
+                Level level = (doc.GetElement(levelParameter?.AsElementId() ?? ele.LevelId) as Level);
 
                 BoundingBoxXYZ abc = ele.get_BoundingBox(null);
 
                 IList<Element> lstLevel = new List<Element>();
                 List<Element> sheetElements = new List<Element>();
+                proximity_params_with_val.Clear();
 
                 min = max = new XYZ();
                 double bottomElevation = 0;
@@ -209,10 +213,10 @@ namespace DOT_Tool
                     var associatedLevelId_1 = ele.GetParameters("Level");
                     var levelParameter_1 = associatedLevelId_1.Where(p => p.HasValue).Select(p => p).FirstOrDefault();
 
-                    Level level_1 = (doc.GetElement(levelParameter_1.AsElementId()) as Level);
+                    Level level_1 = (doc.GetElement(levelParameter_1?.AsElementId() ?? ele.LevelId) as Level);
 
                     ElementId id = level_1.FindAssociatedPlanViewId();
-                    View get_ViewElement = (linkDoc.GetElement(id) as View);
+                    View get_ViewElement = (doc.GetElement(id) as View);
                     lstLevel.Add(get_ViewElement);
                 }
                 #endregion
@@ -242,9 +246,10 @@ namespace DOT_Tool
 
                             if ((paddedNumberAsString != null) && (viewTitle != null))
                             {
-                                if (proximity_params_with_val.Any(t => t.Item1.Contains(viewTitle)) == false)
+                                Element sheet = sheetElements.FirstOrDefault(s => s.GetParameters("Sheet Number").FirstOrDefault()?.AsString() == viewTitle);
+                                if (sheet != null && proximity_params_with_val.Any(t => t.Item1 == viewTitle) == false)
                                 {
-                                    proximity_params_with_val.Add(Tuple.Create(viewTitle, paddedNumberAsString, sheetElements[0]));
+                                    proximity_params_with_val.Add(Tuple.Create(viewTitle, paddedNumberAsString, sheet));
                                 }
                             }
                         }
@@ -357,7 +362,7 @@ namespace DOT_Tool
                 {
                     if (proximity_params_with_val.Count == 1)
                     {
-                        newElements.Add(new NewElement { sourceElement = sheetElements[0], destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
+                        newElements.Add(new NewElement { sourceElement = proximity_params_with_val[0].Item3, destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
                     }
                     else if (proximity_params_with_val.Count > 1)
                     {
