@@ -27,6 +27,8 @@ namespace DOT_Tool.Tests
                 AutoSetMapping_Checked = true,
                 DesParam1 = "Comments",
                 SrcParam1 = "Fire door",
+                DesParam2 = "Fire Rating", // neither the doors nor a type of theirs have it: that pair is skipped
+                SrcParam2 = "60 min",
             };
             var register = new RegisterIUpdaterEvents();
             register.RegisterAdditionEvent(null, BuiltInCategory.OST_Doors);
