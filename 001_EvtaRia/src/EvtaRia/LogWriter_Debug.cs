@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 
 namespace EvtaRia
@@ -17,9 +16,6 @@ namespace EvtaRia
         //Variables
         public static string _toolName;
         public static string _directoryPath;
-        static string _filePath=null;
-        //Check status flag to know exception is found or not
-        bool isExceptionFound=false;
 
         //Var to store LogWriter_Error class instance
         LogWriter_Error logWriter_ERR = null;
@@ -37,8 +33,7 @@ namespace EvtaRia
         {
             get
             {
-                _filePath = Create_Debug_Log_File();
-                return _filePath;
+                return Create_Debug_Log_File();
             }
         }
 
@@ -52,7 +47,7 @@ namespace EvtaRia
 
                 // Create new file at directory path using toolName
 
-                DirectoryInfo info = Directory.CreateDirectory(_directoryPath);
+                Directory.CreateDirectory(_directoryPath);
                 pathString = Path.Combine(_directoryPath, _toolName + "_Debug_" +DateTime.Now.ToString("yyyyMMddHH")+ ".txt");
             }            
 

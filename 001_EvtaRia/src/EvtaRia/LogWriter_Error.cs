@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 
 namespace EvtaRia
 {
@@ -41,7 +39,7 @@ namespace EvtaRia
 
                 if (!Directory.Exists(directoryPath))
                 {
-                    DirectoryInfo info = Directory.CreateDirectory(directoryPath);
+                    Directory.CreateDirectory(directoryPath);
                 }
 
                 if (isExceptionFound)
