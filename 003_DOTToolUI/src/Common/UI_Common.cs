@@ -96,7 +96,7 @@ namespace GalriDor.Common
                 {
                     switch (parameterValueSetter.SelectionMethod)
                     {
-                        case SelectionMethod.UsingFilter:
+                        case SelectionMethod.Project:
                             {
                                 foreach (var category in ConstantData.GetAllBuiltInCategory())
                                 {
@@ -108,7 +108,7 @@ namespace GalriDor.Common
                                 }
                                 break;
                             }
-                        case SelectionMethod.SelectionInView:
+                        case SelectionMethod.View:
                             {
                                 foreach (var category in ConstantData.GetAllBuiltInCategory())
                                 {
@@ -121,7 +121,7 @@ namespace GalriDor.Common
                                 }
                                 break;
                             }
-                        case SelectionMethod.SelectionInModel:
+                        case SelectionMethod.Selection:
                             {
                                 foreach (var category in ConstantData.GetAllBuiltInCategory())
                                 {
@@ -735,7 +735,7 @@ namespace GalriDor.Common
                             XYZ endPoint = new XYZ();
 
                             IList<Element> ele1 = new List<Element>();
-                            if (ConstantData.GetFamilyInstanceCategory().Contains(proximityParameterMapper.SelectedSourceElementType) || ConstantData.GetSysyemInstsnceList().Contains(proximityParameterMapper.SelectedSourceElementType))
+                            if (ConstantData.GetFamilyInstanceCategory().Contains(proximityParameterMapper.SelectedSourceElementType) || ConstantData.GetSystemInstanceList().Contains(proximityParameterMapper.SelectedSourceElementType))
                             {
                                 double maZ = 0;
                                 double miZ = 0;

@@ -299,7 +299,7 @@ namespace DOT_Tool
                     BoundingBoxIntersectsFilter intersectsFilter = null;
                     using (Outline outline = new Outline(min, max))
                     {
-                        if (ConstantData.GetFamilyInstanceCategory().Contains(UICommonData.auto_ProximityParameterMapper.SrcEleType) || ConstantData.GetSysyemInstsnceList().Contains(UICommonData.auto_ProximityParameterMapper.SrcEleType))
+                        if (ConstantData.GetFamilyInstanceCategory().Contains(UICommonData.auto_ProximityParameterMapper.SrcEleType) || ConstantData.GetSystemInstanceList().Contains(UICommonData.auto_ProximityParameterMapper.SrcEleType))
                         {
                             intersectsFilter = new BoundingBoxIntersectsFilter(outline);
                         }

@@ -53,7 +53,7 @@ namespace GalriDor.Externalevent
                     foreach (var item in dicElementIds)
                     {
                         doc.ActiveView.SetElementOverrides(item.Key, new OverrideGraphicSettings());
-                        if (_buttonAction == HelperButtonAction.Revert && _direction != Direction.ZigZag)
+                        if (_buttonAction == HelperButtonAction.Cancel && _direction != Direction.ZigZag)
                         {
                             Element element = doc.GetElement(item.Key);
                             Parameter param = element.GetParameters(helperUI._destinationParam).FirstOrDefault() ?? doc.GetElement(element.GetTypeId())?.GetParameters(helperUI._destinationParam).FirstOrDefault();

@@ -153,7 +153,7 @@ namespace GalriDor.Externalevent
             }
 
 
-            if (helperUI._buttonAction == HelperButtonAction.SelectElem && parameterSetterViewModel.selectedElements.Count > 0)
+            if (helperUI._buttonAction == HelperButtonAction.Finish && parameterSetterViewModel.selectedElements.Count > 0)
             {
                 parameterSetterViewModel.SetElementsCount = parameterSetterViewModel.selectedElements.Count.ToString() + " elements are selected";
                 parameterSetterViewModel.LblWarning_Foreground = new SolidColorBrush(Colors.Black);

@@ -23,10 +23,10 @@ namespace GalriDor.ViewModel
             parameterSetterHelperViewModel = this;
             _parameterSetterViewModel = parameterSetterViewModel;
             CancelBtnCommand = new RelayCommand(o => CloseHelper(HelperButtonAction.Cancel));
-            FinishBtnCommand = new RelayCommand(o => CloseHelper(HelperButtonAction.SelectElem));
+            FinishBtnCommand = new RelayCommand(o => CloseHelper(HelperButtonAction.Finish));
             mainVM._paramValueSetter_FinishEvent = new ParamValueSetter_FinishEvent();
             mainVM._paramValueSetter_SelectionEvent = new ParamValueSetter_SelectionEvent();
-            mainVM._paramValueSetter_SelectionEvent.Raise(this, CommonDataObj.uiApp, HelperButtonAction.SelectElem, parameterSetterViewModel);
+            mainVM._paramValueSetter_SelectionEvent.Raise(this, CommonDataObj.uiApp, HelperButtonAction.Finish, parameterSetterViewModel);
             mainVM.Title = mainWindow.Title = "Parameter Setter - DOT Tool";
             mainWindow.Height = 140; mainWindow.Width = 270;
         }

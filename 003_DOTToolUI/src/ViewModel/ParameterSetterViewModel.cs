@@ -16,7 +16,7 @@ namespace GalriDor.ViewModel
         public static Dictionary<string, Dictionary<int, List<string>>> _dicElementColl;
         public static Dictionary<string, Dictionary<string, List<string>>> _dicElementParameterValue;
         public static ParameterSetterViewModel _parameterSetterViewModel;
-        public SelectionMethod SelectionMethod = SelectionMethod.UsingFilter;
+        public SelectionMethod SelectionMethod = SelectionMethod.Project;
         public List<Element> selectedElements = new List<Element>();
         public List<string> lstNotReadOnlyParam = new List<string>();
         private List<string> _destinationElementTypeCollection;
@@ -116,19 +116,19 @@ namespace GalriDor.ViewModel
 
         public void RadioBtnProject_Checked()
         {
-            SelectionMethod = SelectionMethod.UsingFilter;
+            SelectionMethod = SelectionMethod.Project;
             CountMethod();
         }
 
         public void RadioBtnView_Checked()
         {
-            SelectionMethod = SelectionMethod.SelectionInView;
+            SelectionMethod = SelectionMethod.View;
             CountMethod();
         }
 
         public void RadioBtnSelection_Checked()
         {
-            SelectionMethod = SelectionMethod.SelectionInModel;
+            SelectionMethod = SelectionMethod.Selection;
             var helperWindow = new MainWindow(DOT_PushButton.None);
             var helperVM = new MainWindowViewModel();
             helperVM.CurrentViewModel = new ParameterSetterHelperViewModel(helperVM, helperWindow, this);
@@ -142,7 +142,7 @@ namespace GalriDor.ViewModel
         {
             SelectedDestinationElementType = selectedItem;
             SetParameterComboBoxes(_data);
-            if (SelectionMethod != SelectionMethod.SelectionInModel)
+            if (SelectionMethod != SelectionMethod.Selection)
                 CountMethod();
             EnableUpdateButton();
         }

@@ -87,7 +87,7 @@ namespace GalriDor.ViewModel
             _ZigZag_SelectionEvent = new ZigZag_SelectionEvent();
             _ZigZag_FinishEvent = new ZigZag_FinishEvent();
 
-            if (_rFADirection == Direction.AcrossFloors)
+            if (_rFADirection == Direction.ClickAndGo)
             {
                 _EventHandlerElementSelectionArg.Raise(this, uiApp, renumberParameterViewModel, numberingList, elementsCount, destinationParam, hostElementType);
             }
@@ -106,7 +106,7 @@ namespace GalriDor.ViewModel
             try
             {
                 isClosed = true;
-                _buttonActon = HelperButtonAction.Revert;
+                _buttonActon = HelperButtonAction.Cancel;
                 CommonDataObj.timer = new System.Timers.Timer(500)
                 {
                     AutoReset = false
@@ -146,7 +146,7 @@ namespace GalriDor.ViewModel
                     System.Windows.Forms.SendKeys.SendWait("{ENTER}");
                     CommonDataObj.timer.Stop();
                 };
-                if (_rFADirection == Direction.AcrossFloors)
+                if (_rFADirection == Direction.ClickAndGo)
                 {
                     _myExternalEvent.Raise(this, CommonDataObj.uiApp, dic_elementIds, _buttonActon, _rFADirection);
                 }

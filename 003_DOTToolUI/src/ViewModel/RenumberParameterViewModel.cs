@@ -76,7 +76,7 @@ namespace GalriDor.ViewModel
     public string RenumberFolderName = "RenumberParameterConfig";
     private const string _extension = ".config";
     public SelectionType SelectionType;
-    public Direction Direction = Direction.Null;
+    public Direction Direction = Direction.None;
     public SortingFilter SortingFilter = SortingFilter.Null;
     public bool ValidationNeeded;
     public string validationParam;
@@ -589,7 +589,7 @@ namespace GalriDor.ViewModel
       this.ZigZagbtn_Checked = true;
       this.LinearBtn_Checked = false;
       this._clicktoGobtnChecked = false;
-      this.SelectionMethod = SelectionMethod.Validation;
+      this.SelectionMethod = SelectionMethod.Project;
       this.EnableUpdateButton();
       this.CountMethod();
     }
@@ -767,8 +767,8 @@ namespace GalriDor.ViewModel
         Document document = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
         switch (this.SelectionMethod)
         {
-          case SelectionMethod.Validation:
-            this._allElementsCount = CommonData.CommonDataObj.CheckElementsCount(document, SelectionMethod.Validation, num1);
+          case SelectionMethod.Project:
+            this._allElementsCount = CommonData.CommonDataObj.CheckElementsCount(document, SelectionMethod.Project, num1);
             break;
           case SelectionMethod.View:
             this._allElementsCount = CommonData.CommonDataObj.CheckElementsCount(document, SelectionMethod.View, num1);
@@ -1058,9 +1058,9 @@ namespace GalriDor.ViewModel
       this.ValidationNeeded = this.ValidationCheckbox_IsChecked;
       this.validationParam = this.SelectedValidationParam.ToString();
       this.validationValue = this.SelectedValidationParamValue.ToString();
-      this.Direction = this.ZigZagbtn_Checked ? Direction.ZigZag : (this.LinearBtn_Checked ? Direction.Linear : (this.ClicktoGobtn_Checked ? Direction.ClickAndGo : Direction.Null));
+      this.Direction = this.ZigZagbtn_Checked ? Direction.ZigZag : (this.LinearBtn_Checked ? Direction.Linear : (this.ClicktoGobtn_Checked ? Direction.ClickAndGo : Direction.None));
       this.SortingFilter = this.Xascendbtn_Checked ? SortingFilter.XAscend : (this.Xdescendbtn_Checked ? SortingFilter.XDescend : (this.Yascendbtn_Checked ? SortingFilter.YAscend : (this.Ydescendbtn_Checked ? SortingFilter.YDescend : SortingFilter.Null)));
-      this.SelectionType = this.ValidationRadiobtn_Checked ? SelectionType.Validation : (this.SelectionRadiobtn_Checked ? SelectionType.Selection : (this.ViewRadiobtnChecked ? SelectionType.View : SelectionType.Null));
+      this.SelectionType = this.ValidationRadiobtn_Checked ? SelectionType.Project : (this.SelectionRadiobtn_Checked ? SelectionType.Selection : (this.ViewRadiobtnChecked ? SelectionType.View : SelectionType.None));
       this.CmbValidationParamCheck();
       if (this.UpdateBtn_Enable)
       {

@@ -71,6 +71,6 @@ namespace DOT_Tool_Utils
 
         public static List<string> GetFamilyInstanceCategory() => categoryNames.Values.Except(systemCategories).Except(new[] { Grids, Sheets, Views, ProjectInformation }).ToList();
 
-        public static List<string> GetSysyemInstsnceList() => systemCategories;
+        public static List<string> GetSystemInstanceList() => systemCategories;
     }
 }

@@ -8,15 +8,11 @@ namespace DOT_Tool_Utils
             Linear = 1,
             ClickAndGo = 2,
             None = -1,
-            Null = None,
-            AcrossFloors = ClickAndGo,
         }
         public enum HelperButtonAction
         {
             Finish = 0,
             Cancel = 1,
-            Revert = Cancel,
-            SelectElem = Finish,
         }
         public enum HostElementType
         {
@@ -200,10 +196,6 @@ namespace DOT_Tool_Utils
             /// No selection method
             /// </summary>
             None = -1,
-            Validation = Project,
-            UsingFilter = Project,
-            SelectionInView = View,
-            SelectionInModel = Selection,
         }
         public enum SelectionType
         {
@@ -223,8 +215,6 @@ namespace DOT_Tool_Utils
             /// For no selection
             /// </summary>
             None = -1,
-            Validation = Project,
-            Null = None,
         }
         public enum SortingFilter
         {
