@@ -36,7 +36,7 @@ namespace LicensingCore
         private void btn_Activate_Click(object sender, EventArgs e)
         {
             LicenseActivationWindow laWindow = new LicenseActivationWindow(ProductName, MailID);
-            DialogResult dr = laWindow.ShowDialog();
+            laWindow.ShowDialog();
             ScrutinizeLicenseInfo();
         }
 
@@ -99,7 +99,7 @@ namespace LicensingCore
         private void btn_RequestLicense_Click(object sender, EventArgs e)
         {
             RequestLicenseWindow rlWindow = new RequestLicenseWindow(ProductName, MailID);
-            DialogResult dr = rlWindow.ShowDialog();
+            rlWindow.ShowDialog();
         }
 
         protected override void Dispose(bool disposing)
