@@ -30,7 +30,7 @@ namespace DotTool.Commands
                 return Result.Failed;
             }
 
-            var _logWriter = new LogWriter_Error();
+            new LogWriter_Error();
 
             var uiApp = commandData.Application;
             var doc = uiApp.ActiveUIDocument.Document;
@@ -114,7 +114,7 @@ namespace DotTool.Commands
             var mw = new MainWindow(DOT_PushButton.ManualMapperSettings);
             var windowVm = new MainWindowViewModel();
 
-            var isRevitHandle = CommonData.CommonDataObj.GetRevitHandle();
+            CommonData.CommonDataObj.GetRevitHandle();
             windowVm.SetOwner(mw, CommonData.CommonDataObj.windowHandle);
             mw.ShowDialog();            
             return Result.Succeeded;

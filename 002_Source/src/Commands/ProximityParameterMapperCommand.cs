@@ -28,8 +28,6 @@ namespace DotTool.Commands
     [Transaction(TransactionMode.Manual)]
     public class ProximityParameterMapperCommand : IExternalCommand
     {
-        public int CallCount = 0;
-
         public List<Tuple<string, ElementId>> UnloadedLinkEntries = new List<Tuple<string, ElementId>>();
 
         public Result Execute(ExternalCommandData commandData,
@@ -43,7 +41,7 @@ namespace DotTool.Commands
                 return Result.Cancelled;
             }
 
-            LogWriter_Error logWriter_Error = new LogWriter_Error();
+            new LogWriter_Error();
             bool _linkModelAvailable = true;
 
             CommonDataObj.uiApp = commandData.Application;
@@ -53,7 +51,6 @@ namespace DotTool.Commands
             Selection selection = commandData.Application.ActiveUIDocument.Selection;
             Reference _srcElementRef = null;
             Document _sourceHostModel = null;
-            XYZ cutLocation = new XYZ();
 
             #region Linked Model Instance
             List<RevitLinkInstance> linkedInstances = new FilteredElementCollector(_document)
@@ -74,8 +71,8 @@ namespace DotTool.Commands
 
             foreach (BuiltInCategory category in GetAllBuiltInCategory())
             {
-                List<string> hostElements = new List<string>();
-                List<string> linkedElements = new List<string>();
+                List<string> hostParamNames = new List<string>();
+                List<string> linkedParamNames = new List<string>();
 
                 IList<Element> hostElementCollector = new FilteredElementCollector(_document)
                                                 .WhereElementIsNotElementType()
@@ -83,7 +80,7 @@ namespace DotTool.Commands
                 IList<Element> linkElementCollector = new List<Element>();
                 if (hostElementCollector.Any())
                 {
-                    hostElements = GetNotReadOnlyParamNames(hostElementCollector);
+                    hostParamNames = GetNotReadOnlyParamNames(hostElementCollector);
                 }
 
                 foreach (RevitLinkInstance linkedModel in linkedInstances)
@@ -97,19 +94,19 @@ namespace DotTool.Commands
 
                         if (linkElementCollector.Any())
                         {
-                            linkedElements = GetNotReadOnlyParamNames(linkElementCollector);
+                            linkedParamNames = GetNotReadOnlyParamNames(linkElementCollector);
                             break;
                         }
                         else
                         {
                             if (!UnloadedLinkEntries.Any(c => c.Item2 == linkedModel.Id))
-                                UnloadedLinkEntries.Add(System.Tuple.Create(linkedModel.Name, linkedModel.Id));
+                                UnloadedLinkEntries.Add(Tuple.Create(linkedModel.Name, linkedModel.Id));
                         }
                     }
                 }
 
-                dicSrcHostElementColl.Add(GetQualifiedCategoryName(category), hostElements);
-                if (linkedElements != null) dicSrcLinkedElementColl.Add(GetQualifiedCategoryName(category), linkedElements);
+                dicSrcHostElementColl.Add(GetQualifiedCategoryName(category), hostParamNames);
+                if (linkedParamNames != null) dicSrcLinkedElementColl.Add(GetQualifiedCategoryName(category), linkedParamNames);
 
             }
             #endregion
@@ -121,21 +118,18 @@ namespace DotTool.Commands
             foreach (BuiltInCategory category in GetAllBuiltInCategory())
             {
                 Dictionary<string, List<string>> paramValues = new Dictionary<string, List<string>>();
-                List<string> hostElementCount = new List<string>();
-                Dictionary<int, List<string>> hostElementList = new Dictionary<int, List<string>>();
+                List<string> paramNames = new List<string>();
 
                 IList<Element> hostElementCollector = new FilteredElementCollector(_document)
                                                 .WhereElementIsNotElementType()
                                                 .OfCategory(category).ToElements();
                 if (hostElementCollector.Any())
                 {
-                    hostElementCount = GetNotReadOnlyParamsAndValues(hostElementCollector, paramValues);
-
-                    hostElementList.Add(hostElementCollector.Count(), hostElementCount);
+                    paramNames = GetNotReadOnlyParamsAndValues(hostElementCollector, paramValues);
                 }
                 dicElementParameterValue.Add(GetQualifiedCategoryName(category), paramValues);
 
-                dicElementColl.Add(Tuple.Create(GetQualifiedCategoryName(category), hostElementCollector.Count, hostElementCount));
+                dicElementColl.Add(Tuple.Create(GetQualifiedCategoryName(category), hostElementCollector.Count, paramNames));
 
             }
             #endregion
@@ -148,15 +142,15 @@ namespace DotTool.Commands
                                      .Cast<Level>()
                                      .OrderBy(c => c.Elevation)
                                      .ToList();
-            int levelLoopStartIndex = 0;
+            int nextLevelIndex = 0;
 
-            foreach (Autodesk.Revit.DB.Level level in allLevels)
+            foreach (Level level in allLevels)
             {
-                levelLoopStartIndex++;
+                nextLevelIndex++;
 
-                if (levelLoopStartIndex < allLevels.Count)
+                if (nextLevelIndex < allLevels.Count)
                 {
-                    var nextLevel = allLevels[levelLoopStartIndex];
+                    var nextLevel = allLevels[nextLevelIndex];
                     newMax = nextLevel.Elevation;
                     listLevels.Add(Tuple.Create(level.Name,level.Elevation, newMax));
                 }
@@ -180,27 +174,27 @@ namespace DotTool.Commands
             }
             else
             {
-                var result = MessageBox.Show("No Revit link is loaded! Continue with Host Model!", "Message");
+                MessageBox.Show("No Revit link is loaded! Continue with Host Model!", "Message");
             }
             #region Main UI Window
 
             MainWindow mainWindow = new MainWindow(DOT_PushButton.ProximityParameterMapper);
             MainWindowViewModel viewModel = new MainWindowViewModel();
 
-            bool success = CommonDataObj.GetRevitHandle();
+            CommonDataObj.GetRevitHandle();
             viewModel.SetOwner(mainWindow, CommonDataObj.windowHandle);
-            var logic = mainWindow.ShowDialog();
+            var dialogResult = mainWindow.ShowDialog();
 
-            if (logic == true)
+            if (dialogResult == true)
             {
                 List<ExportStructure> parameterList = new List<ExportStructure>();
 
-                ProximityParameterMapperViewModel tempViewModel = mainWindow._mainvm.CurrentViewModel as ProximityParameterMapperViewModel;
+                ProximityParameterMapperViewModel proximityViewModel = mainWindow._mainvm.CurrentViewModel as ProximityParameterMapperViewModel;
 
-                if (tempViewModel.RadioHostModel == true && tempViewModel.SelectedSourceElementType != "- None -")
+                if (proximityViewModel.RadioHostModel == true && proximityViewModel.SelectedSourceElementType != "- None -")
                 {
                     _sourceHostModel = _document;
-                    UICommonData.LinkModelmethod(_sourceHostModel, tempViewModel, dicElementColl);
+                    UICommonData.LinkModelmethod(_sourceHostModel, proximityViewModel, dicElementColl);
                 }
                 else
                 {
@@ -214,7 +208,7 @@ namespace DotTool.Commands
                                 var selectedInstance = _document.GetElement(_srcElementRef.ElementId);
                                 if (!(selectedInstance is RevitLinkInstance))
                                 {
-                                    var result = MessageBox.Show("Not a Linked Model! Closing the tool!", "Message");
+                                    MessageBox.Show("Not a Linked Model! Closing the tool!", "Message");
                                     return Result.Succeeded;
                                 }
                             }
@@ -230,7 +224,7 @@ namespace DotTool.Commands
                                     _sourceHostModel = selectedLinkInstance.GetLinkDocument(); // Get the link document reference
                                 }
 
-                                UICommonData.LinkModelmethod(_sourceHostModel, tempViewModel, dicElementColl);
+                                UICommonData.LinkModelmethod(_sourceHostModel, proximityViewModel, dicElementColl);
                             }
                             catch (Exception ex)
                             {
@@ -241,7 +235,7 @@ namespace DotTool.Commands
                         {
                             try
                             {
-                                ShowLinkModelWindow(tempViewModel, dicElementColl);
+                                ShowLinkModelWindow(proximityViewModel, dicElementColl);
                             }
                             catch (Exception ex)
                             {
@@ -264,21 +258,21 @@ namespace DotTool.Commands
         }
 
 
-        public void ShowLinkModelWindow(ProximityParameterMapperViewModel param, List<Tuple<string, int, List<string>>> families)
+        public void ShowLinkModelWindow(ProximityParameterMapperViewModel proximityViewModel, List<Tuple<string, int, List<string>>> elementColl)
         {
             try
             {
 
-                MainWindow mainWindow = new MainWindow((DOT_PushButton)(-1));
+                MainWindow mainWindow = new MainWindow(DOT_PushButton.None);
                 MainWindowViewModel viewModel = new MainWindowViewModel();
 
-                ProximityLinkModelViewModel linkUI = new ProximityLinkModelViewModel(viewModel, mainWindow, CommonDataObj.uiApp, UnloadedLinkEntries, param, families);
+                ProximityLinkModelViewModel linkUI = new ProximityLinkModelViewModel(viewModel, mainWindow, CommonDataObj.uiApp, UnloadedLinkEntries, proximityViewModel, elementColl);
 
                 viewModel.Title = "Visibility Parameter List";
                 viewModel.CurrentViewModel = linkUI;
                 mainWindow.DataContext = viewModel;
 
-                bool success = CommonDataObj.GetRevitHandle();
+                CommonDataObj.GetRevitHandle();
                 viewModel.SetOwner(mainWindow, CommonDataObj.windowHandle);
                 mainWindow.Show();
             }

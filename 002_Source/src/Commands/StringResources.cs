@@ -8,7 +8,6 @@ namespace DotTool.Commands
     internal class StringResources
     {
         internal static readonly byte[] StringData;
-        internal readonly int BaseOffset;
 
         static StringResources()
         {

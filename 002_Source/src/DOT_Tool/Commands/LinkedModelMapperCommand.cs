@@ -9,7 +9,6 @@ using GalriDor.Common;
 using GalriDor.Common.FailurePreprocessor;
 using static GalriDor.Common.UI_Common;
 using DOT_Tool_Utils;
-using Microsoft.Win32.SafeHandles;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,14 +21,6 @@ namespace DOT_Tool.Commands
         public string selectCmbItem;
         public string selectdesCmbItem;
         public bool linkModelAvaiable = true;
-        private enum LinkedModelState
-        {
-            Unknown = 0,
-            Ready = 1,
-            Pending = 2,
-            Failed = -1
-        }
-
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
             if (3 != ((int)AccessibleData.CheckLicense()) && 0 != ((int)AccessibleData.CheckLicense()))
@@ -38,13 +29,11 @@ namespace DOT_Tool.Commands
                 return Result.Cancelled;
             }
             {
-                LogWriter_Error WrtErr = new LogWriter_Error();
+                new LogWriter_Error();
                 Document doc = commandData.Application.ActiveUIDocument.Document;
                 Selection sel = commandData.Application.ActiveUIDocument.Selection;
                 Reference rf = null;
-                List<Element> eleSelected = new List<Element>();
-                Structure structure = new Structure();
-                structure = UI_Common.UICommonData.manualMapperSetting.Where(x => x.Model == "Linked Model Mapper").Select(x => x).FirstOrDefault();
+                Structure structure = UI_Common.UICommonData.manualMapperSetting.Where(x => x.Model == "Linked Model Mapper").FirstOrDefault();
 
                 selectCmbItem = structure.SrcEleType;
                 selectdesCmbItem = structure.DestEleType;
@@ -55,7 +44,7 @@ namespace DOT_Tool.Commands
 
                 if (allRvtLinks == null || !(allRvtLinks.Any()) || allRvtLinks.All(x => x.GetLinkDocument() == null))
                 {
-                    MessageBoxResult result = MessageBox.Show("Please check Project have any Link file or not !", "Information");
+                    MessageBox.Show("Please check Project have any Link file or not !", "Information");
                 }
                 else
                 {
@@ -66,16 +55,16 @@ namespace DOT_Tool.Commands
                             rf = sel.PickObject(ObjectType.LinkedElement, "Please Select the ( " + selectCmbItem + " ) from Link Model !!");
                             if (rf != null)
                             {
-                                RevitLinkInstance revitElement = doc.GetElement(rf.ElementId) as RevitLinkInstance;
-                                Document rvtLink = revitElement.GetLinkDocument();
-                                Element LinkSelects = rvtLink.GetElement(rf.LinkedElementId);
-                                if (IsValidElement(LinkSelects))
+                                RevitLinkInstance linkInstance = doc.GetElement(rf.ElementId) as RevitLinkInstance;
+                                Document linkDocument = linkInstance.GetLinkDocument();
+                                Element linkedElement = linkDocument.GetElement(rf.LinkedElementId);
+                                if (IsValidElement(linkedElement))
                                 {
                                     try
                                     {
-                                        LinkedModelPickFilter<int> lmpf = new LinkedModelPickFilter<int>();
-                                        lmpf.categoryId = ConstantData.GetCategoryId(selectdesCmbItem);
-                                        IList<Reference> rfs = sel.PickObjects(ObjectType.Element, lmpf, "Please Select the Elements from Current Model !!");
+                                        LinkedModelPickFilter<int> pickFilter = new LinkedModelPickFilter<int>();
+                                        pickFilter.categoryId = ConstantData.GetCategoryId(selectdesCmbItem);
+                                        IList<Reference> rfs = sel.PickObjects(ObjectType.Element, pickFilter, "Please Select the Elements from Current Model !!");
 
                                         if (rfs.Count != 0)
                                         {
@@ -83,16 +72,14 @@ namespace DOT_Tool.Commands
                                             {
                                                 try
                                                 {
-                                                    TransactionStatus cpyValStatus = copyValue.Start("Copy Value");
+                                                    copyValue.Start("Copy Value");
                                                     FailureHandlingOptions cpyValOptions = copyValue.GetFailureHandlingOptions();
                                                     cpyValOptions = cpyValOptions.SetFailuresPreprocessor(new FailurePreproccessor());
 
                                                     foreach (Reference r in rfs)
                                                     {
                                                         Element element = doc.GetElement(r.ElementId);
-                                                        Parameter srcParam = null;
-
-                                                        srcParam = structure.SrcParam1 == null ? null : LinkSelects.GetParameters(structure.SrcParam1).FirstOrDefault();
+                                                        Parameter srcParam = structure.SrcParam1 == null ? null : linkedElement.GetParameters(structure.SrcParam1).FirstOrDefault();
                                                         Parameter desParam = null;
                                                         if (structure.DesParam1 != null)
                                                         {
@@ -105,10 +92,9 @@ namespace DOT_Tool.Commands
                                                         }
                                                         if (srcParam != null && desParam != null)
                                                         {
-                                                            string Retval = UI_Common.UICommonData.SetParamValue(srcParam, desParam);
+                                                            UI_Common.UICommonData.SetParamValue(srcParam, desParam);
                                                         }
-                                                        srcParam = null;
-                                                        srcParam = structure.SrcParam2 == null ? null : LinkSelects.GetParameters(structure.SrcParam2).FirstOrDefault();
+                                                        srcParam = structure.SrcParam2 == null ? null : linkedElement.GetParameters(structure.SrcParam2).FirstOrDefault();
                                                         Parameter desParam2 = null;
                                                         if (structure.DesParam2 != null)
                                                         {
@@ -121,10 +107,9 @@ namespace DOT_Tool.Commands
                                                         }
                                                         if (srcParam != null && desParam2 != null)
                                                         {
-                                                            string Retval = UI_Common.UICommonData.SetParamValue(srcParam, desParam2);
+                                                            UI_Common.UICommonData.SetParamValue(srcParam, desParam2);
                                                         }
-                                                        srcParam = null;
-                                                        srcParam = structure.SrcParam3 == null ? null : LinkSelects.GetParameters(structure.SrcParam3).FirstOrDefault();
+                                                        srcParam = structure.SrcParam3 == null ? null : linkedElement.GetParameters(structure.SrcParam3).FirstOrDefault();
                                                         Parameter desParam3 = null;
                                                         if (structure.DesParam3 != null)
                                                         {
@@ -137,10 +122,9 @@ namespace DOT_Tool.Commands
                                                         }
                                                         if (srcParam != null && desParam3 != null)
                                                         {
-                                                            string Retval = UI_Common.UICommonData.SetParamValue(srcParam, desParam3);
+                                                            UI_Common.UICommonData.SetParamValue(srcParam, desParam3);
                                                         }
-                                                        srcParam = null;
-                                                        srcParam = structure.SrcParam4 == null ? null : LinkSelects.GetParameters(structure.SrcParam4).FirstOrDefault();
+                                                        srcParam = structure.SrcParam4 == null ? null : linkedElement.GetParameters(structure.SrcParam4).FirstOrDefault();
                                                         Parameter desParam4 = null;
                                                         if (structure.DesParam4 != null)
                                                         {
@@ -154,10 +138,9 @@ namespace DOT_Tool.Commands
 
                                                         if (srcParam != null && desParam4 != null)
                                                         {
-                                                            string Retval = UI_Common.UICommonData.SetParamValue(srcParam, desParam4);
+                                                            UI_Common.UICommonData.SetParamValue(srcParam, desParam4);
                                                         }
-                                                        srcParam = null;
-                                                        srcParam = structure.SrcParam5 == null ? null : LinkSelects.GetParameters(structure.SrcParam5).FirstOrDefault();
+                                                        srcParam = structure.SrcParam5 == null ? null : linkedElement.GetParameters(structure.SrcParam5).FirstOrDefault();
                                                         Parameter desParam5 = null;
                                                         if (structure.DesParam5 != null)
                                                         {
@@ -170,11 +153,10 @@ namespace DOT_Tool.Commands
                                                         }
                                                         if (srcParam != null && desParam5 != null)
                                                         {
-                                                            string Retval = UI_Common.UICommonData.SetParamValue(srcParam, desParam5);
+                                                            UI_Common.UICommonData.SetParamValue(srcParam, desParam5);
                                                         }
 
-                                                        srcParam = null;
-                                                        srcParam = structure.SrcParam6 == null ? null : LinkSelects.GetParameters(structure.SrcParam6).FirstOrDefault();
+                                                        srcParam = structure.SrcParam6 == null ? null : linkedElement.GetParameters(structure.SrcParam6).FirstOrDefault();
                                                         Parameter desParam6 = null;
                                                         if (structure.DesParam6 != null)
                                                         {
@@ -187,10 +169,9 @@ namespace DOT_Tool.Commands
                                                         }
                                                         if (srcParam != null && desParam6 != null)
                                                         {
-                                                            string Retval = UI_Common.UICommonData.SetParamValue(srcParam, desParam6);
+                                                            UI_Common.UICommonData.SetParamValue(srcParam, desParam6);
                                                         }
-                                                        srcParam = null;
-                                                        srcParam = structure.SrcParam7 == null ? null : LinkSelects.GetParameters(structure.SrcParam7).FirstOrDefault();
+                                                        srcParam = structure.SrcParam7 == null ? null : linkedElement.GetParameters(structure.SrcParam7).FirstOrDefault();
                                                         Parameter desParam7 = null;
                                                         if (structure.DesParam7 != null)
                                                         {
@@ -203,10 +184,9 @@ namespace DOT_Tool.Commands
                                                         }
                                                         if (srcParam != null && desParam7 != null)
                                                         {
-                                                            string Retval = UI_Common.UICommonData.SetParamValue(srcParam, desParam7);
+                                                            UI_Common.UICommonData.SetParamValue(srcParam, desParam7);
                                                         }
-                                                        srcParam = null;
-                                                        srcParam = structure.SrcParam8 == null ? null : LinkSelects.GetParameters(structure.SrcParam8).FirstOrDefault();
+                                                        srcParam = structure.SrcParam8 == null ? null : linkedElement.GetParameters(structure.SrcParam8).FirstOrDefault();
                                                         Parameter desParam8 = null;
                                                         if (structure.DesParam8 != null)
                                                         {
@@ -220,12 +200,12 @@ namespace DOT_Tool.Commands
 
                                                         if (srcParam != null && desParam8 != null)
                                                         {
-                                                            string Retval = UI_Common.UICommonData.SetParamValue(srcParam, desParam8);
+                                                            UI_Common.UICommonData.SetParamValue(srcParam, desParam8);
                                                         }
                                                     }
-                                                    FailureHandlingOptions txnStatus2Err = cpyValOptions.SetClearAfterRollback(true);
+                                                    cpyValOptions.SetClearAfterRollback(true);
                                                     copyValue.SetFailureHandlingOptions(cpyValOptions);
-                                                    TransactionStatus cpyValStatus2 = copyValue.Commit();
+                                                    copyValue.Commit();
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -241,7 +221,7 @@ namespace DOT_Tool.Commands
                                 else
                                 {
 
-                                    MessageBoxResult result = MessageBox.Show("Please Select the ( " + selectCmbItem + " ) from Link Model !!", "Information");
+                                    MessageBox.Show("Please Select the ( " + selectCmbItem + " ) from Link Model !!", "Information");
                                 }
 
                             }
@@ -251,13 +231,13 @@ namespace DOT_Tool.Commands
                     {
                     }
                 }
-                doc.Application.FailuresProcessing -= new EventHandler<FailuresProcessingEventArgs>(FailuresProccessing);
+                doc.Application.FailuresProcessing -= new EventHandler<FailuresProcessingEventArgs>(FailuresProcessing);
                 return Result.Succeeded;
             }
 
         }
 
-        private static void FailuresProccessing(object sender, FailuresProcessingEventArgs e)
+        private static void FailuresProcessing(object sender, FailuresProcessingEventArgs e)
         {
             FailuresAccessor fa = e.GetFailuresAccessor();
             fa.DeleteAllWarnings();

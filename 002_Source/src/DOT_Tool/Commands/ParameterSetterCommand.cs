@@ -29,7 +29,7 @@ namespace DOT_Tool.Commands
                 return Result.Failed;
             }
 
-            var _logWriter = new LogWriter_Error();
+            new LogWriter_Error();
             var _registerIUpdaterEvents = new RegisterIUpdaterEvents();
             
 
@@ -68,7 +68,7 @@ namespace DOT_Tool.Commands
             var ms = new MainWindow(DOT_PushButton.ParameterSetter);
             var windowVm = new MainWindowViewModel();
 
-            var isRevitHandle = CommonData.CommonDataObj.GetRevitHandle();
+            CommonData.CommonDataObj.GetRevitHandle();
             windowVm.SetOwner(ms, CommonData.CommonDataObj.windowHandle);
             
             

@@ -20,8 +20,8 @@ namespace DOT_Tool.Handler
         public static List<string> GetNotReadOnlyParamNames(IList<Element> lstElements)
         {
             var firstElement = lstElements.FirstOrDefault();
-            var _lstParameter = firstElement.Parameters.OfType<Parameter>().ToList();
-            var paramNames = _lstParameter.Select(c => c.Definition.Name).ToList();
+            var parameters = firstElement.Parameters.OfType<Parameter>().ToList();
+            var paramNames = parameters.Select(c => c.Definition.Name).ToList();
             paramNames.Sort();
             return paramNames;
         }
@@ -29,21 +29,21 @@ namespace DOT_Tool.Handler
         public static List<string> GetNotReadOnlyParamsAndValues(IList<Element> lstElements,
             Dictionary<string, List<string>> dicParamValue)
         {
-            var params_values = new List<string>();
+            var paramNames = new List<string>();
             var firstElement = lstElements.FirstOrDefault();
             var doc = firstElement.Document;
-            bool flag = false;
+            bool typeAdded = false;
             var firstElmType = doc.GetElement(firstElement.GetTypeId());
             if (firstElmType != null)
             {
                 lstElements.Add(firstElmType);
-                flag = true;
+                typeAdded = true;
             }
 
             foreach (var element in lstElements)
             {
-                var _lstParameter = element.Parameters.OfType<Parameter>().ToList();
-                foreach (var param in _lstParameter)
+                var parameters = element.Parameters.OfType<Parameter>().ToList();
+                foreach (var param in parameters)
                 {
                     if (!param.IsReadOnly)
                     {
@@ -54,26 +54,25 @@ namespace DOT_Tool.Handler
                                 value = StringResources.ReadString(1621);
                             dicParamValue.Add(param.Definition.Name, new List<string>() {value});
                         }
-                        else if (dicParamValue.ContainsKey(param.Definition.Name))
+                        else
                         {
                             var lstValue = dicParamValue[param.Definition.Name];
                             string value = GetParameterValue(param);
                             if (string.IsNullOrEmpty(value)) value = StringResources.ReadString(1621);
                             lstValue.Add(value);
-                            dicParamValue[param.Definition.Name] = lstValue;
                         }
                     }
                 }
             }
 
-            if (flag)
+            if (typeAdded)
             {
                 lstElements.RemoveAt(lstElements.Count - 1);
             }
 
-            params_values.AddRange(dicParamValue.Keys.ToList());
-            params_values.Sort();
-            return params_values;
+            paramNames.AddRange(dicParamValue.Keys.ToList());
+            paramNames.Sort();
+            return paramNames;
         }
 
         public static string GetParameterValue(Parameter param)
