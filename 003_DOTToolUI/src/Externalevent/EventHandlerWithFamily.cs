@@ -40,7 +40,6 @@ namespace GalriDor.Externalevent
             UIApplication uiapp = CommonData.CommonDataObj.uiApp;
             UIDocument uidoc = uiapp.ActiveUIDocument;
             doc = uidoc.Document;
-            View view = uidoc.ActiveView;
 
             Reference selRef = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Selection.PickObject(ObjectType.LinkedElement);
             RevitLinkInstance rvtLinkIns = this.doc.GetElement(selRef.ElementId) as RevitLinkInstance;
@@ -64,10 +63,10 @@ namespace GalriDor.Externalevent
                 {
                     using (Transaction linkTransaction = new Transaction(doc, "Get Corner Points 01"))
                     {
-                        TransactionStatus transactionStatus = linkTransaction.Start();
+                        linkTransaction.Start();
                         Dictionary<string, XYZ> cornerPoints = new Dictionary<string, XYZ>();
                         GetCornerPoints(familyInstance, linkEle, Orientation.UnitX, out cornerPoints);
-                        TransactionStatus transactionStatus1 = linkTransaction.Commit();
+                        linkTransaction.Commit();
                         XYZ refDir = new XYZ(0, 1, 0);
                         PlaceElements(cornerPoints, refDir, wallhost, rvtLinkIns, level, walloutline);
                     }
@@ -76,10 +75,10 @@ namespace GalriDor.Externalevent
                 {
                     using (Transaction linkTransaction = new Transaction(doc, "Get Corner Points 01"))
                     {
-                        TransactionStatus transactionStatus = linkTransaction.Start();
+                        linkTransaction.Start();
                         Dictionary<string, XYZ> cornerPoints = new Dictionary<string, XYZ>();
                         GetCornerPoints(familyInstance, linkEle, Orientation.UnitXNegate, out cornerPoints);
-                        TransactionStatus transactionStatus1 = linkTransaction.Commit();
+                        linkTransaction.Commit();
                         XYZ refDir = new XYZ(0, 1, 0);
                         PlaceElements(cornerPoints, refDir, wallhost, rvtLinkIns, level, walloutline);
                     }
@@ -88,10 +87,10 @@ namespace GalriDor.Externalevent
                 {
                     using (Transaction linkTransaction = new Transaction(doc, "Get Corner Points 02"))
                     {
-                        TransactionStatus transactionStatus = linkTransaction.Start();
+                        linkTransaction.Start();
                         Dictionary<string, XYZ> cornerPoints = new Dictionary<string, XYZ>();
                         GetCornerPoints(familyInstance, linkEle, Orientation.UnitY, out cornerPoints);
-                        TransactionStatus transactionStatus1 = linkTransaction.Commit();
+                        linkTransaction.Commit();
                         XYZ refDir = new XYZ(1, 0, 0);
                         PlaceElements(cornerPoints, refDir, wallhost, rvtLinkIns, level, walloutline);
                     }
@@ -100,10 +99,10 @@ namespace GalriDor.Externalevent
                 {
                     using (Transaction linkTransaction = new Transaction(doc, "Get Corner Points 01"))
                     {
-                        TransactionStatus transactionStatus = linkTransaction.Start();
+                        linkTransaction.Start();
                         Dictionary<string, XYZ> cornerPoints = new Dictionary<string, XYZ>();
                         GetCornerPoints(familyInstance, linkEle, Orientation.UnitYNegate, out cornerPoints);
-                        TransactionStatus transactionStatus1 = linkTransaction.Commit();
+                        linkTransaction.Commit();
                         XYZ refDir = new XYZ(1, 0, 0);
                         PlaceElements(cornerPoints, refDir, wallhost, rvtLinkIns, level, walloutline);
                     }
@@ -112,10 +111,10 @@ namespace GalriDor.Externalevent
                 {
                     using (Transaction linkTransaction = new Transaction(doc, "Get Corner Points 01"))
                     {
-                        TransactionStatus transactionStatus = linkTransaction.Start();
+                        linkTransaction.Start();
                         Dictionary<string, XYZ> cornerPoints = new Dictionary<string, XYZ>();
                         GetPointsNonUnit(familyInstance, linkEle, rvtLinkIns, out cornerPoints);
-                        TransactionStatus transactionStatus1 = linkTransaction.Commit();
+                        linkTransaction.Commit();
                         XYZ refDir = new XYZ(0, 1, 0);
                         PlaceElements(cornerPoints, refDir, wallhost, rvtLinkIns, level, walloutline);
                     }
@@ -142,13 +141,13 @@ namespace GalriDor.Externalevent
 
                 if (this._familyConfiguratorViewModel.SelectedHostModelElementType == ConstantData.SecurityDevice)
                 {
-                    foreach (KeyValuePair<string, List<FamilySymbol>> a in this._familyConfiguratorViewModel.FamilyTypeSecurityDevice)
+                    foreach (KeyValuePair<string, List<FamilySymbol>> family in this._familyConfiguratorViewModel.FamilyTypeSecurityDevice)
                     {
-                        string famName = a.Key;
+                        string famName = family.Key;
                         if (famName == familyConfiguratorHelperViewModel.familyName)
                         {
-                            List<FamilySymbol> assembleName = a.Value;
-                            foreach (FamilySymbol f in assembleName)
+                            List<FamilySymbol> familySymbols = family.Value;
+                            foreach (FamilySymbol f in familySymbols)
                             {
                                 string name = f.Name;
                                 if (name == familyConfiguratorHelperViewModel.typeName)
@@ -161,13 +160,13 @@ namespace GalriDor.Externalevent
                 }
                 else if (this._familyConfiguratorViewModel.SelectedHostModelElementType == ConstantData.ElectricalFixture)
                 {
-                    foreach (KeyValuePair<string, List<FamilySymbol>> a in this._familyConfiguratorViewModel.FamilyTypeElectricalFixture)
+                    foreach (KeyValuePair<string, List<FamilySymbol>> family in this._familyConfiguratorViewModel.FamilyTypeElectricalFixture)
                     {
-                        string famName = a.Key;
+                        string famName = family.Key;
                         if (famName == familyConfiguratorHelperViewModel.familyName)
                         {
-                            List<FamilySymbol> assembleName = a.Value;
-                            foreach (FamilySymbol f in assembleName)
+                            List<FamilySymbol> familySymbols = family.Value;
+                            foreach (FamilySymbol f in familySymbols)
                             {
                                 string name = f.Name;
                                 if (name == familyConfiguratorHelperViewModel.typeName)
@@ -182,13 +181,13 @@ namespace GalriDor.Externalevent
 
                 else if (this._familyConfiguratorViewModel.SelectedHostModelElementType == ConstantData.ElectricalEquipment)
                 {
-                    foreach (KeyValuePair<string, List<FamilySymbol>> a in this._familyConfiguratorViewModel.FamilyTypeElectricalEquipment)
+                    foreach (KeyValuePair<string, List<FamilySymbol>> family in this._familyConfiguratorViewModel.FamilyTypeElectricalEquipment)
                     {
-                        string famName = a.Key;
+                        string famName = family.Key;
                         if (famName == familyConfiguratorHelperViewModel.familyName)
                         {
-                            List<FamilySymbol> assembleName = a.Value;
-                            foreach (FamilySymbol f in assembleName)
+                            List<FamilySymbol> familySymbols = family.Value;
+                            foreach (FamilySymbol f in familySymbols)
                             {
                                 string name = f.Name;
                                 if (name == familyConfiguratorHelperViewModel.typeName)
@@ -206,12 +205,12 @@ namespace GalriDor.Externalevent
 
                 using (Transaction transaction = new Transaction(CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document, "Activate_FamilyViewModel"))
                 {
-                    TransactionStatus status = transaction.Start();
+                    transaction.Start();
 
                     if (!familyConfiguratorHelperViewModel.familyfound.IsActive)
                         familyConfiguratorHelperViewModel.familyfound.Activate();
 
-                    TransactionStatus status1 = transaction.Commit();
+                    transaction.Commit();
                 }
 
                 CommonData.CommonDataObj.uiApp.ActiveUIDocument.PromptForFamilyInstancePlacement(familyConfiguratorHelperViewModel.familyfound);
@@ -225,40 +224,37 @@ namespace GalriDor.Externalevent
         }
 
 
-        public ElementId PlaceHostEleType1(string familyConfiguratorViewModel, XYZ location, Reference reference, XYZ faceOrientation, ElementId levelId)
+        public ElementId PlaceFamilyInstance(string familyAndTypeName, XYZ location, Reference reference, XYZ faceOrientation, ElementId levelId)
         {
            var id = ElementId.InvalidElementId;
             try
             {
-                XYZ revPoint = new XYZ();
-
-                string Name = familyConfiguratorViewModel.Trim();
-                string familyName = familyConfiguratorViewModel.Substring(0, familyConfiguratorViewModel.IndexOf("-"));
+                string familyName = familyAndTypeName.Substring(0, familyAndTypeName.IndexOf("-"));
                 familyName = familyName.Trim();
-                string typeName = familyConfiguratorViewModel.Substring((familyConfiguratorViewModel.IndexOf("-") + 2));
+                string typeName = familyAndTypeName.Substring((familyAndTypeName.IndexOf("-") + 2));
                 typeName = typeName.Trim();
 
-                HostType(familyName, typeName);
+                ActivateFamilySymbol(familyName, typeName);
 
                 using (Transaction equipmentTransaction = new Transaction(doc, "PlaceEquipment"))
                 {
-                    TransactionStatus StatusTx = equipmentTransaction.Start();
+                    equipmentTransaction.Start();
                     var failureHandlingOptions = equipmentTransaction.GetFailureHandlingOptions();                    
                     failureHandlingOptions = failureHandlingOptions.SetFailuresPreprocessor(new Common.FailurePreprocessor.FailurePreproccessor());
                     FamilyInstance familyEquipment = doc.Create.NewFamilyInstance(reference, location, faceOrientation, familyfound);
                      failureHandlingOptions = failureHandlingOptions.SetClearAfterRollback(true);
                     equipmentTransaction.SetFailureHandlingOptions(failureHandlingOptions);
                     id = familyEquipment.Id;
-                    TransactionStatus StatusTx1 = equipmentTransaction.Commit();
+                    equipmentTransaction.Commit();
 
-                    TransactionStatus StatusTx2 = equipmentTransaction.Start();
+                    equipmentTransaction.Start();
                     Parameter offset = familyEquipment.get_Parameter(BuiltInParameter.SCHEDULE_LEVEL_PARAM);
                     if (offset != null && !offset.IsReadOnly)
                     {
-                        bool a = offset.Set(levelId);
+                        offset.Set(levelId);
                     }
 
-                    TransactionStatus StatusTx3 = equipmentTransaction.Commit();
+                    equipmentTransaction.Commit();
                 }
             }
             catch (Exception exception)
@@ -272,20 +268,20 @@ namespace GalriDor.Externalevent
 
 
 
-        public void HostType(string familyName, string typeName)
+        public void ActivateFamilySymbol(string familyName, string typeName)
         {
             try
             {
                 familyfound = null;
                 if (this._familyConfiguratorViewModel.SelectedHostModelElementType == ConstantData.SecurityDevice)
                 {
-                    foreach (KeyValuePair<string, List<FamilySymbol>> a in this._familyConfiguratorViewModel.FamilyTypeSecurityDevice)
+                    foreach (KeyValuePair<string, List<FamilySymbol>> family in this._familyConfiguratorViewModel.FamilyTypeSecurityDevice)
                     {
-                        string famName = a.Key;
+                        string famName = family.Key;
                         if (famName == familyName)
                         {
-                            List<FamilySymbol> assembleName = a.Value;
-                            foreach (FamilySymbol f in assembleName)
+                            List<FamilySymbol> familySymbols = family.Value;
+                            foreach (FamilySymbol f in familySymbols)
                             {
                                 string name = f.Name;
                                 if (name == typeName)
@@ -298,13 +294,13 @@ namespace GalriDor.Externalevent
                 }
                 else if (this._familyConfiguratorViewModel.SelectedHostModelElementType == ConstantData.ElectricalFixture)
                 {
-                    foreach (KeyValuePair<string, List<FamilySymbol>> a in this._familyConfiguratorViewModel.FamilyTypeElectricalFixture)
+                    foreach (KeyValuePair<string, List<FamilySymbol>> family in this._familyConfiguratorViewModel.FamilyTypeElectricalFixture)
                     {
-                        string famName = a.Key;
+                        string famName = family.Key;
                         if (famName == familyName)
                         {
-                            List<FamilySymbol> assembleName = a.Value;
-                            foreach (FamilySymbol f in assembleName)
+                            List<FamilySymbol> familySymbols = family.Value;
+                            foreach (FamilySymbol f in familySymbols)
                             {
                                 string name = f.Name;
                                 if (name == typeName)
@@ -319,13 +315,13 @@ namespace GalriDor.Externalevent
 
                 else if (this._familyConfiguratorViewModel.SelectedHostModelElementType == ConstantData.ElectricalEquipment)
                 {
-                    foreach (KeyValuePair<string, List<FamilySymbol>> a in this._familyConfiguratorViewModel.FamilyTypeElectricalEquipment)
+                    foreach (KeyValuePair<string, List<FamilySymbol>> family in this._familyConfiguratorViewModel.FamilyTypeElectricalEquipment)
                     {
-                        string famName = a.Key;
+                        string famName = family.Key;
                         if (famName == familyName)
                         {
-                            List<FamilySymbol> assembleName = a.Value;
-                            foreach (FamilySymbol f in assembleName)
+                            List<FamilySymbol> familySymbols = family.Value;
+                            foreach (FamilySymbol f in familySymbols)
                             {
                                 string name = f.Name;
                                 if (name == typeName)
@@ -343,12 +339,12 @@ namespace GalriDor.Externalevent
 
                 using (Transaction transaction = new Transaction(CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document, "Activate_FamilyViewModel"))
                 {
-                    TransactionStatus status = transaction.Start();
+                    transaction.Start();
 
                     if (!familyfound.IsActive)
                         familyfound.Activate();
 
-                    TransactionStatus status1 = transaction.Commit();
+                    transaction.Commit();
                 }
             }
             catch (Exception exception)
@@ -455,15 +451,11 @@ namespace GalriDor.Externalevent
                 XYZ bbMax = new XYZ(bBox.Max.X, bBox.Max.Y, bBox.Max.Z);
                 XYZ boundpt1 = new XYZ();
                 XYZ boundpt2 = new XYZ();
-                XYZ boundpt3 = new XYZ();
-                XYZ boundpt4 = new XYZ();
 
                 Options glOptions = new Options();
                 glOptions.DetailLevel = ViewDetailLevel.Fine;
                 GeometryElement geomElement = linkEle.get_Geometry(glOptions);
 
-                Dictionary<Solid, double> solidDic = new Dictionary<Solid, double>();
-                Dictionary<Face, double> faceDic = new Dictionary<Face, double>();
                 List<Solid> solids = new List<Solid>();
                 Dictionary<Face, List<XYZ>> vertsDic = new Dictionary<Face, List<XYZ>>();
 
@@ -570,19 +562,19 @@ namespace GalriDor.Externalevent
                     {
                         if (p.Key == "LeftSideBoundingPoint")
                         {
-                            ElementId objtype = PlaceHostEleType1(this._familyConfiguratorViewModel.SelectedUpperLeft, linkTransform.OfPoint(p.Value), rvtLinkRef, linkTransform.OfVector(refDir), level.Id);
+                            PlaceFamilyInstance(this._familyConfiguratorViewModel.SelectedUpperLeft, linkTransform.OfPoint(p.Value), rvtLinkRef, linkTransform.OfVector(refDir), level.Id);
                         }
                         else if (p.Key == "UpperRightBoundingPoint")
                         {
-                            ElementId objtype = PlaceHostEleType1(this._familyConfiguratorViewModel.SelectedLeftSide, linkTransform.OfPoint(p.Value), rvtLinkRef, linkTransform.OfVector(refDir), level.Id);
+                            PlaceFamilyInstance(this._familyConfiguratorViewModel.SelectedLeftSide, linkTransform.OfPoint(p.Value), rvtLinkRef, linkTransform.OfVector(refDir), level.Id);
                         }
                         else if (p.Key == "RightSideBoundingPoint")
                         {
-                            ElementId objtype = PlaceHostEleType1(this._familyConfiguratorViewModel.SelectedUpperRight, linkTransform.OfPoint(p.Value), rvtLinkRef, linkTransform.OfVector(refDir), level.Id);
+                            PlaceFamilyInstance(this._familyConfiguratorViewModel.SelectedUpperRight, linkTransform.OfPoint(p.Value), rvtLinkRef, linkTransform.OfVector(refDir), level.Id);
                         }
                         else if (p.Key == "UpperLeftBoundingPoint")
                         {
-                            ElementId objtype = PlaceHostEleType1(this._familyConfiguratorViewModel.SelectedRightSide, linkTransform.OfPoint(p.Value), rvtLinkRef, linkTransform.OfVector(refDir), level.Id);
+                            PlaceFamilyInstance(this._familyConfiguratorViewModel.SelectedRightSide, linkTransform.OfPoint(p.Value), rvtLinkRef, linkTransform.OfVector(refDir), level.Id);
                         }
                     }
                 }
