@@ -50,7 +50,7 @@ namespace GalriDor.Externalevent
             {
                 _myExEvent = ExternalEvent.Create(this);
                 _locker = new object();
-                LogWriter_Error logObject = new LogWriter_Error();
+                new LogWriter_Error();
             }
             catch (Exception ex)
             {
@@ -132,7 +132,7 @@ namespace GalriDor.Externalevent
                 using (Transaction transaction = new Transaction(document))
                 {
                     
-                    TransactionStatus status = transaction.Start("Mark prxoximity near elements");
+                    transaction.Start("Mark prxoximity near elements");
                     FailureHandlingOptions failOpt = transaction.GetFailureHandlingOptions();
                     failOpt = failOpt.SetFailuresPreprocessor(new FailurePreproccessor());
                     foreach (Element item in parameterSetterViewModel.selectedElements)
@@ -141,7 +141,7 @@ namespace GalriDor.Externalevent
                     }
                     failOpt = failOpt.SetClearAfterRollback(true);
                     transaction.SetFailureHandlingOptions(failOpt);
-                    TransactionStatus result = transaction.Commit();
+                    transaction.Commit();
                 }
                 
 
@@ -162,14 +162,14 @@ namespace GalriDor.Externalevent
                 parameterSetterViewModel.AutoSyncMappingBorder_Enable = true;
                 parameterSetterViewModel.ImportScrParamBorder_Enable = true;
 
-                Dictionary<int, List<string>> _dicElementCollection_Des = new Dictionary<int, List<string>>();
+                Dictionary<int, List<string>> dicElementCollection;
                 if (ParameterSetterViewModel._dicElementColl.ContainsKey(parameterSetterViewModel.SelectedDestinationElementType))
                 {
-                    _dicElementCollection_Des = ParameterSetterViewModel._dicElementColl[parameterSetterViewModel.SelectedDestinationElementType];
+                    dicElementCollection = ParameterSetterViewModel._dicElementColl[parameterSetterViewModel.SelectedDestinationElementType];
                     parameterSetterViewModel.lstNotReadOnlyParam = new List<string>();
-                    if (_dicElementCollection_Des.Any())
+                    if (dicElementCollection.Any())
                     {
-                        parameterSetterViewModel.lstNotReadOnlyParam = _dicElementCollection_Des.ElementAt(0).Value;
+                        parameterSetterViewModel.lstNotReadOnlyParam = dicElementCollection.ElementAt(0).Value;
                     }
                 }
 

@@ -13,7 +13,7 @@ using System.IO;
 
 namespace GalriDor.Externalevent
 {
-    /// <summary>This class is used to call a method from backend(Revit ETABS) to front-end(.NET Framework).Callback come from external event API</summary>
+    /// <summary>This class is used to call a method from backend(Revit) to front-end(.NET Framework).Callback come from external event API</summary>
     public abstract class ExternalEvent_FamilyConfiguratorHelper<TType> : IExternalEventHandler
     {
         private readonly object _threadLock; //lock for this method to be called one event at a time
@@ -39,7 +39,7 @@ namespace GalriDor.Externalevent
                 _revitEvent = ExternalEvent.Create(this);
 
                 _threadLock = new object();
-                LogWriter_Error logWriter = new LogWriter_Error();
+                new LogWriter_Error();
             }
             catch (Exception ex)
             {
