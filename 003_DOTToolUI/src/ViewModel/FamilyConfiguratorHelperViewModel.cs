@@ -20,10 +20,9 @@ namespace GalriDor.ViewModel
     {
         private MainWindowViewModel mainWindowViewModelGlobal;
         public MainWindow _mainWindow;
-        private EventHandlerWithFamily eventHandlerWithFamily;
         public List<string> _familyNames = null;
         private FamilyConfiguratorViewModel _familyConfiguratorViewModel = null;
-        private int i = 0;
+        private int _familyTypeIndex = 0;
 
 
         private string _familyTypeTxt;
@@ -39,7 +38,7 @@ namespace GalriDor.ViewModel
         {
             mainWindowViewModelGlobal = mainVM;
             _mainWindow = mainWindow;
-            LogWriter_Error logWriter_Error = new LogWriter_Error();
+            new LogWriter_Error();
 
             _familyConfiguratorViewModel = familyConfiguratorViewModel;
 
@@ -70,7 +69,7 @@ namespace GalriDor.ViewModel
         {
             try
             {
-                FamilyTypeTxt = _familyConfiguratorViewModel.SelectedFamilyTypeValue[i];
+                FamilyTypeTxt = _familyConfiguratorViewModel.SelectedFamilyTypeValue[_familyTypeIndex];
                 FamilyText();
             }
             catch (Exception ex)
@@ -87,16 +86,16 @@ namespace GalriDor.ViewModel
         {
             try
             {
-                if (i == 0)
+                if (_familyTypeIndex == 0)
                 {
-                    i = 5;
+                    _familyTypeIndex = 5;
 
 
                 }
 
-                else if (i != 0)
-                    i--;
-                FamilyTypeTxt = _familyConfiguratorViewModel.SelectedFamilyTypeValue[i];
+                else if (_familyTypeIndex != 0)
+                    _familyTypeIndex--;
+                FamilyTypeTxt = _familyConfiguratorViewModel.SelectedFamilyTypeValue[_familyTypeIndex];
                 FamilyText();
                 UICommonData.eventHandlerWithFamily.Raise(this, CommonDataObj.uiApp, _familyConfiguratorViewModel);
             }
@@ -111,13 +110,13 @@ namespace GalriDor.ViewModel
         {
             try
             {
-                if (i != 5)
+                if (_familyTypeIndex != 5)
                 {
-                    i += 1;
+                    _familyTypeIndex += 1;
                 }
-                else if (i == 5)
-                    i = 0;
-                FamilyTypeTxt = _familyConfiguratorViewModel.SelectedFamilyTypeValue[i];
+                else if (_familyTypeIndex == 5)
+                    _familyTypeIndex = 0;
+                FamilyTypeTxt = _familyConfiguratorViewModel.SelectedFamilyTypeValue[_familyTypeIndex];
                 FamilyText();
                 UICommonData.eventHandlerWithFamily.Raise(this, CommonDataObj.uiApp, _familyConfiguratorViewModel);
             }
@@ -155,10 +154,10 @@ namespace GalriDor.ViewModel
             _mainWindow.Width = 270;
             _mainWindow.Height = 150;
             _mainWindow.Title = "Family Configurator";
-            CenterWindowOnScreen(_mainWindow);
+            PlaceWindowAtTopLeft(_mainWindow);
         }
 
-        public void CenterWindowOnScreen(MainWindow mainWindow)
+        public void PlaceWindowAtTopLeft(MainWindow mainWindow)
         {
             var workArea = SystemParameters.WorkArea;
             mainWindow.WindowStartupLocation = WindowStartupLocation.Manual;
