@@ -24,19 +24,16 @@ namespace GalriDor
         [DllImport("user32.dll")]
         private static extern bool EnableMenuItem(IntPtr hMenu, uint uIDEnableItem, uint uEnable);
 
-        private const int GWL_STYLE = -16;
-        private const int WS_SYSMENU = 0x80000;
-        const uint MF_BYCOMMAND = 0x00000000;
         const uint MF_GRAYED = 0x00000001;
         const uint SC_CLOSE = 0xF060;
 
 
         public MainWindowViewModel _mainvm = null;
 
-        public MainWindow(DOT_PushButton dOT_PushButton)
+        public MainWindow(DOT_PushButton pushButton)
         {
             InitializeComponent();
-            _mainvm = new MainWindowViewModel(this,dOT_PushButton);
+            _mainvm = new MainWindowViewModel(this,pushButton);
             this.DataContext = _mainvm;
         }
 
@@ -61,7 +58,7 @@ namespace GalriDor
             {
                 IntPtr hWnd = new WindowInteropHelper(this).Handle;
                 IntPtr hMenu = GetSystemMenu(hWnd, false);
-                bool ret = EnableMenuItem(hMenu, SC_CLOSE, MF_GRAYED);
+                EnableMenuItem(hMenu, SC_CLOSE, MF_GRAYED);
             }
         }
     }

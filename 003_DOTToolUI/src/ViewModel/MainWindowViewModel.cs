@@ -15,9 +15,9 @@ namespace GalriDor.ViewModel
 
         public MainWindow Window;
 
-        public MainWindowViewModel(MainWindow _Window)
+        public MainWindowViewModel(MainWindow window)
         {
-            this.Window = _Window;
+            this.Window = window;
         }
 
         public MainWindowViewModel(MainWindow mainWindow, Common.DOT_PushButton pushButton)
