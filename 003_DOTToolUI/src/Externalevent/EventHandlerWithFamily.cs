@@ -64,7 +64,7 @@ namespace GalriDor.Externalevent
                     using (Transaction linkTransaction = new Transaction(doc, "Get Corner Points 01"))
                     {
                         linkTransaction.Start();
-                        Dictionary<string, XYZ> cornerPoints = new Dictionary<string, XYZ>();
+                        Dictionary<string, XYZ> cornerPoints;
                         GetCornerPoints(familyInstance, linkEle, Orientation.UnitX, out cornerPoints);
                         linkTransaction.Commit();
                         XYZ refDir = new XYZ(0, 1, 0);
@@ -76,7 +76,7 @@ namespace GalriDor.Externalevent
                     using (Transaction linkTransaction = new Transaction(doc, "Get Corner Points 01"))
                     {
                         linkTransaction.Start();
-                        Dictionary<string, XYZ> cornerPoints = new Dictionary<string, XYZ>();
+                        Dictionary<string, XYZ> cornerPoints;
                         GetCornerPoints(familyInstance, linkEle, Orientation.UnitXNegate, out cornerPoints);
                         linkTransaction.Commit();
                         XYZ refDir = new XYZ(0, 1, 0);
@@ -88,7 +88,7 @@ namespace GalriDor.Externalevent
                     using (Transaction linkTransaction = new Transaction(doc, "Get Corner Points 02"))
                     {
                         linkTransaction.Start();
-                        Dictionary<string, XYZ> cornerPoints = new Dictionary<string, XYZ>();
+                        Dictionary<string, XYZ> cornerPoints;
                         GetCornerPoints(familyInstance, linkEle, Orientation.UnitY, out cornerPoints);
                         linkTransaction.Commit();
                         XYZ refDir = new XYZ(1, 0, 0);
@@ -100,7 +100,7 @@ namespace GalriDor.Externalevent
                     using (Transaction linkTransaction = new Transaction(doc, "Get Corner Points 01"))
                     {
                         linkTransaction.Start();
-                        Dictionary<string, XYZ> cornerPoints = new Dictionary<string, XYZ>();
+                        Dictionary<string, XYZ> cornerPoints;
                         GetCornerPoints(familyInstance, linkEle, Orientation.UnitYNegate, out cornerPoints);
                         linkTransaction.Commit();
                         XYZ refDir = new XYZ(1, 0, 0);
@@ -112,7 +112,7 @@ namespace GalriDor.Externalevent
                     using (Transaction linkTransaction = new Transaction(doc, "Get Corner Points 01"))
                     {
                         linkTransaction.Start();
-                        Dictionary<string, XYZ> cornerPoints = new Dictionary<string, XYZ>();
+                        Dictionary<string, XYZ> cornerPoints;
                         GetPointsNonUnit(familyInstance, linkEle, rvtLinkIns, out cornerPoints);
                         linkTransaction.Commit();
                         XYZ refDir = new XYZ(0, 1, 0);
@@ -449,8 +449,8 @@ namespace GalriDor.Externalevent
                 BoundingBoxXYZ bBox = linkEle.get_BoundingBox(null);
                 XYZ bbMin = new XYZ(bBox.Min.X, bBox.Min.Y, bBox.Min.Z);
                 XYZ bbMax = new XYZ(bBox.Max.X, bBox.Max.Y, bBox.Max.Z);
-                XYZ boundpt1 = new XYZ();
-                XYZ boundpt2 = new XYZ();
+                XYZ boundpt1;
+                XYZ boundpt2;
 
                 Options glOptions = new Options();
                 glOptions.DetailLevel = ViewDetailLevel.Fine;
