@@ -25,8 +25,6 @@ namespace GalriDor.Externalevent
 {
     public abstract class ExternalEvents_ParamValueSetterFinish<TType> : IExternalEventHandler
     {
-        private UIApplication _uIApplication = null;
-
         // Object lock
         private readonly object
         _locker;
@@ -72,7 +70,6 @@ namespace GalriDor.Externalevent
                 localArgs = _args;
                 // Clean up waiting Queue
                 _args = default;
-                _uIApplication = uiApp;
             }
             Execute(uiApp, localArgs, _buttonAction, _parameterSetterViewModel);
         }
@@ -99,7 +96,6 @@ namespace GalriDor.Externalevent
             lock (_locker)
             {
                 _args = args;
-                _uIApplication = uiApp;
                 _buttonAction = buttonAction;
                 _parameterSetterViewModel = parameterSetterViewModel;
             }

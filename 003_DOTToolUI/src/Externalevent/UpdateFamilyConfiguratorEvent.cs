@@ -22,12 +22,10 @@ namespace GalriDor.Externalevent
 
         private readonly ExternalEvent _revitEvent;
 
-        private FamilyConfiguratorHelperViewModel _familyConfiguratorHelperViewmodel;
         public FamilyConfiguratorViewModel _familyConfiguratorViewModel;
 
         public FamilySymbol familyfound;
 
-        private UIApplication _uiApp = null;
         public Document doc = null;
         public Document linkDoc = null;
 
@@ -73,7 +71,6 @@ namespace GalriDor.Externalevent
             lock (_threadLock)
             { 
                 _args = args;
-                _uiApp = uiApp;
                 _familyConfiguratorViewModel = familyConfiguratorViewModel;
 
             }
