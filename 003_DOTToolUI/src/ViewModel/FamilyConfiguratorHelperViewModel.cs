@@ -18,7 +18,7 @@ namespace GalriDor.ViewModel
 {
     public class FamilyConfiguratorHelperViewModel : ViewModelBase
     {
-        private MainWindowViewModel mainWindowViewModelGlobal;
+        private MainWindowViewModel _mainVM;
         public MainWindow _mainWindow;
         public List<string> _familyNames = null;
         private FamilyConfiguratorViewModel _familyConfiguratorViewModel = null;
@@ -36,7 +36,7 @@ namespace GalriDor.ViewModel
         public FamilyConfiguratorHelperViewModel(MainWindowViewModel mainVM, MainWindow mainWindow,
             FamilyConfiguratorViewModel familyConfiguratorViewModel)
         {
-            mainWindowViewModelGlobal = mainVM;
+            _mainVM = mainVM;
             _mainWindow = mainWindow;
             new LogWriter_Error();
 
@@ -148,9 +148,9 @@ namespace GalriDor.ViewModel
 
         private void WindowProps()
         {
-            mainWindowViewModelGlobal.Title = "Family Configurator";
-            mainWindowViewModelGlobal.Height = 150;
-            mainWindowViewModelGlobal.Width = 270;
+            _mainVM.Title = "Family Configurator";
+            _mainVM.Height = 150;
+            _mainVM.Width = 270;
             _mainWindow.Width = 270;
             _mainWindow.Height = 150;
             _mainWindow.Title = "Family Configurator";

@@ -106,7 +106,7 @@ namespace GalriDor.ViewModel
             CmbValidationParamValue = SetComboBox(_dicElementParameterValue.TryGetValue(data.DestEleType ?? "None", out var paramValues) && paramValues.TryGetValue(data.ValidationParam ?? "None", out var values) ? values.Distinct().ToList() : new List<string>());
         }
 
-        private void CountMethod()
+        private void UpdateElementsCount()
         {
             var count = SelectedDestinationElementType == "None" ? 0 : CommonData.CommonDataObj.CheckElementsCount(CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document, SelectionMethod, ConstantData.GetCategoryId(SelectedDestinationElementType));
             SetElementsCount = count + " Element(s) in Total";
@@ -117,13 +117,13 @@ namespace GalriDor.ViewModel
         public void RadioBtnProject_Checked()
         {
             SelectionMethod = SelectionMethod.Project;
-            CountMethod();
+            UpdateElementsCount();
         }
 
         public void RadioBtnView_Checked()
         {
             SelectionMethod = SelectionMethod.View;
-            CountMethod();
+            UpdateElementsCount();
         }
 
         public void RadioBtnSelection_Checked()
@@ -143,7 +143,7 @@ namespace GalriDor.ViewModel
             SelectedDestinationElementType = selectedItem;
             SetParameterComboBoxes(_data);
             if (SelectionMethod != SelectionMethod.Selection)
-                CountMethod();
+                UpdateElementsCount();
             EnableUpdateButton();
         }
 

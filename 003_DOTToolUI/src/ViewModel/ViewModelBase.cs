@@ -11,7 +11,7 @@ namespace GalriDor
         public void RaisePropertyChanged([CallerMemberName] string propertyName = null)
         {
             try { PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName)); }
-            catch (Exception ex) { }
+            catch (Exception) { }
         }
     }
 }
