@@ -49,7 +49,7 @@ namespace GalriDor.ViewModel
             
             BindData();
             
-            WindowProps();
+            SetWindowProperties();
         }
 
         public string FamilyTypeTxt
@@ -70,7 +70,7 @@ namespace GalriDor.ViewModel
             try
             {
                 FamilyTypeTxt = _familyConfiguratorViewModel.SelectedFamilyTypeValue[_familyTypeIndex];
-                FamilyText();
+                SplitFamilyTypeText();
             }
             catch (Exception ex)
             {
@@ -96,7 +96,7 @@ namespace GalriDor.ViewModel
                 else if (_familyTypeIndex != 0)
                     _familyTypeIndex--;
                 FamilyTypeTxt = _familyConfiguratorViewModel.SelectedFamilyTypeValue[_familyTypeIndex];
-                FamilyText();
+                SplitFamilyTypeText();
                 UICommonData.eventHandlerWithFamily.Raise(this, CommonDataObj.uiApp, _familyConfiguratorViewModel);
             }
             catch (Exception ex)
@@ -117,7 +117,7 @@ namespace GalriDor.ViewModel
                 else if (_familyTypeIndex == 5)
                     _familyTypeIndex = 0;
                 FamilyTypeTxt = _familyConfiguratorViewModel.SelectedFamilyTypeValue[_familyTypeIndex];
-                FamilyText();
+                SplitFamilyTypeText();
                 UICommonData.eventHandlerWithFamily.Raise(this, CommonDataObj.uiApp, _familyConfiguratorViewModel);
             }
             catch (Exception ex)
@@ -126,7 +126,7 @@ namespace GalriDor.ViewModel
                     CommonDataObj.GetErrorLogDirectory());
             }
         }
-        public void FamilyText()
+        public void SplitFamilyTypeText()
         {
             try
             {
@@ -146,7 +146,7 @@ namespace GalriDor.ViewModel
             }
         }
 
-        private void WindowProps()
+        private void SetWindowProperties()
         {
             _mainVM.Title = "Family Configurator";
             _mainVM.Height = 150;
