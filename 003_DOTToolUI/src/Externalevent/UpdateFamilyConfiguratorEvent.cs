@@ -7,8 +7,6 @@ using Autodesk.Revit.Attributes;
 using System.Windows;
 using DOT_Tool_Utils;
 using GalriDor.ViewModel;
-using System.Runtime.ConstrainedExecution;
-using System.Security.Policy;
 using System.IO;
 
 namespace GalriDor.Externalevent
