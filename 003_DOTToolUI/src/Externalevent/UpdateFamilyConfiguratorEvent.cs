@@ -7,13 +7,11 @@ using Autodesk.Revit.Attributes;
 using System.Windows;
 using DOT_Tool_Utils;
 using GalriDor.ViewModel;
-using System.Runtime.ConstrainedExecution;
-using System.Security.Policy;
 using System.IO;
 
 namespace GalriDor.Externalevent
 {
-    /// <summary>This class is used to call a method from backend(Revit ETABS) to front-end(.NET Framework).Callback come from external event API</summary>
+    /// <summary>This class is used to call a method from backend(Revit) to front-end(.NET Framework).Callback come from external event API</summary>
     public abstract class ExternalEvent_FamilyConfiguratorHelper<TType> : IExternalEventHandler
     {
         private readonly object _threadLock; //lock for this method to be called one event at a time
@@ -22,12 +20,10 @@ namespace GalriDor.Externalevent
 
         private readonly ExternalEvent _revitEvent;
 
-        private FamilyConfiguratorHelperViewModel _familyConfiguratorHelperViewmodel;
         public FamilyConfiguratorViewModel _familyConfiguratorViewModel;
 
         public FamilySymbol familyfound;
 
-        private UIApplication _uiApp = null;
         public Document doc = null;
         public Document linkDoc = null;
 
@@ -39,7 +35,7 @@ namespace GalriDor.Externalevent
                 _revitEvent = ExternalEvent.Create(this);
 
                 _threadLock = new object();
-                LogWriter_Error logWriter = new LogWriter_Error();
+                new LogWriter_Error();
             }
             catch (Exception ex)
             {
@@ -73,7 +69,6 @@ namespace GalriDor.Externalevent
             lock (_threadLock)
             { 
                 _args = args;
-                _uiApp = uiApp;
                 _familyConfiguratorViewModel = familyConfiguratorViewModel;
 
             }

@@ -18,12 +18,11 @@ namespace GalriDor.ViewModel
 {
     public class FamilyConfiguratorHelperViewModel : ViewModelBase
     {
-        private MainWindowViewModel mainWindowViewModelGlobal;
+        private MainWindowViewModel _mainVM;
         public MainWindow _mainWindow;
-        private EventHandlerWithFamily eventHandlerWithFamily;
         public List<string> _familyNames = null;
         private FamilyConfiguratorViewModel _familyConfiguratorViewModel = null;
-        private int i = 0;
+        private int _familyTypeIndex = 0;
 
 
         private string _familyTypeTxt;
@@ -37,9 +36,9 @@ namespace GalriDor.ViewModel
         public FamilyConfiguratorHelperViewModel(MainWindowViewModel mainVM, MainWindow mainWindow,
             FamilyConfiguratorViewModel familyConfiguratorViewModel)
         {
-            mainWindowViewModelGlobal = mainVM;
+            _mainVM = mainVM;
             _mainWindow = mainWindow;
-            LogWriter_Error logWriter_Error = new LogWriter_Error();
+            new LogWriter_Error();
 
             _familyConfiguratorViewModel = familyConfiguratorViewModel;
 
@@ -50,7 +49,7 @@ namespace GalriDor.ViewModel
             
             BindData();
             
-            WindowProps();
+            SetWindowProperties();
         }
 
         public string FamilyTypeTxt
@@ -70,8 +69,8 @@ namespace GalriDor.ViewModel
         {
             try
             {
-                FamilyTypeTxt = _familyConfiguratorViewModel.SelectedFamilyTypeValue[i];
-                FamilyText();
+                FamilyTypeTxt = _familyConfiguratorViewModel.SelectedFamilyTypeValue[_familyTypeIndex];
+                SplitFamilyTypeText();
             }
             catch (Exception ex)
             {
@@ -87,17 +86,17 @@ namespace GalriDor.ViewModel
         {
             try
             {
-                if (i == 0)
+                if (_familyTypeIndex == 0)
                 {
-                    i = 5;
+                    _familyTypeIndex = 5;
 
 
                 }
 
-                else if (i != 0)
-                    i--;
-                FamilyTypeTxt = _familyConfiguratorViewModel.SelectedFamilyTypeValue[i];
-                FamilyText();
+                else if (_familyTypeIndex != 0)
+                    _familyTypeIndex--;
+                FamilyTypeTxt = _familyConfiguratorViewModel.SelectedFamilyTypeValue[_familyTypeIndex];
+                SplitFamilyTypeText();
                 UICommonData.eventHandlerWithFamily.Raise(this, CommonDataObj.uiApp, _familyConfiguratorViewModel);
             }
             catch (Exception ex)
@@ -111,14 +110,14 @@ namespace GalriDor.ViewModel
         {
             try
             {
-                if (i != 5)
+                if (_familyTypeIndex != 5)
                 {
-                    i += 1;
+                    _familyTypeIndex += 1;
                 }
-                else if (i == 5)
-                    i = 0;
-                FamilyTypeTxt = _familyConfiguratorViewModel.SelectedFamilyTypeValue[i];
-                FamilyText();
+                else if (_familyTypeIndex == 5)
+                    _familyTypeIndex = 0;
+                FamilyTypeTxt = _familyConfiguratorViewModel.SelectedFamilyTypeValue[_familyTypeIndex];
+                SplitFamilyTypeText();
                 UICommonData.eventHandlerWithFamily.Raise(this, CommonDataObj.uiApp, _familyConfiguratorViewModel);
             }
             catch (Exception ex)
@@ -127,7 +126,7 @@ namespace GalriDor.ViewModel
                     CommonDataObj.GetErrorLogDirectory());
             }
         }
-        public void FamilyText()
+        public void SplitFamilyTypeText()
         {
             try
             {
@@ -147,18 +146,18 @@ namespace GalriDor.ViewModel
             }
         }
 
-        private void WindowProps()
+        private void SetWindowProperties()
         {
-            mainWindowViewModelGlobal.Title = "Family Configurator";
-            mainWindowViewModelGlobal.Height = 150;
-            mainWindowViewModelGlobal.Width = 270;
+            _mainVM.Title = "Family Configurator";
+            _mainVM.Height = 150;
+            _mainVM.Width = 270;
             _mainWindow.Width = 270;
             _mainWindow.Height = 150;
             _mainWindow.Title = "Family Configurator";
-            CenterWindowOnScreen(_mainWindow);
+            PlaceWindowAtTopLeft(_mainWindow);
         }
 
-        public void CenterWindowOnScreen(MainWindow mainWindow)
+        public void PlaceWindowAtTopLeft(MainWindow mainWindow)
         {
             var workArea = SystemParameters.WorkArea;
             mainWindow.WindowStartupLocation = WindowStartupLocation.Manual;
