@@ -98,10 +98,10 @@ namespace GalriDor.ViewModel
       this._mainVM = mainVM;
       this._mainWindow = mainWindow;
       LogWriter_Error logWriterError = new LogWriter_Error();
-      this.DeleteBtnCommand = (ICommand) new RelayCommand(new Action<object>(this.DeleteConf), (Func<object, bool>) null);
-      this.OKBtnCommand = (ICommand) new RelayCommand(new Action<object>(this.OK), (Func<object, bool>) null);
-      this.SaveBtnCommand = (ICommand) new RelayCommand(new Action<object>(this.AddnewConfig), (Func<object, bool>) null);
-      this.UpdateBtnCommand = (ICommand) new RelayCommand(new Action<object>(this.UpdateConfig), (Func<object, bool>) null);
+      this.DeleteBtnCommand = new RelayCommand(this.DeleteConf);
+      this.OKBtnCommand = new RelayCommand(this.OK);
+      this.SaveBtnCommand = new RelayCommand(this.AddnewConfig);
+      this.UpdateBtnCommand = new RelayCommand(this.UpdateConfig);
       this.DialogBoxWithMonitorSetup();
       this.DefaultConfigSettings();
     }
@@ -628,10 +628,10 @@ namespace GalriDor.ViewModel
       this.Xascendbtn_Checked = true;
       this.ElementType();
       List<string> stringList = new List<string>();
-      foreach (string file in ((IEnumerable<string>) Directory.GetFiles(CommonData.CommonDataObj.GetFolderPath(this.RenumberFolderName), "*.config")).ToList<string>())
+      foreach (string file in Directory.GetFiles(CommonData.CommonDataObj.GetFolderPath(this.RenumberFolderName), "*.config").ToList<string>())
         stringList.Add(Path.GetFileNameWithoutExtension(file));
       this.CmbExistingConfig.Add("NONE");
-      this.CmbExistingConfig.AddRange((IEnumerable<string>) stringList.ToArray());
+      this.CmbExistingConfig.AddRange(stringList.ToArray());
       this.SelectedExistingConfig = "NONE";
     }
 
@@ -705,7 +705,7 @@ namespace GalriDor.ViewModel
       {
         this.LblWarning_Visibility = Visibility.Collapsed;
         this.LblCount = "Elements Count : 0";
-        this.LblWarning_Foreground = (Brush) new SolidColorBrush(Colors.Red);
+        this.LblWarning_Foreground = new SolidColorBrush(Colors.Red);
         this.ChooseValidatationParamBorder_Enable = false;
         this.NumberSettingBorder_Enable = false;
         this.ChooseValidatationParamBorder_Enable = false;
@@ -784,7 +784,7 @@ namespace GalriDor.ViewModel
               this._validationParamList = dictionary.ElementAt<KeyValuePair<int, List<string>>>(0).Value;
           }
           this.LblCount = this._allElementsCount.ToString() + " Element(s) in Total";
-          this.LblWarning_Foreground = (Brush) new SolidColorBrush(Colors.Black);
+          this.LblWarning_Foreground = new SolidColorBrush(Colors.Black);
           this.ChooseValidatationParamBorder_Enable = true;
           this.NumberSettingBorder_Enable = true;
           this.SortingFilterBorder_Enable = true;
@@ -799,7 +799,7 @@ namespace GalriDor.ViewModel
         {
           this.LblWarning_Visibility = Visibility.Visible;
           this.LblCount = "Elements Count : 0";
-          this.LblWarning_Foreground = (Brush) new SolidColorBrush(Colors.Red);
+          this.LblWarning_Foreground = new SolidColorBrush(Colors.Red);
           this.ChooseValidatationParamBorder_Enable = false;
           this.NumberSettingBorder_Enable = false;
           this.ChooseValidatationParamBorder_Enable = false;
@@ -836,7 +836,7 @@ namespace GalriDor.ViewModel
           this.SaveBtn_Enable = false;
         this.Lbl_Config_Warning_Visibility = Visibility.Visible;
         this.Lbl_Config_Warning = "This Config Name is Already Exist.";
-        this.Lbl_Config_Warning_Foreground = (Brush) new SolidColorBrush(Colors.Red);
+        this.Lbl_Config_Warning_Foreground = new SolidColorBrush(Colors.Red);
       }
       else
       {
@@ -910,7 +910,7 @@ namespace GalriDor.ViewModel
           this._listStrucData = this.DeSerializeObject(path);
           this.Lbl_Config_Warning_Visibility = Visibility.Visible;
           this.Lbl_Config_Warning = selectedExistingConfig;
-          this.Lbl_Config_Warning_Foreground = (Brush) new SolidColorBrush(Colors.Black);
+          this.Lbl_Config_Warning_Foreground = new SolidColorBrush(Colors.Black);
           this.Deletebtn_Enable = true;
           this.isBindingCBXValidationParam = true;
           this.LinearBtn_Checked = this._listStrucData[0].RadiobtnLinear;
@@ -945,21 +945,21 @@ namespace GalriDor.ViewModel
         byte[] buffer = new byte[fileStream.Length];
         fileStream.Read(buffer, 0, (int) fileStream.Length);
         MemoryStream stream = new MemoryStream(buffer);
-        return (List<Structure_RenumberParameter>) xmlSerializer.Deserialize((Stream) stream);
+        return (List<Structure_RenumberParameter>) xmlSerializer.Deserialize(stream);
       }
     }
 
     public void SetConfigRenumberParameter()
     {
-      string destEleType = !(this.SelectedDestinationElementType == "NONE") ? this.SelectedDestinationElementType : (string) null;
-      string validationParam = !(this.SelectedValidationParam == "NONE") ? this.SelectedValidationParam : (string) null;
-      string validationParamValue = !(this.SelectedValidationParamValue == "NONE") ? this.SelectedValidationParamValue : (string) null;
-      string paramToBeNumber = !(this.SelectedParameterToNum == "NONE") ? this.SelectedParameterToNum : (string) null;
-      string startingText = !(this.StartingText == "") ? this.StartingText : (string) null;
-      string incrementText = !(this.IncrementText == "") ? this.IncrementText : (string) null;
-      string prefixText = !(this.PrefixText == "") ? this.PrefixText : (string) null;
-      string suffixText = !(this.SuffixText == "") ? this.SuffixText : (string) null;
-      string previewText = !(this.PreviewText == "") ? this.PreviewText : (string) null;
+      string destEleType = !(this.SelectedDestinationElementType == "NONE") ? this.SelectedDestinationElementType : null;
+      string validationParam = !(this.SelectedValidationParam == "NONE") ? this.SelectedValidationParam : null;
+      string validationParamValue = !(this.SelectedValidationParamValue == "NONE") ? this.SelectedValidationParamValue : null;
+      string paramToBeNumber = !(this.SelectedParameterToNum == "NONE") ? this.SelectedParameterToNum : null;
+      string startingText = !(this.StartingText == "") ? this.StartingText : null;
+      string incrementText = !(this.IncrementText == "") ? this.IncrementText : null;
+      string prefixText = !(this.PrefixText == "") ? this.PrefixText : null;
+      string suffixText = !(this.SuffixText == "") ? this.SuffixText : null;
+      string previewText = !(this.PreviewText == "") ? this.PreviewText : null;
       this._listStrucData.Clear();
       this._listStrucData.Add(new Structure_RenumberParameter()
       {
@@ -980,16 +980,16 @@ namespace GalriDor.ViewModel
 
     public void RenumberParameterSetting()
     {
-      string destEleType = !(this.SelectedDestinationElementType == "NONE") ? this.SelectedDestinationElementType : (string) null;
-      string validationParam = !(this.SelectedValidationParam == "NONE") ? this.SelectedValidationParam : (string) null;
-      string validationParamValue = !(this.SelectedValidationParamValue == "NONE") ? this.SelectedValidationParamValue : (string) null;
-      string paramToBeNumber = !(this.SelectedParameterToNum == "NONE") ? this.SelectedParameterToNum : (string) null;
-      string startingText = !(this.StartingText == "") ? this.StartingText : (string) null;
-      string incrementText = !(this.IncrementText == "") ? this.IncrementText : (string) null;
-      string prefixText = !(this.PrefixText == "") ? this.PrefixText : (string) null;
-      string suffixText = !(this.SuffixText == "") ? this.SuffixText : (string) null;
-      string previewText = !(this.PreviewText == "") ? this.PreviewText : (string) null;
-      string config = !(this.SelectedExistingConfig == "NONE") ? this.SelectedExistingConfig : (string) null;
+      string destEleType = !(this.SelectedDestinationElementType == "NONE") ? this.SelectedDestinationElementType : null;
+      string validationParam = !(this.SelectedValidationParam == "NONE") ? this.SelectedValidationParam : null;
+      string validationParamValue = !(this.SelectedValidationParamValue == "NONE") ? this.SelectedValidationParamValue : null;
+      string paramToBeNumber = !(this.SelectedParameterToNum == "NONE") ? this.SelectedParameterToNum : null;
+      string startingText = !(this.StartingText == "") ? this.StartingText : null;
+      string incrementText = !(this.IncrementText == "") ? this.IncrementText : null;
+      string prefixText = !(this.PrefixText == "") ? this.PrefixText : null;
+      string suffixText = !(this.SuffixText == "") ? this.SuffixText : null;
+      string previewText = !(this.PreviewText == "") ? this.PreviewText : null;
+      string config = !(this.SelectedExistingConfig == "NONE") ? this.SelectedExistingConfig : null;
       GalriDor.Common.UI_Common.UICommonData.renumberParameterSetting = new Structure_RenumberParameterSetting()
       {
         DestEleType = destEleType,
@@ -1072,7 +1072,7 @@ namespace GalriDor.ViewModel
           this.SelectedExistingConfig = this.Txt_Config;
       }
       this.RenumberParameterSetting();
-      this._mainWindow.DialogResult = new bool?(true);
+      this._mainWindow.DialogResult = true;
       this._mainWindow.Close();
     }
 
@@ -1114,7 +1114,7 @@ namespace GalriDor.ViewModel
       try
       {
         FileStream fileStream = File.Create(fileName);
-        new XmlSerializer(strucData.GetType()).Serialize((Stream) fileStream, (object) strucData);
+        new XmlSerializer(strucData.GetType()).Serialize(fileStream, strucData);
         fileStream.Close();
         return true;
       }
@@ -1131,7 +1131,7 @@ namespace GalriDor.ViewModel
       {
         File.WriteAllText(fileName, string.Empty);
         FileStream fileStream = File.Open(fileName, FileMode.Open);
-        new XmlSerializer(strucData.GetType()).Serialize((Stream) fileStream, (object) strucData);
+        new XmlSerializer(strucData.GetType()).Serialize(fileStream, strucData);
         fileStream.Close();
         return true;
       }
@@ -1163,7 +1163,7 @@ namespace GalriDor.ViewModel
             this.CmbExistingConfig.Remove(selectedExistingConfig);
             this.SelectedExistingConfig = "NONE";
             List<string> cmbExistingConfig = this.CmbExistingConfig;
-            this.CmbExistingConfig = (List<string>) null;
+            this.CmbExistingConfig = null;
             this.CmbExistingConfig = cmbExistingConfig;
             this.SelectedExistingConfig = "NONE";
             this.Lbl_Config_Warning_Visibility = Visibility.Collapsed;
@@ -1290,9 +1290,8 @@ namespace GalriDor.ViewModel
       MainWindow mainWindow = new MainWindow(DOT_PushButton.None);
       MainWindowViewModel mainWindowViewModel = new MainWindowViewModel();
       mainWindowViewModel.Title = "Renumber Parameter - DOT Tool";
-      ViewModelBase baseViewModel = (ViewModelBase) new MessageBoxViewModel(mainWindowViewModel, mainWindow, message, "OK", (ICommand) null, mainWindowViewModel.Title);
-      mainWindowViewModel.CurrentViewModel = baseViewModel;
-      mainWindow.DataContext = (object) mainWindowViewModel;
+      mainWindowViewModel.CurrentViewModel = new MessageBoxViewModel(mainWindowViewModel, mainWindow, message, "OK", null, mainWindowViewModel.Title);
+      mainWindow.DataContext = mainWindowViewModel;
       mainWindow.ShowDialog();
     }
 
