@@ -88,16 +88,13 @@ namespace GalriDor.ViewModel
     public int incrementNumber;
     public int totalLength;
     public List<string> numberingList = new List<string>();
-    private System.Windows.Forms.ToolTip toolTip_Linear = new System.Windows.Forms.ToolTip();
-    private System.Windows.Forms.ToolTip toolTip_ClicktoGo = new System.Windows.Forms.ToolTip();
-    private System.Windows.Forms.ToolTip toolTip_Units = new System.Windows.Forms.ToolTip();
     private bool isBindingCBXValidationParam = false;
 
     public RenumberParameterViewModel(MainWindowViewModel mainVM, MainWindow mainWindow)
     {
       this._mainVM = mainVM;
       this._mainWindow = mainWindow;
-      LogWriter_Error logWriterError = new LogWriter_Error();
+      new LogWriter_Error();
       this.DeleteBtnCommand = new RelayCommand(this.DeleteConf);
       this.OKBtnCommand = new RelayCommand(this.OK);
       this.SaveBtnCommand = new RelayCommand(this.AddnewConfig);
@@ -627,11 +624,11 @@ namespace GalriDor.ViewModel
       this.ZigZagbtn_Checked = true;
       this.Xascendbtn_Checked = true;
       this.ElementType();
-      List<string> stringList = new List<string>();
+      List<string> configNames = new List<string>();
       foreach (string file in Directory.GetFiles(CommonData.CommonDataObj.GetFolderPath(this.RenumberFolderName), "*.config").ToList<string>())
-        stringList.Add(Path.GetFileNameWithoutExtension(file));
+        configNames.Add(Path.GetFileNameWithoutExtension(file));
       this.CmbExistingConfig.Add("NONE");
-      this.CmbExistingConfig.AddRange(stringList.ToArray());
+      this.CmbExistingConfig.AddRange(configNames.ToArray());
       this.SelectedExistingConfig = "NONE";
     }
 
@@ -758,20 +755,20 @@ namespace GalriDor.ViewModel
       }
       else
       {
-        int num1 = 0;
+        int categoryId = 0;
         foreach (BuiltInCategory allBuiltInCategory in ConstantData.GetAllBuiltInCategory())
         {
           if (this.SelectedDestinationElementType == ConstantData.GetQualifiedCategoryName(allBuiltInCategory))
-            num1 = (int) allBuiltInCategory;
+            categoryId = (int) allBuiltInCategory;
         }
         Document document = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
         switch (this.SelectionMethod)
         {
           case SelectionMethod.Project:
-            this._allElementsCount = CommonData.CommonDataObj.CheckElementsCount(document, SelectionMethod.Project, num1);
+            this._allElementsCount = CommonData.CommonDataObj.CheckElementsCount(document, SelectionMethod.Project, categoryId);
             break;
           case SelectionMethod.View:
-            this._allElementsCount = CommonData.CommonDataObj.CheckElementsCount(document, SelectionMethod.View, num1);
+            this._allElementsCount = CommonData.CommonDataObj.CheckElementsCount(document, SelectionMethod.View, categoryId);
             break;
         }
         if (this._allElementsCount != 0)
@@ -904,7 +901,7 @@ namespace GalriDor.ViewModel
       string selectedExistingConfig = this.SelectedExistingConfig;
       if (selectedExistingConfig != "NONE")
       {
-        string path = Path.Combine(CommonData.CommonDataObj.GetFolderPath(this.RenumberFolderName), selectedExistingConfig + ".config");
+        string path = Path.Combine(CommonData.CommonDataObj.GetFolderPath(this.RenumberFolderName), selectedExistingConfig + _extension);
         if (File.Exists(path))
         {
           this._listStrucData = this.DeSerializeObject(path);
@@ -1017,7 +1014,7 @@ namespace GalriDor.ViewModel
         return;
       this.SetConfigRenumberParameter();
       string txtConfig = this.Txt_Config.Trim();
-      if (!this.SerializeObject(this._listStrucData, Path.Combine(CommonData.CommonDataObj.GetFolderPath(this.RenumberFolderName), txtConfig + ".config")))
+      if (!this.SerializeObject(this._listStrucData, Path.Combine(CommonData.CommonDataObj.GetFolderPath(this.RenumberFolderName), txtConfig + _extension)))
         return;
       List<string> list = this.CmbExistingConfig.ToList<string>();
       list.Add(txtConfig);
@@ -1045,7 +1042,7 @@ namespace GalriDor.ViewModel
           structureRenumberParameter.PreviewTxt = this.PreviewText;
         }
       }
-      if (!this.UpdateObject(this._listStrucData, Path.Combine(CommonData.CommonDataObj.GetFolderPath(this.RenumberFolderName), this.SelectedExistingConfig + ".config")))
+      if (!this.UpdateObject(this._listStrucData, Path.Combine(CommonData.CommonDataObj.GetFolderPath(this.RenumberFolderName), this.SelectedExistingConfig + _extension)))
         return;
       this.UpdateBtn_Enable = false;
     }
@@ -1061,7 +1058,7 @@ namespace GalriDor.ViewModel
       this.Direction = this.ZigZagbtn_Checked ? Direction.ZigZag : (this.LinearBtn_Checked ? Direction.Linear : (this.ClicktoGobtn_Checked ? Direction.ClickAndGo : Direction.None));
       this.SortingFilter = this.Xascendbtn_Checked ? SortingFilter.XAscend : (this.Xdescendbtn_Checked ? SortingFilter.XDescend : (this.Yascendbtn_Checked ? SortingFilter.YAscend : (this.Ydescendbtn_Checked ? SortingFilter.YDescend : SortingFilter.Null)));
       this.SelectionType = this.ValidationRadiobtn_Checked ? SelectionType.Project : (this.SelectionRadiobtn_Checked ? SelectionType.Selection : (this.ViewRadiobtnChecked ? SelectionType.View : SelectionType.None));
-      this.CmbValidationParamCheck();
+      this.SetNumberingList();
       if (this.UpdateBtn_Enable)
       {
         this.SelectedExistingConfig = "NONE";
@@ -1158,7 +1155,7 @@ namespace GalriDor.ViewModel
         {
           if (System.Windows.Forms.MessageBox.Show("Are you sure you want to delete this configuration ?", "Message", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes)
           {
-            string path = Path.Combine(CommonData.CommonDataObj.GetFolderPath(this.RenumberFolderName), selectedExistingConfig + ".config");
+            string path = Path.Combine(CommonData.CommonDataObj.GetFolderPath(this.RenumberFolderName), selectedExistingConfig + _extension);
             System.IO.File.Delete(path);
             this.CmbExistingConfig.Remove(selectedExistingConfig);
             this.SelectedExistingConfig = "NONE";
@@ -1184,7 +1181,7 @@ namespace GalriDor.ViewModel
       }
     }
 
-    private void CmbValidationParamCheck()
+    private void SetNumberingList()
     {
       try
       {
@@ -1194,7 +1191,7 @@ namespace GalriDor.ViewModel
           if (dictionary.Any<KeyValuePair<int, List<string>>>())
             this._validationParamList = dictionary.ElementAt<KeyValuePair<int, List<string>>>(0).Value;
           if (this._validationParamList.Any<string>())
-            this.CmbValidationParamCheck(dictionary.ElementAt<KeyValuePair<int, List<string>>>(0).Key);
+            this.SetNumberingList(dictionary.ElementAt<KeyValuePair<int, List<string>>>(0).Key);
         }
       }
       catch (Exception ex)
@@ -1203,27 +1200,26 @@ namespace GalriDor.ViewModel
       }
     }
 
-    private void CmbValidationParamCheck(int key)
+    private void SetNumberingList(int elementsCount)
     {
       this.numberingList = new List<string>();
-      int num1 = 0;
-      long num2 = this.startingNumber;
-      string str;
+      int index = 0;
+      long number = this.startingNumber;
+      string paddedNumber;
       do
       {
-        if (num1 != 0)
-          num2 += this.incrementNumber;
-        int num4 = num2.ToString().Length + this.leadingZeros.ToString().Length;
-        if (num4 <= this.totalLength)
-          this.leadingZeros = this.totalLength - num2.ToString().Length;
-        else if (num4 > this.totalLength)
+        if (index != 0)
+          number += this.incrementNumber;
+        int length = number.ToString().Length + this.leadingZeros.ToString().Length;
+        if (length <= this.totalLength)
+          this.leadingZeros = this.totalLength - number.ToString().Length;
+        else if (length > this.totalLength)
           this.leadingZeros = 0;
-        str = num2.ToString().PadLeft(this.leadingZeros + num2.ToString().Length, '0');
-        string str1 = this.PrefixText + str + this.SuffixText;
-        this.numberingList.Add(str1);
-        ++num1;
+        paddedNumber = number.ToString().PadLeft(this.leadingZeros + number.ToString().Length, '0');
+        this.numberingList.Add(this.PrefixText + paddedNumber + this.SuffixText);
+        ++index;
       }
-      while (key > num1);
+      while (elementsCount > index);
     }
 
     public void IncrementTxtBox_TextChanged(string IncrementNumber)
@@ -1233,14 +1229,14 @@ namespace GalriDor.ViewModel
       else
         this.PreviewText = string.Empty;
       if (!string.IsNullOrEmpty(this.StartingText))
-        this.IncrementTxtBoxText();
+        this.UpdatePreviewText();
       this.EnableUpdateButton();
     }
 
     public void SuffixTxtBox_TextChanged(string Suffix)
     {
       if (Suffix != null && !string.IsNullOrEmpty(this.StartingText) && !string.IsNullOrEmpty(this.IncrementText))
-        this.IncrementTxtBoxText();
+        this.UpdatePreviewText();
       this.EnableUpdateButton();
     }
 
@@ -1250,23 +1246,23 @@ namespace GalriDor.ViewModel
       {
         long.TryParse(startingNum, out this.startingNumber);
         this.totalLength = startingNum.Length;
-        this.StripLeadingZeros(startingNum);
+        this.CountLeadingZeros(startingNum);
       }
       else
         this.PreviewText = string.Empty;
       if (!string.IsNullOrEmpty(this.IncrementText))
-        this.IncrementTxtBoxText();
+        this.UpdatePreviewText();
       this.EnableUpdateButton();
     }
 
     public void PrefixTextBox_TextChanged(string prefix)
     {
       if (prefix != null && !string.IsNullOrEmpty(this.StartingText) && !string.IsNullOrEmpty(this.IncrementText))
-        this.IncrementTxtBoxText();
+        this.UpdatePreviewText();
       this.EnableUpdateButton();
     }
 
-    private void StripLeadingZeros(string num)
+    private void CountLeadingZeros(string num)
     {
       this.leadingZeros = 0;
       foreach (char ch in num.ToCharArray())
@@ -1278,11 +1274,11 @@ namespace GalriDor.ViewModel
       }
     }
 
-    private void IncrementTxtBoxText()
+    private void UpdatePreviewText()
     {
-      string str1 = this.startingNumber.ToString().PadLeft(this.leadingZeros + this.startingNumber.ToString().Length, '0');
-      string str2 = (this.startingNumber + this.incrementNumber).ToString().PadLeft(this.totalLength, '0');
-      this.PreviewText = this.PrefixText + str1 + this.SuffixText + " • " + this.PrefixText + str2 + this.SuffixText;
+      string firstNumber = this.startingNumber.ToString().PadLeft(this.leadingZeros + this.startingNumber.ToString().Length, '0');
+      string secondNumber = (this.startingNumber + this.incrementNumber).ToString().PadLeft(this.totalLength, '0');
+      this.PreviewText = this.PrefixText + firstNumber + this.SuffixText + " • " + this.PrefixText + secondNumber + this.SuffixText;
     }
 
     public void ShowErrorMessage(string message)
