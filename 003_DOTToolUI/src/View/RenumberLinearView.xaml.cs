@@ -13,7 +13,7 @@ namespace GalriDor.View
         public RenumberLinearView()
         {
             this.InitializeComponent();
-            dataGrid = networkDataGrid;
+            dataGrid = linearDataGrid;
         }
     }
 }

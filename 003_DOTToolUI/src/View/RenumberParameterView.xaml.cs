@@ -51,31 +51,31 @@ namespace GalriDor.View
         private void prefixTextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
 
-            var prefix_prefixTextBox = sender as TextBox;
+            var textBox = sender as TextBox;
             if (renumber_ViewModel != null)
-                renumber_ViewModel.PrefixTextBox_TextChanged(prefix_prefixTextBox.Text);
+                renumber_ViewModel.PrefixTextBox_TextChanged(textBox.Text);
         }
 
         private void startingTxtBx_TextChanged(object sender, TextChangedEventArgs e)
         {
 
-            var prefix_startingTextBox = sender as TextBox;
+            var textBox = sender as TextBox;
             if (renumber_ViewModel != null)
-                renumber_ViewModel.StartingTxtBx_TextChanged(prefix_startingTextBox.Text);
+                renumber_ViewModel.StartingTxtBx_TextChanged(textBox.Text);
         }
 
         private void suffixTxtBox_TextChanged(object sender, TextChangedEventArgs e)
         {
-            var prefix_sufixTextBox = sender as TextBox;
+            var textBox = sender as TextBox;
             if (renumber_ViewModel != null)
-                renumber_ViewModel.SuffixTxtBox_TextChanged(prefix_sufixTextBox.Text);
+                renumber_ViewModel.SuffixTxtBox_TextChanged(textBox.Text);
         }
 
         private void incrementTxtBox_TextChanged(object sender, TextChangedEventArgs e)
         {
-            var prefix_incrementTextBox = sender as TextBox;
+            var textBox = sender as TextBox;
             if (renumber_ViewModel != null)
-                renumber_ViewModel.IncrementTxtBox_TextChanged(prefix_incrementTextBox.Text);
+                renumber_ViewModel.IncrementTxtBox_TextChanged(textBox.Text);
         }
 
         private void startingTxtBx_PreviewTextInput(object sender, TextCompositionEventArgs e)

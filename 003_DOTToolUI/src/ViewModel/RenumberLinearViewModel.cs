@@ -121,7 +121,7 @@ namespace GalriDor.ViewModel
         {
             _mainWindowViewModel = mainVM;
             this._mainWindow = mainWindow;
-            LogWriter_Error logWriter = new LogWriter_Error();
+            new LogWriter_Error();
             _UIAPP = uiApp;
             _numberList = numbers.Skip(0).Take(elementIds.Count).ToList();
             _elementIdList = elementIds;
@@ -216,21 +216,20 @@ namespace GalriDor.ViewModel
         /// </summary>
         private void DownArrowBtnCommandHandler(object stringNum)
         {
-            List<string> _tempNumbers = new List<string>();
-            _tempNumbers.AddRange(_numberList);
-            _tempNumbers.Reverse();
-            SortAndBindData(_tempNumbers, _elementIdList);
+            List<string> reversedNumbers = new List<string>();
+            reversedNumbers.AddRange(_numberList);
+            reversedNumbers.Reverse();
+            SortAndBindData(reversedNumbers, _elementIdList);
         }
         /// <summary>
         /// Handles the click event of the "Show" button and raises an external event to highlight the selected element in Revit.
         /// </summary>
         private void ShowBtnCommandHandler(object stringNum)
         {
-            LinearElementData rowView = (GalriDor.View.RenumberLinearView.dataGrid.SelectedItem as LinearElementData);
-            if (rowView != null)
+            LinearElementData selectedData = (GalriDor.View.RenumberLinearView.dataGrid.SelectedItem as LinearElementData);
+            if (selectedData != null)
             {
-                var cellValue = rowView.elementId;
-                _ExternalEvent_HighlightElement.Raise(this, CommonDataObj.uiApp, cellValue);
+                _ExternalEvent_HighlightElement.Raise(this, CommonDataObj.uiApp, selectedData.elementId);
             }
             else
             {
