@@ -35,14 +35,13 @@ namespace GalriDor.Externalevent
             // Dictionary will is then set as defaultSource to datgrid
             // This list is passed to code, that is invoked when user presses proceed
             var tempDictionaryElementIdToValues = new Dictionary<ElementId, string>();
-            var tempSelectedElementsList = new List<Element>();
+            var pickedElements = new List<Element>();
 
-            var renumberData = numberingList;
             try
             {
                 Color color = new Color(255, 128, 0);
                 OverrideGraphicSettings setting = new OverrideGraphicSettings();
-                var settingWithColor = setting.SetProjectionLineColor(color);
+                setting.SetProjectionLineColor(color);
 
                 int i = 0;
                 do
@@ -50,9 +49,9 @@ namespace GalriDor.Externalevent
                     if (helperUI.isClosed)
                         break;
 
-                    helperUI.LblCount = hostElementType.ToString() + " Selected: " + tempSelectedElementsList.Count.ToString();
+                    helperUI.LblCount = hostElementType.ToString() + " Selected: " + pickedElements.Count.ToString();
                     helperUI.DicElementIds = tempDictionaryElementIdToValues;
-                    helperUI.lstElementIds = tempSelectedElementsList;
+                    helperUI.PickedElements = pickedElements;
 
                     // This method call is important for data exchange between window, to get received at backend.
                     System.Windows.Forms.Application.DoEvents();
@@ -76,11 +75,11 @@ namespace GalriDor.Externalevent
 
                         if (eleCatId != element.Category.Id.IntegerValue)
                         {
-                            var result = System.Windows.MessageBox.Show("Selected category element has no value, Please skip / cancel from UI and select valid category element", Common.ErrorMessages.WARNING_MESSAGE);
+                            System.Windows.MessageBox.Show("Selected category element has no value, Please skip / cancel from UI and select valid category element", Common.ErrorMessages.WARNING_MESSAGE);
                         }
-                        else if (tempSelectedElementsList.Any(selected => selected.Id == reference.ElementId))
+                        else if (pickedElements.Any(selected => selected.Id == reference.ElementId))
                         {
-                            var result1 = System.Windows.MessageBox.Show("Selected element is duplicate, please invert and select other element", Common.ErrorMessages.WARNING_MESSAGE);
+                            System.Windows.MessageBox.Show("Selected element is duplicate, please invert and select other element", Common.ErrorMessages.WARNING_MESSAGE);
                         }
                         else
                         {
@@ -93,16 +92,16 @@ namespace GalriDor.Externalevent
                     {
                         using (Transaction tran = new Transaction(doc))
                         {
-                            var status = tran.Start("reset colour");
-                            var opt4 = tran.GetFailureHandlingOptions();
-                            FailureHandlingOptions failOpt4 = opt4.SetFailuresPreprocessor(new GalriDor.Common.FailurePreprocessor.FailurePreproccessor());
+                            tran.Start("reset colour");
+                            var failOpt = tran.GetFailureHandlingOptions();
+                            failOpt.SetFailuresPreprocessor(new GalriDor.Common.FailurePreprocessor.FailurePreproccessor());
                             doc.ActiveView.SetElementOverrides(element.Id, setting);
 
-                            var opt5 = opt4.SetClearAfterRollback(true);
-                            tran.SetFailureHandlingOptions(opt4);
-                            var status1 = tran.Commit();
+                            failOpt.SetClearAfterRollback(true);
+                            tran.SetFailureHandlingOptions(failOpt);
+                            tran.Commit();
                         }
-                        tempSelectedElementsList.Add(element);
+                        pickedElements.Add(element);
                         tempDictionaryElementIdToValues.Add(reference.ElementId, "");
                     }
                     i++;
@@ -115,7 +114,7 @@ namespace GalriDor.Externalevent
             {
                 LogWriter_Error.LogWriter?.Invoke(appCrash, CommonMessages.APPLICATION_CRASH_MESSAGE, CommonDataObj.GetErrorLogDirectory());
             }
-            helperUI.LblCount = hostElementType.ToString() + " Selected: " + tempSelectedElementsList.Count.ToString();
+            helperUI.LblCount = hostElementType.ToString() + " Selected: " + pickedElements.Count.ToString();
         }
     }
 }

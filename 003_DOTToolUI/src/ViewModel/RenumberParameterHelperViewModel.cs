@@ -32,7 +32,7 @@ namespace GalriDor.ViewModel
 
         private string selectionCountLbl;
         private Dictionary<ElementId, string> dic_elementIds;
-        private List<Element> lst_elementIds;
+        private List<Element> pickedElements;
 
         private RenumberParameterViewModel _renumberParameterViewModel;
         private HelperButtonAction _buttonActon;
@@ -41,7 +41,7 @@ namespace GalriDor.ViewModel
         private SortingFilter _sortingFilter;
         private List<string> numberingListVal;
         public string _destinationParam;
-        private Direction _rFADirection;
+        private Direction _direction;
         private string _title;
 
         public string LblCount
@@ -55,7 +55,7 @@ namespace GalriDor.ViewModel
         }
 
         public Dictionary<ElementId, string> DicElementIds { set { this.dic_elementIds = value; } }
-        public List<Element> lstElementIds { set { this.lst_elementIds = value; } }
+        public List<Element> PickedElements { set { this.pickedElements = value; } }
 
         public bool IsDisposed { get; set; }
 
@@ -68,11 +68,11 @@ namespace GalriDor.ViewModel
         {
             _mainWindowViewModel = mainVM;
             this._mainWindow = mainWindow;
-            LogWriter_Error logWriter = new LogWriter_Error();
+            new LogWriter_Error();
             renumberParameterHelperViewModel = this;
             this._renumberParameterViewModel = renumberParameterViewModel;
             _destinationParam = destinationParam;
-            _rFADirection = direction;
+            _direction = direction;
             _title = title;
             numberingListVal = numberingList;
             _sortingFilter = sortingFilter;
@@ -87,11 +87,11 @@ namespace GalriDor.ViewModel
             _ZigZag_SelectionEvent = new ZigZag_SelectionEvent();
             _ZigZag_FinishEvent = new ZigZag_FinishEvent();
 
-            if (_rFADirection == Direction.ClickAndGo)
+            if (_direction == Direction.ClickAndGo)
             {
                 _EventHandlerElementSelectionArg.Raise(this, uiApp, renumberParameterViewModel, numberingList, elementsCount, destinationParam, hostElementType);
             }
-            else if (_rFADirection == Direction.ZigZag)
+            else if (_direction == Direction.ZigZag)
             {
                 _ZigZag_SelectionEvent.Raise(this, uiApp, numberingList, elementsCount, destinationParam, hostElementType);
             }
@@ -113,12 +113,12 @@ namespace GalriDor.ViewModel
                 };
                 CommonDataObj.timer.Elapsed += (timerSender, e) =>
                 {
-                    bool isActive_Revit = CommonDataObj.GetRevitHandle();
+                    CommonDataObj.GetRevitHandle();
                     // So it will set the focus to the revit window and enter key press event And after key press event,focus will be set on the Revit window.
                     System.Windows.Forms.SendKeys.SendWait("{ENTER}");
                     CommonDataObj.timer.Stop();
                 };
-                _myExternalEvent.Raise(this, CommonDataObj.uiApp, dic_elementIds, _buttonActon, _rFADirection);
+                _myExternalEvent.Raise(this, CommonDataObj.uiApp, dic_elementIds, _buttonActon, _direction);
                 _mainWindow.Close();
             }
             catch (Exception exception)
@@ -141,18 +141,18 @@ namespace GalriDor.ViewModel
                 };
                 CommonDataObj.timer.Elapsed += (timerSender, e) =>
                 {
-                    bool isActive_Revit = CommonDataObj.GetRevitHandle();
+                    CommonDataObj.GetRevitHandle();
                     // So it will set the focus to the revit window and enter key press event And after key press event,focus will be set on the Revit window.
                     System.Windows.Forms.SendKeys.SendWait("{ENTER}");
                     CommonDataObj.timer.Stop();
                 };
-                if (_rFADirection == Direction.ClickAndGo)
+                if (_direction == Direction.ClickAndGo)
                 {
-                    _myExternalEvent.Raise(this, CommonDataObj.uiApp, dic_elementIds, _buttonActon, _rFADirection);
+                    _myExternalEvent.Raise(this, CommonDataObj.uiApp, dic_elementIds, _buttonActon, _direction);
                 }
-                else if (_rFADirection == Direction.ZigZag)
+                else if (_direction == Direction.ZigZag)
                 {
-                    _ZigZag_FinishEvent.Raise(this, CommonDataObj.uiApp, _renumberParameterViewModel, numberingListVal, lst_elementIds, _destinationParam, _sortingFilter);
+                    _ZigZag_FinishEvent.Raise(this, CommonDataObj.uiApp, _renumberParameterViewModel, numberingListVal, pickedElements, _destinationParam, _sortingFilter);
                 }
                 _mainWindow.Close();
             }
