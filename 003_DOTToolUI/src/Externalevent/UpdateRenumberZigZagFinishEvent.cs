@@ -34,17 +34,16 @@ namespace GalriDor.Externalevent
             // This list is passed to code, that is invoked when user presses proceed
             var tempDictionaryElementIdToValues = new Dictionary<ElementId, string>();
 
-            var renumberData = numberingList;
             try
             {
                 IList<Element> sortedElements = UI_Common.UICommonData.SortElementsBasedOnXYZ(lstSelectedElements, sortingFilter) ?? lstSelectedElements;
 
                 int i = 0;
-                using (var transGroup = new Transaction(doc, "Renumbering"))
+                using (var trans = new Transaction(doc, "Renumbering"))
                 {
-                    var status = transGroup.Start("Renumber elements");
-                    var opt4 = transGroup.GetFailureHandlingOptions();
-                    FailureHandlingOptions failOpt4 = opt4.SetFailuresPreprocessor(new GalriDor.Common.FailurePreprocessor.FailurePreproccessor());
+                    trans.Start("Renumber elements");
+                    var failOpt = trans.GetFailureHandlingOptions();
+                    failOpt.SetFailuresPreprocessor(new GalriDor.Common.FailurePreprocessor.FailurePreproccessor());
                     foreach (Element ele in sortedElements)
                     {
                         Element type = doc.GetElement(ele.GetTypeId());
@@ -56,22 +55,22 @@ namespace GalriDor.Externalevent
                             }
                         }
 
-                        var paramAlreadyExists = ele.GetParameters(destinationParam).FirstOrDefault();
-                        if (paramAlreadyExists == null)
-                            paramAlreadyExists = type?.GetParameters(destinationParam).FirstOrDefault();
+                        var param = ele.GetParameters(destinationParam).FirstOrDefault();
+                        if (param == null)
+                            param = type?.GetParameters(destinationParam).FirstOrDefault();
 
-                        if (paramAlreadyExists != null)
+                        if (param != null)
                         {
-                            var value = UI_Common.UICommonData.GetParameterValue(paramAlreadyExists);
+                            var value = UI_Common.UICommonData.GetParameterValue(param);
                             tempDictionaryElementIdToValues.Add(ele.Id, value);
 
-                            UI_Common.UICommonData.SetParamValue(renumberData[i], paramAlreadyExists);
+                            UI_Common.UICommonData.SetParamValue(numberingList[i], param);
                             i++;
                         }
                     }
-                    var opt5 = opt4.SetClearAfterRollback(true);
-                    transGroup.SetFailureHandlingOptions(opt4);
-                    var status1 = transGroup.Commit();
+                    failOpt.SetClearAfterRollback(true);
+                    trans.SetFailureHandlingOptions(failOpt);
+                    trans.Commit();
                 }
             }
             catch (Exception appCrash)
@@ -87,19 +86,17 @@ namespace GalriDor.Externalevent
                 var setting = new OverrideGraphicSettings();
                 using (Transaction tran = new Transaction(doc))
                 {
-                    var status = tran.Start("reset colour");
-                    var opt4 = tran.GetFailureHandlingOptions();
-                    FailureHandlingOptions failOpt4 = opt4.SetFailuresPreprocessor(new GalriDor.Common.FailurePreprocessor.FailurePreproccessor());
+                    tran.Start("reset colour");
+                    var failOpt = tran.GetFailureHandlingOptions();
+                    failOpt.SetFailuresPreprocessor(new GalriDor.Common.FailurePreprocessor.FailurePreproccessor());
 
-                    foreach (var item in tempDictionaryElementIdToValues.Keys)
+                    foreach (ElementId eleId in tempDictionaryElementIdToValues.Keys)
                     {
-                        ElementId eleId = item;
-                        Element selectedElement = doc.GetElement(eleId);
                         doc.ActiveView.SetElementOverrides(eleId, setting);
                     }
-                    var opt5 = opt4.SetClearAfterRollback(true);
-                    tran.SetFailureHandlingOptions(opt4);
-                    var status1 = tran.Commit();
+                    failOpt.SetClearAfterRollback(true);
+                    tran.SetFailureHandlingOptions(failOpt);
+                    tran.Commit();
                 }
             }
             catch (Exception appCrash)
