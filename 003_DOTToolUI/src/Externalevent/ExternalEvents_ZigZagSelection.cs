@@ -25,7 +25,7 @@ namespace GalriDor.Externalevent
                 _revitEvent = ExternalEvent.Create(this);
 
                 _threadLock = new object();
-                LogWriter_Error logWriter = new LogWriter_Error();
+                new LogWriter_Error();
             }
             catch (Exception ex)
             {

@@ -60,7 +60,7 @@ namespace GalriDor.Externalevent
             {
                 _exEvent = ExternalEvent.Create(this);
                 _lockObj = new object();
-                LogWriter_Error wrLog = new LogWriter_Error();
+                new LogWriter_Error();
             }
             catch (Exception error)
             {
@@ -79,14 +79,12 @@ namespace GalriDor.Externalevent
         public void Execute(UIApplication uiApp)
         {
             TType arg;
-            List<LinearElementData> arg2;
 
             lock (_lockObj)
             {
                 arg = _args;
                 _args = default;
                 _uiApplication = uiApp;
-                arg2 = _linearElementData;
             }
 
             Execute(uiApp, arg, _linearElementData, _renumberParameterViewModel);
@@ -107,7 +105,7 @@ namespace GalriDor.Externalevent
                 _renumberParameterViewModel = renumberParameterViewModel;
             }
 
-            ExternalEventRequest request = _exEvent.Raise();
+            _exEvent.Raise();
         }
 
         public string GetName() => _eventName;
@@ -134,11 +132,11 @@ namespace GalriDor.Externalevent
             {
                 using (Transaction trans = new Transaction(doc, "Linear Event"))
                 {
-                    TransactionStatus transactionStatus = trans.Start("Renumbering of Linear element");
+                    trans.Start("Renumbering of Linear element");
 
                     FailureHandlingOptions failOption = trans.GetFailureHandlingOptions();
 
-                    FailureHandlingOptions options = failOption.SetFailuresPreprocessor(new FailurePreproccessor());
+                    failOption.SetFailuresPreprocessor(new FailurePreproccessor());
 
                     foreach (LinearElementData elementData in linearElementData)
                     {
@@ -172,15 +170,15 @@ namespace GalriDor.Externalevent
                         }
                     }
 
-                    var rollback = failOption.SetClearAfterRollback(true);
+                    failOption.SetClearAfterRollback(true);
 
                     trans.SetFailureHandlingOptions(failOption);
 
-                    var transactionStatusCommited = trans.Commit();
+                    trans.Commit();
                 }
 
                 // Dialog Box
-                var dialogResult = System.Windows.Forms.MessageBox.Show("Renumber Completed!", "Renumber Tool");
+                System.Windows.Forms.MessageBox.Show("Renumber Completed!", "Renumber Tool");
             }
             catch (Exception error)
             {
@@ -189,7 +187,7 @@ namespace GalriDor.Externalevent
 
             // Close Revit UI
             args._mainWindow.Close();
-            var errorHandle = CommonDataObj.GetRevitHandle();
+            CommonDataObj.GetRevitHandle();
         }
     }
 }

@@ -138,7 +138,7 @@ namespace GalriDor.Externalevent
             {
                 _exEvent = ExternalEvent.Create(this);
                 _lockObj = new object();
-                LogWriter_Error wrLog = new LogWriter_Error();
+                new LogWriter_Error();
 
             }
             catch (Exception error)
@@ -188,7 +188,7 @@ namespace GalriDor.Externalevent
                 _hostElementType = hostElementType;
                 _renumberParameterViewModel = renumberParameterViewModel;
             }
-            ExternalEventRequest request = _exEvent.Raise();
+            _exEvent.Raise();
         }
         /// <summary>
         /// Returns an External Event name.
