@@ -143,7 +143,7 @@ namespace GalriDor.ViewModel
         {
             SortAndBindData(_numberList, _elementIdList);
         }
-        private void UpArrowBtnCommandHandler(object stringNum)
+        private void UpArrowBtnCommandHandler(object parameter)
         {
             SortAndBindData(_numberList, _elementIdList);
         }
@@ -214,7 +214,7 @@ namespace GalriDor.ViewModel
         /// <summary>
         /// Handles the "Down Arrow" command and binds the numbers in reverse order.
         /// </summary>
-        private void DownArrowBtnCommandHandler(object stringNum)
+        private void DownArrowBtnCommandHandler(object parameter)
         {
             List<string> reversedNumbers = new List<string>();
             reversedNumbers.AddRange(_numberList);
@@ -224,7 +224,7 @@ namespace GalriDor.ViewModel
         /// <summary>
         /// Handles the click event of the "Show" button and raises an external event to highlight the selected element in Revit.
         /// </summary>
-        private void ShowBtnCommandHandler(object stringNum)
+        private void ShowBtnCommandHandler(object parameter)
         {
             LinearElementData selectedData = (GalriDor.View.RenumberLinearView.dataGrid.SelectedItem as LinearElementData);
             if (selectedData != null)
@@ -261,7 +261,7 @@ namespace GalriDor.ViewModel
         /// <summary>
         /// Handles the click event of the "OK" button and raises an external event to initiate the renumbering process in Revit.
         /// </summary>
-        private void OkBtnCommandHandler(object stringNum)
+        private void OkBtnCommandHandler(object parameter)
         {
             _SortedLinearElementDatalst = new List<LinearElementData>();
             foreach (var item in GalriDor.View.RenumberLinearView.dataGrid.Items)
