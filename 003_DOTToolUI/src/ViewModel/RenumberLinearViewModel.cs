@@ -121,7 +121,7 @@ namespace GalriDor.ViewModel
         {
             _mainWindowViewModel = mainVM;
             this._mainWindow = mainWindow;
-            LogWriter_Error logWriter = new LogWriter_Error();
+            new LogWriter_Error();
             _UIAPP = uiApp;
             _numberList = numbers.Skip(0).Take(elementIds.Count).ToList();
             _elementIdList = elementIds;
@@ -143,7 +143,7 @@ namespace GalriDor.ViewModel
         {
             SortAndBindData(_numberList, _elementIdList);
         }
-        private void UpArrowBtnCommandHandler(object stringNum)
+        private void UpArrowBtnCommandHandler(object parameter)
         {
             SortAndBindData(_numberList, _elementIdList);
         }
@@ -214,23 +214,22 @@ namespace GalriDor.ViewModel
         /// <summary>
         /// Handles the "Down Arrow" command and binds the numbers in reverse order.
         /// </summary>
-        private void DownArrowBtnCommandHandler(object stringNum)
+        private void DownArrowBtnCommandHandler(object parameter)
         {
-            List<string> _tempNumbers = new List<string>();
-            _tempNumbers.AddRange(_numberList);
-            _tempNumbers.Reverse();
-            SortAndBindData(_tempNumbers, _elementIdList);
+            List<string> reversedNumbers = new List<string>();
+            reversedNumbers.AddRange(_numberList);
+            reversedNumbers.Reverse();
+            SortAndBindData(reversedNumbers, _elementIdList);
         }
         /// <summary>
         /// Handles the click event of the "Show" button and raises an external event to highlight the selected element in Revit.
         /// </summary>
-        private void ShowBtnCommandHandler(object stringNum)
+        private void ShowBtnCommandHandler(object parameter)
         {
-            LinearElementData rowView = (GalriDor.View.RenumberLinearView.dataGrid.SelectedItem as LinearElementData);
-            if (rowView != null)
+            LinearElementData selectedData = (GalriDor.View.RenumberLinearView.dataGrid.SelectedItem as LinearElementData);
+            if (selectedData != null)
             {
-                var cellValue = rowView.elementId;
-                _ExternalEvent_HighlightElement.Raise(this, CommonDataObj.uiApp, cellValue);
+                _ExternalEvent_HighlightElement.Raise(this, CommonDataObj.uiApp, selectedData.elementId);
             }
             else
             {
@@ -262,7 +261,7 @@ namespace GalriDor.ViewModel
         /// <summary>
         /// Handles the click event of the "OK" button and raises an external event to initiate the renumbering process in Revit.
         /// </summary>
-        private void OkBtnCommandHandler(object stringNum)
+        private void OkBtnCommandHandler(object parameter)
         {
             _SortedLinearElementDatalst = new List<LinearElementData>();
             foreach (var item in GalriDor.View.RenumberLinearView.dataGrid.Items)
