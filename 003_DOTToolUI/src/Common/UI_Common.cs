@@ -157,9 +157,9 @@ namespace GalriDor.Common
             {
                 using (Transaction concurrentTransaction = new Transaction(doc, "SetConcurrentParameter"))
                 {
-                    TransactionStatus concurrentTransactionStatus = concurrentTransaction.Start("DataCreation In SetConcurrentParameter");
+                    concurrentTransaction.Start("DataCreation In SetConcurrentParameter");
                     FailureHandlingOptions failOpt = concurrentTransaction.GetFailureHandlingOptions();
-                    FailureHandlingOptions failureHandlingOptions = failOpt.SetFailuresPreprocessor(new FailurePreproccessor());
+                    failOpt.SetFailuresPreprocessor(new FailurePreproccessor());
 
                     foreach (var element in lstElements)
                     {
@@ -180,10 +180,10 @@ namespace GalriDor.Common
                         CheckAndSetParameter(paramSetterTask.param7, paramSetterTask.value7, element, destinationElementType);
                         CheckAndSetParameter(paramSetterTask.param8, paramSetterTask.value8, element, destinationElementType);
                     }
-                    FailureHandlingOptions failureHandlingOptionss = failOpt.SetClearAfterRollback(true);
+                    failOpt.SetClearAfterRollback(true);
                     concurrentTransaction.SetFailureHandlingOptions(failOpt);
 
-                    TransactionStatus status = concurrentTransaction.Commit();
+                    concurrentTransaction.Commit();
                 }
             }
             catch (Exception ex)
@@ -243,7 +243,7 @@ namespace GalriDor.Common
                 param = typeElement?.GetParameters(destinatonParamName).FirstOrDefault();
             }
 
-            var value = UICommonData.SetParamValue(linkParam, param);
+            UICommonData.SetParamValue(linkParam, param);
         }
 
 
@@ -270,7 +270,7 @@ namespace GalriDor.Common
                     {
                         if (double.TryParse(value, out double parsedDoubleLinkValue))
                         {
-                            var rtn = param.Set(parsedDoubleLinkValue);
+                            param.Set(parsedDoubleLinkValue);
                             newValue = parsedDoubleLinkValue.ToString();
                         }
                     }
@@ -279,7 +279,7 @@ namespace GalriDor.Common
                     {
                         if (int.TryParse(value, out int parsedIntLinkValue))
                         {
-                            var rtn = param.Set(parsedIntLinkValue);
+                            param.Set(parsedIntLinkValue);
                             newValue = parsedIntLinkValue.ToString();
                         }
                     }
@@ -432,7 +432,7 @@ namespace GalriDor.Common
                 {
                     if ((param.StorageType == StorageType.String) || (param.StorageType == StorageType.ElementId))
                     {
-                        var ok = param.Set(value);
+                        param.Set(value);
                     }
                     else if (param.StorageType == StorageType.Double)
                     {
@@ -442,19 +442,19 @@ namespace GalriDor.Common
 
                             if (UnitFormatUtils.TryParse(unit, SpecTypeId.Length, value, out double newValue))
                             {
-                                var ok = param.Set(newValue);
+                                param.Set(newValue);
                             }
                         }
                         else if (double.TryParse(value, out double parsedParamValue))
                         {
-                            var rtn = param.Set(parsedParamValue);
+                            param.Set(parsedParamValue);
                         }
                     }
                     else if (param.StorageType == StorageType.Integer)
                     {
                         if (int.TryParse(value, out int parsedParamValue))
                         {
-                            var rtn = param.Set(parsedParamValue);
+                            param.Set(parsedParamValue);
                         }
                     }
                 }
@@ -517,7 +517,7 @@ namespace GalriDor.Common
             XmlSerializer serializer = new XmlSerializer(structures.GetType());
             FileStream stm = new FileStream(filePath, FileMode.Open);
             byte[] b = new byte[stm.Length];
-            int temp = stm.Read(b, 0, (int)stm.Length);
+            stm.Read(b, 0, (int)stm.Length);
             stm.Close();
             MemoryStream stmRead = new MemoryStream(b);
             List<Structure> newRasult = (List<Structure>)serializer.Deserialize(stmRead);
@@ -575,9 +575,9 @@ namespace GalriDor.Common
 
                     using (Transaction trans = new Transaction(doc, "GridCreate"))
                     {
-                        TransactionStatus status = trans.Start("DataCreation In LinkProereties");
+                        trans.Start("DataCreation In LinkProereties");
                         FailureHandlingOptions failOpt = trans.GetFailureHandlingOptions();
-                        FailureHandlingOptions failureHandlingOptions = failOpt.SetFailuresPreprocessor(new FailurePreproccessor());
+                        failOpt.SetFailuresPreprocessor(new FailurePreproccessor());
                         foreach (var dictContent in intersectgrid)
                         {
                             #region offset
@@ -668,10 +668,10 @@ namespace GalriDor.Common
                         }
 
 
-                        FailureHandlingOptions failureHandlingOptionss = failOpt.SetClearAfterRollback(true);
+                        failOpt.SetClearAfterRollback(true);
                         trans.SetFailureHandlingOptions(failOpt);
 
-                        TransactionStatus status1 = trans.Commit();
+                        trans.Commit();
                     }
 
                 }
@@ -687,9 +687,9 @@ namespace GalriDor.Common
                     using (Transaction trans = new Transaction(doc, "GridCreate"))
                     {
 
-                        TransactionStatus status = trans.Start("DataCreation In LinkProereties");
+                        trans.Start("DataCreation In LinkProereties");
                         FailureHandlingOptions failOpt = trans.GetFailureHandlingOptions();
-                        FailureHandlingOptions failureHandlingOptions = failOpt.SetFailuresPreprocessor(new FailurePreproccessor());
+                        failOpt.SetFailuresPreprocessor(new FailurePreproccessor());
 
 
                         // taking each element from collector
@@ -750,7 +750,7 @@ namespace GalriDor.Common
                             if (proximityParameterMapper.SelectedSourceElementType == SourceElementType.ViewPlans.ToString())
                             {
                                 var viewCollector = new FilteredElementCollector(doc);
-                                var collEle = viewCollector.OfClass(typeof(ViewPlan));
+                                viewCollector.OfClass(typeof(ViewPlan));
 
                                 var collection = viewCollector.Cast<ViewPlan>().ToList();
 
@@ -983,10 +983,10 @@ namespace GalriDor.Common
                         {
                             ProximityExport.ProximityParameterMapperExport(exportStructures, proximityParameterMapper.SelectedSourceElementType, proximityParameterMapper.SelectedDestinationElementType, coll.Count.ToString(), count.ToString(), proximityParameterMapper.ExportSrcTxt);
                         }
-                        FailureHandlingOptions failureHandlingOptionss = failOpt.SetClearAfterRollback(true);
+                        failOpt.SetClearAfterRollback(true);
                         trans.SetFailureHandlingOptions(failOpt);
 
-                        TransactionStatus status1 = trans.Commit();
+                        trans.Commit();
                     }
                 }
                 catch (Exception ex)
@@ -1154,7 +1154,6 @@ namespace GalriDor.Common
         /// <param name="srcParamvalueGrid"></param>
         public void SetDestinationParamGrid(Document doc, string linkParam, string destinationParamName, Element destionationElement, Element typeElement, ProximityParameterMapperViewModel proximityParameterMapper, string srcParamvalueGrid)
         {
-            string gridParamValue = null;
             try
             {
                 //Set DestinationParam1
@@ -1165,7 +1164,7 @@ namespace GalriDor.Common
                 }
                 if (param != null)
                 {
-                    gridParamValue = setParamValueGrid(doc, srcParamvalueGrid, param);
+                    setParamValueGrid(doc, srcParamvalueGrid, param);
                 }
             }
             catch (Exception ex)
@@ -1187,7 +1186,7 @@ namespace GalriDor.Common
             {
                 if (param != null)
                 {
-                    var ok = param.Set(srcParamValue);
+                    param.Set(srcParamValue);
 
                     newValue = srcParamValue;
                 }
@@ -1212,7 +1211,7 @@ namespace GalriDor.Common
             MessageBoxViewModel messageBoxViewModel = new MessageBoxViewModel(mainWindowViewModel, messageBox, message, MessageBoxType.Ok, null, mainWindowViewModel.Title);
             mainWindowViewModel.CurrentViewModel = messageBoxViewModel;
             messageBox.DataContext = mainWindowViewModel;
-            Nullable<bool> dialogResult = messageBox.ShowDialog();
+            messageBox.ShowDialog();
         }
         #endregion
     }

@@ -38,12 +38,12 @@ namespace DOT_Tool.Handler
                 {
                     using (Transaction t = new Transaction(doc, "mapping"))
                     {
-                        TransactionStatus tStatus = t.Start("Start");
+                        t.Start("Start");
 
                         FailureHandlingOptions failOptions = t.GetFailureHandlingOptions();
                         //setting up the FailurePreproccessor error.
                         // definetly using the Fail Preproccessor indicates the internal process error or for future Genreated errors which is the minimum error score one.
-                        FailureHandlingOptions failurePreproccessor = failOptions
+                        failOptions
                           .SetFailuresPreprocessor(new FailurePreproccessor());
 
 
@@ -79,12 +79,12 @@ namespace DOT_Tool.Handler
                         ElementAdditionEvent.newElements.Clear();
 
                         // Set ClearAfterRollback to TRUE.
-                        FailureHandlingOptions clearAfterRollback = failOptions
+                        failOptions
                           .SetClearAfterRollback(true);
 
                         // commiting the failOptions inside the transaction
                         t.SetFailureHandlingOptions(failOptions);
-                        TransactionStatus tStatus1 = t.Commit();
+                        t.Commit();
                     }
                 }
                 catch (Exception ex)
@@ -247,7 +247,6 @@ namespace DOT_Tool.Handler
 
         public void SetDestinationGrids(Element destionationElement, Element typeElement, string srcParamValue, string destinationParamName)
         {
-            string assignedValue = null;
             Parameter des_param = destionationElement.GetParameters(destinationParamName).FirstOrDefault();
             if (des_param == null)
             {
@@ -255,7 +254,7 @@ namespace DOT_Tool.Handler
 
             }
 
-            assignedValue = setParamValueGrid(srcParamValue, des_param);
+            setParamValueGrid(srcParamValue, des_param);
 
         }
         public string setParamValueGrid(string srcParamValue, Parameter param)
@@ -263,10 +262,8 @@ namespace DOT_Tool.Handler
             string Parameter_value = string.Empty;
             if (param != null)
             {
-                string paramValue = srcParamValue;
-
-                bool isAssigned = param.Set(paramValue);
-                Parameter_value = paramValue;
+                param.Set(srcParamValue);
+                Parameter_value = srcParamValue;
 
             }
             return Parameter_value;
