@@ -27,7 +27,7 @@ namespace DOT_Tool
                 eventhandle = new EventHandlerWithAuto();
                 _elementAdditionEvent = this;
 
-                LogWriter_Error log = new LogWriter_Error();
+                new LogWriter_Error();
                 doc = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
                 List<ElementId> lstElements = data.GetAddedElementIds().ToList();
                 foreach (ElementId addedId in lstElements)
@@ -37,15 +37,13 @@ namespace DOT_Tool
                     #region Element Creation || Auto Parameter Mapping
 
                     activeView = doc.ActiveView;
-                    List<Grid> gridmapped = new List<Grid>();
-                    List<Tuple<IntersectionResult, List<string>, double>> mapgrids = new List<Tuple<IntersectionResult, List<string>, double>>();
                     if (UICommonData.auto_ProximityParameterMapper != null && UICommonData.auto_ProximityParameterMapper.autoProximityChecked == true)
                     {
                         #region Grid Intersection
                         if (UICommonData.auto_ProximityParameterMapper.SrcEleType == ele.Category.Name)
                         {
                             Grid grid = ele as Grid;
-                            mapgrids = UICommonData.GridIntersection(grid, UICommonData.gridColl.Cast<Grid>().ToList());
+                            UICommonData.GridIntersection(grid, UICommonData.gridColl.ToList());
                         }
                         #endregion
 
@@ -88,7 +86,7 @@ namespace DOT_Tool
             }
             catch (Exception ex)
             {
-                LogWriter_Error.LogWriter?.Invoke(ex, "Execute" + "", CommonData.CommonDataObj.GetErrorLogDirectory());
+                LogWriter_Error.LogWriter?.Invoke(ex, "Execute", CommonData.CommonDataObj.GetErrorLogDirectory());
             }
         }
 
@@ -119,8 +117,6 @@ namespace DOT_Tool
         }
         AddInId m_appId;
         UpdaterId m_updaterId = null;
-
-        int numberofelementAdded = 0;
 
         public ElementAdditionEvent(AddInId id)
         {
@@ -229,8 +225,6 @@ namespace DOT_Tool
                     sheetElements = new FilteredElementCollector(linkDoc)
                             .WhereElementIsNotElementType()
                             .OfCategory(BuiltInCategory.OST_Sheets).ToList();
-
-                    List<View> numbersList = new List<View>();
 
                     IEnumerable<View> allViewsWhereAllElementsVisible = FindAllViewsWhereAllElementsVisible(ele);
 
@@ -344,7 +338,7 @@ namespace DOT_Tool
 
                             mainWindow.DataContext = viewModel;
 
-                            bool done = CommonData.CommonDataObj.GetRevitHandle();
+                            CommonData.CommonDataObj.GetRevitHandle();
                             viewModel.SetOwner(mainWindow, CommonData.CommonDataObj.windowHandle);
                             mainWindow.Show();
                         }
@@ -384,7 +378,7 @@ namespace DOT_Tool
 
                         mainWindow.DataContext = viewModel;
 
-                        bool done = CommonData.CommonDataObj.GetRevitHandle();
+                        CommonData.CommonDataObj.GetRevitHandle();
                         viewModel.SetOwner(mainWindow, CommonData.CommonDataObj.windowHandle);
                         mainWindow.Show();
 
@@ -420,7 +414,7 @@ namespace DOT_Tool
 
                         mainWindow.DataContext = viewModel;
 
-                        bool done = CommonData.CommonDataObj.GetRevitHandle();
+                        CommonData.CommonDataObj.GetRevitHandle();
                         viewModel.SetOwner(mainWindow, CommonData.CommonDataObj.windowHandle);
                         mainWindow.Show();
                     }
@@ -434,7 +428,7 @@ namespace DOT_Tool
             }
             catch (Exception ex)
             {
-                LogWriter_Error.LogWriter?.Invoke(ex, "Execute" + "", CommonData.CommonDataObj.GetErrorLogDirectory());
+                LogWriter_Error.LogWriter?.Invoke(ex, "Execute", CommonData.CommonDataObj.GetErrorLogDirectory());
             }
         }
 

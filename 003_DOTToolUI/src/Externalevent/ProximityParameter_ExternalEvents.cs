@@ -49,7 +49,7 @@ namespace GalriDor.Externalevent
             {
                 _myExEvent = ExternalEvent.Create(this);
                 _locker = new object();
-                LogWriter_Error logObject = new LogWriter_Error();
+                new LogWriter_Error();
             }
             catch (Exception ex)
             {

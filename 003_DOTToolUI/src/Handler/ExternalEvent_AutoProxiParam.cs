@@ -33,7 +33,7 @@ namespace DOT_Tool.Handler
             {
                 evt = ExternalEvent.Create(this);
                 _lock = new object();
-                LogWriter_Error DotToolLog = new LogWriter_Error();
+                new LogWriter_Error();
             }
             catch (Exception ex)
             {

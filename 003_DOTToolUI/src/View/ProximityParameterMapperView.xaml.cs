@@ -16,9 +16,7 @@ namespace GalriDor.View
         private ProximityParameterMapperViewModel viewModel;
         static readonly Regex rgx = new Regex(@"^[0-9.-]+$");
         // These variables should never change, they are hard coded for the user experience
-        private const string _zAxisTooltipContent = "The Z axis elevation default value is 100";
         private const string _outlineTooltipContent = "The Distance from Source Element default value is 0.5";
-        Regex regex = new Regex(@"^[-]?\d[\d,]*[\.]?[\d{2}]*$");
         public ProximityParameterMapperView()
         {
             this.InitializeComponent();

@@ -55,7 +55,7 @@ namespace GalriDor.ViewModel
             activeView = view;
             _doc = doc;
             _linkDoc = linkDoc;
-            LogWriter_Error logwriter = new LogWriter_Error();
+            new LogWriter_Error();
             ShowBtnCommand = new RelayCommand(BtnShowCommand);
             OKBtnCommand = new RelayCommand(BtnOKCommand);
             CancelBtnCommand = new RelayCommand(BtnCancelCommand);
@@ -192,7 +192,6 @@ namespace GalriDor.ViewModel
                         XYZ centerPoint = gridIntersection.intersectingPoint.XYZPoint;
                         XYZ minPoint = new XYZ(centerPoint.X - 5, centerPoint.Y + 5, centerPoint.Z);
                         XYZ maxPoint = new XYZ(centerPoint.X + 5, centerPoint.Y - 5, centerPoint.Z);
-                        ElementId activeViewId = activeView.Id;
                         var uiView = CommonData.CommonDataObj.uiApp.ActiveUIDocument?.GetOpenUIViews()?.FirstOrDefault(v => v.ViewId == activeView.Id);
                         uiView.ZoomAndCenterRectangle(minPoint, maxPoint);
                     }
@@ -225,7 +224,6 @@ namespace GalriDor.ViewModel
                         }
                         else if (UI_Common.UICommonData.auto_ProximityParameterMapper.RadioBtnHost)
                         {
-                            Autodesk.Revit.DB.Element hostElement = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document.GetElement(new Autodesk.Revit.DB.ElementId(intItemID));
                             ICollection<ElementId> selectedElementIds = new List<ElementId>();
                             selectedElementIds.Add(new Autodesk.Revit.DB.ElementId(intItemID));
                             UIDocument uiDoc = CommonData.CommonDataObj.uiApp.ActiveUIDocument;

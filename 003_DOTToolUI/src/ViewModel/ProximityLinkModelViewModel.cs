@@ -42,7 +42,7 @@ namespace GalriDor.ViewModel
         {
             _mainVM = mainVM;
             _mainWindow = mainWindow;
-            LogWriter_Error logError = new LogWriter_Error();
+            new LogWriter_Error();
             _uiApp = uiApp;
             _RvtLinkMnames = rvtlinkName;
             _proximityParameterMapper = proximityParameterMapper;
@@ -151,10 +151,8 @@ namespace GalriDor.ViewModel
         {
             try
             {
-                ObservableCollection<LinkElementData> list = new ObservableCollection<LinkElementData>();
                 foreach (LinkElementData dataObj in datagrid1.ItemsSource)
                 {
-                    list.Add(new LinkElementData() { Checked = true, number = dataObj.number, name = dataObj.name, elementId = dataObj.elementId });
                     foreach (var data in LinkElementDataList)
                     {
                         if (dataObj.elementId == data.elementId)
@@ -175,10 +173,8 @@ namespace GalriDor.ViewModel
         {
             try
             {
-                ObservableCollection<LinkElementData> list = new ObservableCollection<LinkElementData>();
                 foreach (LinkElementData dataObj in datagrid1.ItemsSource)
                 {
-                    list.Add(new LinkElementData() { Checked = false, number = dataObj.number, name = dataObj.name, elementId = dataObj.elementId });
                     foreach (var data in LinkElementDataList)
                     {
                         if (dataObj.elementId == data.elementId)
