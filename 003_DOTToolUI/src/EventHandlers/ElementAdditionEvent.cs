@@ -167,9 +167,9 @@ namespace DOT_Tool
 
                 Level level = (doc.GetElement(levelParameter?.AsElementId() ?? ele.LevelId) as Level);
 
-                BoundingBoxXYZ abc = ele.get_BoundingBox(null);
+                BoundingBoxXYZ boundingBox = ele.get_BoundingBox(null);
 
-                IList<Element> lstLevel = new List<Element>();
+                IList<Element> sourceElements = new List<Element>();
                 List<Element> sheetElements = new List<Element>();
                 proximity_params_with_val.Clear();
 
@@ -179,13 +179,13 @@ namespace DOT_Tool
 
                 double Distance = UICommonData.DistFromSrc;
 
-                UICommonData.GetZValue(abc.Min.Z, abc.Max.Z, level.Name, Distance, out bottomElevation, out TopElevation);
+                UICommonData.GetZValue(boundingBox.Min.Z, boundingBox.Max.Z, level.Name, Distance, out bottomElevation, out TopElevation);
 
-                min = new XYZ(abc.Min.X - Distance, abc.Min.Y - Distance, bottomElevation);
-                max = new XYZ(abc.Max.X + Distance, abc.Max.Y + Distance, TopElevation);
+                min = new XYZ(boundingBox.Min.X - Distance, boundingBox.Min.Y - Distance, bottomElevation);
+                max = new XYZ(boundingBox.Max.X + Distance, boundingBox.Max.Y + Distance, TopElevation);
 
-                List<Element> grids_get = new List<Element>();
-                List<XYZ> mindistpt = new List<XYZ>();
+                List<Element> projectInfoElements = new List<Element>();
+                List<XYZ> collidingPoints = new List<XYZ>();
                 List<Tuple<IntersectionResult, List<string>>> mappedgrids = new List<Tuple<IntersectionResult, List<string>>>();
 
                 #region Category
@@ -195,11 +195,11 @@ namespace DOT_Tool
                         .Where(x => ConstantData.GetQualifiedCategoryName(x) == UICommonData.auto_ProximityParameterMapper.SrcEleType)
                         .Select(x => x).FirstOrDefault();
 
-                    grids_get = new FilteredElementCollector(linkDoc)
+                    projectInfoElements = new FilteredElementCollector(linkDoc)
                     .WhereElementIsNotElementType()
                     .OfCategory(builtInCategory).ToList();
 
-                    lstLevel = grids_get.ToList();
+                    sourceElements = projectInfoElements.ToList();
                 }
                 #endregion
 
@@ -212,16 +212,16 @@ namespace DOT_Tool
                     Level level_1 = (doc.GetElement(levelParameter_1?.AsElementId() ?? ele.LevelId) as Level);
 
                     ElementId id = level_1.FindAssociatedPlanViewId();
-                    View get_ViewElement = (doc.GetElement(id) as View);
-                    lstLevel.Add(get_ViewElement);
+                    View levelView = (doc.GetElement(id) as View);
+                    sourceElements.Add(levelView);
                 }
                 #endregion
 
                 #region Sheets
                 else if (UICommonData.auto_ProximityParameterMapper.SrcEleType == ConstantData.Sheets)
                 {
-                    string viewTitle = null;
-                    string paddedNumberAsString;
+                    string sheetNumber = null;
+                    string sheetName;
                     sheetElements = new FilteredElementCollector(linkDoc)
                             .WhereElementIsNotElementType()
                             .OfCategory(BuiltInCategory.OST_Sheets).ToList();
@@ -230,20 +230,20 @@ namespace DOT_Tool
 
                     foreach (View view in allViewsWhereAllElementsVisible)
                     {
-                        Parameter viewTitle1 = view.GetParameters("Sheet Number").FirstOrDefault();
-                        Parameter viewName = view.GetParameters("Sheet Name").FirstOrDefault();
+                        Parameter sheetNumberParam = view.GetParameters("Sheet Number").FirstOrDefault();
+                        Parameter sheetNameParam = view.GetParameters("Sheet Name").FirstOrDefault();
 
-                        if ((viewName != null) && (viewTitle1 != null))
+                        if ((sheetNameParam != null) && (sheetNumberParam != null))
                         {
-                            viewTitle = viewTitle1.AsString();
-                            paddedNumberAsString = viewName.AsString();
+                            sheetNumber = sheetNumberParam.AsString();
+                            sheetName = sheetNameParam.AsString();
 
-                            if ((paddedNumberAsString != null) && (viewTitle != null))
+                            if ((sheetName != null) && (sheetNumber != null))
                             {
-                                Element sheet = sheetElements.FirstOrDefault(s => s.GetParameters("Sheet Number").FirstOrDefault()?.AsString() == viewTitle);
-                                if (sheet != null && proximity_params_with_val.Any(t => t.Item1 == viewTitle) == false)
+                                Element sheet = sheetElements.FirstOrDefault(s => s.GetParameters("Sheet Number").FirstOrDefault()?.AsString() == sheetNumber);
+                                if (sheet != null && proximity_params_with_val.Any(t => t.Item1 == sheetNumber) == false)
                                 {
-                                    proximity_params_with_val.Add(Tuple.Create(viewTitle, paddedNumberAsString, sheet));
+                                    proximity_params_with_val.Add(Tuple.Create(sheetNumber, sheetName, sheet));
                                 }
                             }
                         }
@@ -276,7 +276,7 @@ namespace DOT_Tool
                                 if (collides == true)
                                 {
                                     SourceParameterValue = list_mapped.Item2[0] + Constants.Colon + list_mapped.Item2[1];
-                                    mindistpt.Add(list_mapped.Item1.XYZPoint);
+                                    collidingPoints.Add(list_mapped.Item1.XYZPoint);
                                     mappedgrids.Add(Tuple.Create(list_mapped.Item1, list_mapped.Item2.ToList()));
                                     UICommonData.gridmap.Add(Tuple.Create(list_mapped.Item1, list_mapped.Item2.ToList()));
                                 }
@@ -301,7 +301,7 @@ namespace DOT_Tool
                             .Where(x => ConstantData.GetQualifiedCategoryName(x) == UICommonData.auto_ProximityParameterMapper.SrcEleType)
                             .Select(x => x).FirstOrDefault();
 
-                        lstLevel = new FilteredElementCollector(linkDoc)
+                        sourceElements = new FilteredElementCollector(linkDoc)
                         .WhereElementIsNotElementType()
                         .OfCategory(builtInCategory).WherePasses(intersectsFilter).ToElements();
                     }
@@ -309,14 +309,14 @@ namespace DOT_Tool
                 #endregion
 
                 #region Grid/Category/System Instance - Number of elements count operation
-                if (mindistpt.Count != 0)
+                if (collidingPoints.Count != 0)
                 {
-                    if (mindistpt.Count == 1)
+                    if (collidingPoints.Count == 1)
                     {
                         newElements.Add(new NewElement { sourceElement = null, destionationElement = ele, sourceParamValue = SourceParameterValue, autoSelection = AutoSelection.AutoProximity, });
 
                     }
-                    else if (mindistpt.Count > 1)
+                    else if (collidingPoints.Count > 1)
                     {
                         List<string> mappedvalues = new List<string>();
 
@@ -343,7 +343,7 @@ namespace DOT_Tool
                             mainWindow.Show();
                         }
                     }
-                    else if (mindistpt.Count == 0)
+                    else if (collidingPoints.Count == 0)
                     {
                         newElements.Add(new NewElement { sourceElement = null, destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
 
@@ -395,13 +395,13 @@ namespace DOT_Tool
                 #region Count operation for Categories other than Grid/System instance/Category/Not mapped with View or Sheet
                 else
                 {
-                    if (lstLevel.Count == 1)
+                    if (sourceElements.Count == 1)
                     {
-                        newElements.Add(new NewElement { sourceElement = lstLevel[0], destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
+                        newElements.Add(new NewElement { sourceElement = sourceElements[0], destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
                     }
-                    else if (lstLevel.Count > 1)
+                    else if (sourceElements.Count > 1)
                     {
-                        var value = lstLevel.Select(x => x.Id.ToString()).ToList();
+                        var value = sourceElements.Select(x => x.Id.ToString()).ToList();
 
                         MainWindow mainWindow = new MainWindow(DOT_PushButton.None);
                         MainWindowViewModel viewModel = new MainWindowViewModel();
@@ -418,7 +418,7 @@ namespace DOT_Tool
                         viewModel.SetOwner(mainWindow, CommonData.CommonDataObj.windowHandle);
                         mainWindow.Show();
                     }
-                    else if (lstLevel.Count == 0)
+                    else if (sourceElements.Count == 0)
                     {
                         newElements.Add(new NewElement { sourceElement = null, destionationElement = ele, autoSelection = AutoSelection.None, });
                     }
@@ -439,18 +439,18 @@ namespace DOT_Tool
             {
                 if (AutoProximityView.dataGrid2.SelectedItem != null)
                 {
-                    Document doc_1 = null;
+                    Document sourceDoc = null;
                     if (UICommonData.auto_ProximityParameterMapper.RadioBtnLink)
                     {
-                        doc_1 = UICommonData.linkDoc;
+                        sourceDoc = UICommonData.linkDoc;
                     }
                     else if (UICommonData.auto_ProximityParameterMapper.RadioBtnHost)
                     {
-                        doc_1 = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
+                        sourceDoc = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
                     }
 
                     GridIntersection gridIntersection = AutoProximityView.dataGrid2.SelectedItem as GridIntersection;
-                    if (doc_1 != null)
+                    if (sourceDoc != null)
                     {
                         string nameparameter = gridIntersection.IntersectingGrids;
                         newElements.Add(new NewElement { sourceElement = null, destionationElement = ele, sourceParamValue = nameparameter, autoSelection = AutoSelection.AutoProximity, });
@@ -462,21 +462,21 @@ namespace DOT_Tool
             {
                 if (AutoProximityView.dataGrid3?.SelectedItem != null)
                 {
-                    Document doc_1 = null;
+                    Document sourceDoc = null;
                     if (UICommonData.auto_ProximityParameterMapper.RadioBtnLink)
                     {
-                        doc_1 = UICommonData.linkDoc;
+                        sourceDoc = UICommonData.linkDoc;
                     }
                     else if (UICommonData.auto_ProximityParameterMapper.RadioBtnHost)
                     {
-                        doc_1 = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
+                        sourceDoc = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
                     }
 
                     SheetElementData sheetElement = AutoProximityView.dataGrid3.SelectedItem as SheetElementData;
                     ElementId elementId = new ElementId(int.Parse(sheetElement.elementId));
-                    if (doc_1 != null)
+                    if (sourceDoc != null)
                     {
-                        srcElement = doc_1.GetElement(elementId);
+                        srcElement = sourceDoc.GetElement(elementId);
                         newElements.Add(new NewElement { sourceElement = srcElement, destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
                     }
                 }
@@ -485,21 +485,21 @@ namespace DOT_Tool
             {
                 if (AutoProximityView.dataGrid1.SelectedItem != null)
                 {
-                    Document doc_1 = null;
+                    Document sourceDoc = null;
                     if (UICommonData.auto_ProximityParameterMapper.RadioBtnLink)
                     {
-                        doc_1 = UICommonData.linkDoc;
+                        sourceDoc = UICommonData.linkDoc;
                     }
                     else if (UICommonData.auto_ProximityParameterMapper.RadioBtnHost)
                     {
-                        doc_1 = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
+                        sourceDoc = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
                     }
 
                     LinearElementData linearElement = AutoProximityView.dataGrid1.SelectedItem as LinearElementData;
                     ElementId elementId = new ElementId(int.Parse(linearElement.elementId));
-                    if (doc_1 != null)
+                    if (sourceDoc != null)
                     {
-                        srcElement = doc_1.GetElement(elementId);
+                        srcElement = sourceDoc.GetElement(elementId);
                         newElements.Add(new NewElement { sourceElement = srcElement, destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
                     }
                 }
