@@ -48,7 +48,7 @@ namespace GalriDor.Common
 
         public List<Grid> gridColl = new List<Grid>();
 
-        public IList<Element> lstMEPSpaceElements { get; set; }
+        public IList<Element> activeViewElements { get; set; }
 
         public List<Tuple<IntersectionResult, List<string>, double>> intersectgrids { get; set; }
 
@@ -115,8 +115,8 @@ namespace GalriDor.Common
                                     var lstElements = _allElements.Where(x => x.Key == parameterValueSetter.SelectedDestinationElementType).Select(x => x.Value).FirstOrDefault();
                                     if (parameterValueSetter.SelectedDestinationElementType == ConstantData.GetQualifiedCategoryName(category))
                                     {
-                                        lstMEPSpaceElements = new FilteredElementCollector(doc, doc.ActiveView.Id).WhereElementIsNotElementType().OfCategory(category).ToElements();
-                                        SetConcurrentParameter(doc, lstMEPSpaceElements, parameterValueSetter);
+                                        activeViewElements = new FilteredElementCollector(doc, doc.ActiveView.Id).WhereElementIsNotElementType().OfCategory(category).ToElements();
+                                        SetConcurrentParameter(doc, activeViewElements, parameterValueSetter);
                                     }
                                 }
                                 break;
@@ -546,10 +546,10 @@ namespace GalriDor.Common
 
             #endregion Variables
 
-            foreach (var a in ConstantData.GetAllBuiltInCategory())
+            foreach (var category in ConstantData.GetAllBuiltInCategory())
             {
-                if (proximityParameterMapper.SelectedSourceElementType == ConstantData.GetQualifiedCategoryName(a))
-                    coll = new FilteredElementCollector(linkDoc).WhereElementIsNotElementType().OfCategory(a).ToList();
+                if (proximityParameterMapper.SelectedSourceElementType == ConstantData.GetQualifiedCategoryName(category))
+                    coll = new FilteredElementCollector(linkDoc).WhereElementIsNotElementType().OfCategory(category).ToList();
             }
 
             //SourceEle is grid
@@ -596,7 +596,7 @@ namespace GalriDor.Common
                             }
                             #endregion Bounding box
 
-                            IList<Element> ele1 = null;
+                            IList<Element> destinationElements = null;
 
                             var sourceParam1 = proximityParameterMapper.SelectedCmbSrcParam1;
                             var sourceParam2 = proximityParameterMapper.SelectedCmbSrcParam2;
@@ -610,15 +610,15 @@ namespace GalriDor.Common
 
                             var category = ConstantData.GetAllBuiltInCategory().Where(x => ConstantData.GetQualifiedCategoryName(x) == proximityParameterMapper.SelectedDestinationElementType).Select(x => x).FirstOrDefault();
 
-                            ele1 = new FilteredElementCollector(doc)
+                            destinationElements = new FilteredElementCollector(doc)
                                   .WhereElementIsNotElementType()
                                   .OfCategory(category)
                                   .WherePasses(boundingBoxIntersectsFilter)
                                   .ToElements();
 
-                            if (ele1 != null)
+                            if (destinationElements != null)
                             {
-                                foreach (Element element in ele1)
+                                foreach (Element element in destinationElements)
                                 {
                                     proximityAdditionEventElement = element;
 
@@ -734,14 +734,14 @@ namespace GalriDor.Common
                             XYZ basePoint = new XYZ();
                             XYZ endPoint = new XYZ();
 
-                            IList<Element> ele1 = new List<Element>();
+                            IList<Element> linkDestinationElements = new List<Element>();
                             if (ConstantData.GetFamilyInstanceCategory().Contains(proximityParameterMapper.SelectedSourceElementType) || ConstantData.GetSystemInstanceList().Contains(proximityParameterMapper.SelectedSourceElementType))
                             {
-                                double maZ = 0;
-                                double miZ = 0;
-                                GetZValue(boundingBoxXYZ.Min.Z, boundingBoxXYZ.Max.Z, level.Name, proximityParameterMapper.outline, out maZ, out miZ);
-                                basePoint = new XYZ(boundingBoxXYZ.Min.X - proximityParameterMapper.outline, boundingBoxXYZ.Min.Y - proximityParameterMapper.outline, maZ);
-                                endPoint = new XYZ(boundingBoxXYZ.Max.X + proximityParameterMapper.outline, boundingBoxXYZ.Max.Y + proximityParameterMapper.outline, miZ);
+                                double minZ = 0;
+                                double maxZ = 0;
+                                GetZValue(boundingBoxXYZ.Min.Z, boundingBoxXYZ.Max.Z, level.Name, proximityParameterMapper.outline, out minZ, out maxZ);
+                                basePoint = new XYZ(boundingBoxXYZ.Min.X - proximityParameterMapper.outline, boundingBoxXYZ.Min.Y - proximityParameterMapper.outline, minZ);
+                                endPoint = new XYZ(boundingBoxXYZ.Max.X + proximityParameterMapper.outline, boundingBoxXYZ.Max.Y + proximityParameterMapper.outline, maxZ);
                             }
                             #endregion
 
@@ -784,7 +784,7 @@ namespace GalriDor.Common
                                         if (detailName != null && name != null)
                                         {
                                             var category = ConstantData.GetAllBuiltInCategory().Where(x => ConstantData.GetQualifiedCategoryName(x) == proximityParameterMapper.SelectedDestinationElementType).Select(x => x).FirstOrDefault();
-                                            ele1 = new FilteredElementCollector(linkDoc, vi.Id)
+                                            linkDestinationElements = new FilteredElementCollector(linkDoc, vi.Id)
                                                .WhereElementIsNotElementType()
                                                .OfCategory(category)
                                                .ToList();
@@ -817,7 +817,7 @@ namespace GalriDor.Common
                                     foreach (var vi in viewlist)
                                     {
                                         var category = ConstantData.GetAllBuiltInCategory().Where(x => ConstantData.GetQualifiedCategoryName(x) == proximityParameterMapper.SelectedDestinationElementType).Select(x => x).FirstOrDefault();
-                                        ele1 = new FilteredElementCollector(linkDoc, vi.Id)
+                                        linkDestinationElements = new FilteredElementCollector(linkDoc, vi.Id)
                                            .WhereElementIsNotElementType()
                                            .OfCategory(category)
                                            .ToList();
@@ -832,7 +832,7 @@ namespace GalriDor.Common
                             if (proximityParameterMapper.SelectedSourceElementType == ConstantData.ProjectInformation)
                             {
                                 var category = ConstantData.GetAllBuiltInCategory().Where(x => ConstantData.GetQualifiedCategoryName(x) == proximityParameterMapper.SelectedDestinationElementType).Select(x => x).FirstOrDefault();
-                                ele1 = new FilteredElementCollector(linkDoc)
+                                linkDestinationElements = new FilteredElementCollector(linkDoc)
                                    .WhereElementIsNotElementType()
                                    .OfCategory(category)
                                    .ToList();
@@ -897,12 +897,12 @@ namespace GalriDor.Common
                             }
 
                             #endregion
-                            IList<Element> element1 = null;
+                            IList<Element> destinationElements = null;
 
 
                             var category1 = ConstantData.GetAllBuiltInCategory().Where(x => ConstantData.GetQualifiedCategoryName(x) == proximityParameterMapper.SelectedDestinationElementType).Select(x => x).FirstOrDefault();
 
-                            element1 = new FilteredElementCollector(doc)
+                            destinationElements = new FilteredElementCollector(doc)
                                   .WhereElementIsNotElementType()
                                   .OfCategory(category1)
                                   .WherePasses(boundingBoxIntersectsFilter)
@@ -910,14 +910,14 @@ namespace GalriDor.Common
 
                             if (proximityParameterMapper.SelectedSourceElementType == ConstantData.Sheets || proximityParameterMapper.SelectedSourceElementType == ConstantData.Views || proximityParameterMapper.SelectedSourceElementType == ConstantData.ProjectInformation)
                             {
-                                element1 = ele1;
+                                destinationElements = linkDestinationElements;
                             }
 
                             count = dicElementColl.Where(x => x.Item1 == proximityParameterMapper.SelectedDestinationElementType).Select(x => x.Item2).FirstOrDefault();
 
-                            if (element1 != null)
+                            if (destinationElements != null)
                             {
-                                foreach (Element element in element1)
+                                foreach (Element element in destinationElements)
                                 {
                                     proximityAdditionEventElement = element;
                                     DesEleTypeStruct desEleTypeStruct = new DesEleTypeStruct();
