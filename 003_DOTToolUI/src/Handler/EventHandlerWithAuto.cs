@@ -215,32 +215,32 @@ namespace DOT_Tool.Handler
 
         public void SetParameterGridAutoProximityMapping(Element element, Element typeElement)
         {
-            string DesParam1 = UICommonData.auto_ProximityParameterMapper.SrcParam1;
-            string DesParam2 = UICommonData.auto_ProximityParameterMapper.SrcParam2;
-            string DesParam3 = UICommonData.auto_ProximityParameterMapper.SrcParam3;
-            string DesParam4 = UICommonData.auto_ProximityParameterMapper.SrcParam4;
-            string DesParam5 = UICommonData.auto_ProximityParameterMapper.SrcParam5;
+            string srcParam1 = UICommonData.auto_ProximityParameterMapper.SrcParam1;
+            string srcParam2 = UICommonData.auto_ProximityParameterMapper.SrcParam2;
+            string srcParam3 = UICommonData.auto_ProximityParameterMapper.SrcParam3;
+            string srcParam4 = UICommonData.auto_ProximityParameterMapper.SrcParam4;
+            string srcParam5 = UICommonData.auto_ProximityParameterMapper.SrcParam5;
 
-            string DesParam6 = UICommonData.auto_ProximityParameterMapper.SrcParam6;
-            string DesParam7 = UICommonData.auto_ProximityParameterMapper.SrcParam7;
-            string DesParam8 = UICommonData.auto_ProximityParameterMapper.SrcParam8;
+            string srcParam6 = UICommonData.auto_ProximityParameterMapper.SrcParam6;
+            string srcParam7 = UICommonData.auto_ProximityParameterMapper.SrcParam7;
+            string srcParam8 = UICommonData.auto_ProximityParameterMapper.SrcParam8;
 
 
-            if (DesParam1 != " ")
+            if (srcParam1 != " ")
                 SetDestinationGrids(element, typeElement, srcParamValueGrid, UICommonData.auto_ProximityParameterMapper.DesParam1);
-            if (DesParam2 != " ")
+            if (srcParam2 != " ")
                 SetDestinationGrids(element, typeElement, srcParamValueGrid, UICommonData.auto_ProximityParameterMapper.DesParam2);
-            if (DesParam3 != " ")
+            if (srcParam3 != " ")
                 SetDestinationGrids(element, typeElement, srcParamValueGrid, UICommonData.auto_ProximityParameterMapper.DesParam3);
-            if (DesParam4 != " ")
+            if (srcParam4 != " ")
                 SetDestinationGrids(element, typeElement, srcParamValueGrid, UICommonData.auto_ProximityParameterMapper.DesParam4);
-            if (DesParam5 != " ")
+            if (srcParam5 != " ")
                 SetDestinationGrids(element, typeElement, srcParamValueGrid, UICommonData.auto_ProximityParameterMapper.DesParam5);
-            if (DesParam6 != " ")
+            if (srcParam6 != " ")
                 SetDestinationGrids(element, typeElement, srcParamValueGrid, UICommonData.auto_ProximityParameterMapper.DesParam6);
-            if (DesParam7 != " ")
+            if (srcParam7 != " ")
                 SetDestinationGrids(element, typeElement, srcParamValueGrid, UICommonData.auto_ProximityParameterMapper.DesParam7);
-            if (DesParam8 != " ")
+            if (srcParam8 != " ")
                 SetDestinationGrids(element, typeElement, srcParamValueGrid, UICommonData.auto_ProximityParameterMapper.DesParam8);
 
         }

@@ -259,8 +259,8 @@ namespace GalriDor.ViewModel
             }
             else if (UI_Common.UICommonData.auto_ProximityParameterMapper.SrcEleType == ConstantData.Sheets)
             {
-                SheetElementData linearElementData = (SheetElementData)AutoProximityView.dataGrid3.SelectedItem;
-                if (linearElementData == null)
+                SheetElementData sheetElementData = (SheetElementData)AutoProximityView.dataGrid3.SelectedItem;
+                if (sheetElementData == null)
                 {
                     LblVisibility();
                 }

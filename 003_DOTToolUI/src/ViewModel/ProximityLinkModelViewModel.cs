@@ -195,15 +195,15 @@ namespace GalriDor.ViewModel
         private void OKBtnCommandAction(object obj)
         {
             _LElemntIds = new List<ElementId>();
-            var linkElement = LinkElementDataList.Where(LinkElementObj => LinkElementObj.Checked == true).ToList();
-            if (linkElement.Count == 0)
+            var checkedLinks = LinkElementDataList.Where(LinkElementObj => LinkElementObj.Checked == true).ToList();
+            if (checkedLinks.Count == 0)
             {
                 LblVisibility();
             }
             else
             {
                 _mainWindow.Close();
-                foreach (var dataObj in linkElement)
+                foreach (var dataObj in checkedLinks)
                 {
                     var eIdStr = dataObj.elementId;
                     int eId = int.Parse(eIdStr);
