@@ -52,7 +52,7 @@ namespace GalriDor.Common
 
         public List<Tuple<IntersectionResult, List<string>, double>> intersectgrids { get; set; }
 
-        private List<Tuple<IntersectionResult, List<string>, double>> intersectgrid { get; set; }
+        private List<Tuple<IntersectionResult, List<string>, double>> linkGridIntersections { get; set; }
         public double DistFromSrc;
         public string cbxValidationEnabled = "Only the elements whose validation parameter has the selected value will be renumbered.";
         public XYZ parambasePoint { get; set; }
@@ -348,9 +348,9 @@ namespace GalriDor.Common
         {
             try
             {
-                if (intersectgrid != null)
+                if (linkGridIntersections != null)
                 {
-                    foreach (var item in intersectgrid)
+                    foreach (var item in linkGridIntersections)
                     {
                         var itemGrid = item.Item2.ToList();
                         if (gridNames[0] == itemGrid[0] && gridNames[1] == itemGrid[1] || gridNames[0] == itemGrid[1] && gridNames[1] == itemGrid[0])
@@ -520,9 +520,9 @@ namespace GalriDor.Common
             stm.Read(b, 0, (int)stm.Length);
             stm.Close();
             MemoryStream stmRead = new MemoryStream(b);
-            List<Structure> newRasult = (List<Structure>)serializer.Deserialize(stmRead);
+            List<Structure> result = (List<Structure>)serializer.Deserialize(stmRead);
             stmRead.Close();
-            return newRasult;
+            return result;
         }
 
 
@@ -557,7 +557,7 @@ namespace GalriDor.Common
             {
                 try
                 {
-                    intersectgrid = new List<Tuple<IntersectionResult, List<string>, double>>();
+                    linkGridIntersections = new List<Tuple<IntersectionResult, List<string>, double>>();
 
                     //get intersecting grids and flatten it into pair<dict>
                     #region get_Flatten_IntersectingPair<dict>
@@ -578,7 +578,7 @@ namespace GalriDor.Common
                         trans.Start("DataCreation In LinkProereties");
                         FailureHandlingOptions failOpt = trans.GetFailureHandlingOptions();
                         failOpt.SetFailuresPreprocessor(new FailurePreproccessor());
-                        foreach (var dictContent in intersectgrid)
+                        foreach (var dictContent in linkGridIntersections)
                         {
                             #region offset
                             XYZ offs1 = dictContent.Item1.XYZPoint;
@@ -1003,7 +1003,7 @@ namespace GalriDor.Common
                 {
                     registerUpdaterEvent.RegisterAdditionEvent(eventElement, BuiltInCategory.OST_Grids);
 
-                    UICommonData.intersectgrids = this.intersectgrid;
+                    UICommonData.intersectgrids = this.linkGridIntersections;
                     UICommonData.gridColl = coll.Cast<Grid>().ToList();
                 }
 
@@ -1101,7 +1101,7 @@ namespace GalriDor.Common
                                 max = gridOutline.MaximumPoint.Z;
                             if (IsContainIntersectingGrids(gridnames) == false)
                             {
-                                intersectgrid.Add(Tuple.Create(iResult, gridnames, max));
+                                linkGridIntersections.Add(Tuple.Create(iResult, gridnames, max));
 
                             }
                         }
