@@ -124,7 +124,7 @@ namespace DOT_Tool
             m_updaterId = new UpdaterId(m_appId, new Guid(Constants.c_DUCT_INSULATION_UPDATER_GUID));
         }
 
-        private List<Tuple<string ,string ,Element>> proximity_params_with_val = new List<Tuple<string, string, Element>>();
+        private List<Tuple<string ,string ,Element>> elementSheets = new List<Tuple<string, string, Element>>();
         public GalriDor.ViewModel.AutoProximityViewModel AutoProximityMapping = null;
         public Document linkDoc = null;
         public Document doc = null;
@@ -171,7 +171,7 @@ namespace DOT_Tool
 
                 IList<Element> sourceElements = new List<Element>();
                 List<Element> sheetElements = new List<Element>();
-                proximity_params_with_val.Clear();
+                elementSheets.Clear();
 
                 min = max = new XYZ();
                 double bottomElevation = 0;
@@ -241,15 +241,15 @@ namespace DOT_Tool
                             if ((sheetName != null) && (sheetNumber != null))
                             {
                                 Element sheet = sheetElements.FirstOrDefault(s => s.GetParameters("Sheet Number").FirstOrDefault()?.AsString() == sheetNumber);
-                                if (sheet != null && proximity_params_with_val.Any(t => t.Item1 == sheetNumber) == false)
+                                if (sheet != null && elementSheets.Any(t => t.Item1 == sheetNumber) == false)
                                 {
-                                    proximity_params_with_val.Add(Tuple.Create(sheetNumber, sheetName, sheet));
+                                    elementSheets.Add(Tuple.Create(sheetNumber, sheetName, sheet));
                                 }
                             }
                         }
                     }
 
-                    UICommonData.sheetscat = proximity_params_with_val;
+                    UICommonData.sheetscat = elementSheets;
                 }
                 #endregion
 
@@ -352,17 +352,17 @@ namespace DOT_Tool
                 #endregion
 
                 #region Count operation for Categories which has Sheet number and Sheet name
-                else if (proximity_params_with_val.Count != 0) //sheets element 
+                else if (elementSheets.Count != 0) //sheets element 
                 {
-                    if (proximity_params_with_val.Count == 1)
+                    if (elementSheets.Count == 1)
                     {
-                        newElements.Add(new NewElement { sourceElement = proximity_params_with_val[0].Item3, destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
+                        newElements.Add(new NewElement { sourceElement = elementSheets[0].Item3, destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
                     }
-                    else if (proximity_params_with_val.Count > 1)
+                    else if (elementSheets.Count > 1)
                     {
                         List<string> mappedvalues = new List<string>();
 
-                        foreach (var getmappedvalue in proximity_params_with_val)
+                        foreach (var getmappedvalue in elementSheets)
                         {
                             mappedvalues.Add(getmappedvalue.Item1);
                         }
@@ -384,7 +384,7 @@ namespace DOT_Tool
 
                         
                     }
-                    else if (proximity_params_with_val.Count == 0)
+                    else if (elementSheets.Count == 0)
                     {
                         newElements.Add(new NewElement { sourceElement = null, destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
 
@@ -401,12 +401,12 @@ namespace DOT_Tool
                     }
                     else if (sourceElements.Count > 1)
                     {
-                        var value = sourceElements.Select(x => x.Id.ToString()).ToList();
+                        var elementIds = sourceElements.Select(x => x.Id.ToString()).ToList();
 
                         MainWindow mainWindow = new MainWindow(DOT_PushButton.None);
                         MainWindowViewModel viewModel = new MainWindowViewModel();
 
-                        AutoProximityMapping = new GalriDor.ViewModel.AutoProximityViewModel(viewModel, mainWindow, elementIds: value, dataGridVisibilityGrid: Visibility.Visible, sheetdataGridVisibilityGrid: Visibility.Collapsed, gridVisibilityDataGrid: Visibility.Collapsed, view: activeView,doc:doc,linkDoc:linkDoc);
+                        AutoProximityMapping = new GalriDor.ViewModel.AutoProximityViewModel(viewModel, mainWindow, elementIds: elementIds, dataGridVisibilityGrid: Visibility.Visible, sheetdataGridVisibilityGrid: Visibility.Collapsed, gridVisibilityDataGrid: Visibility.Collapsed, view: activeView,doc:doc,linkDoc:linkDoc);
 
                         viewModel.Title = "Auto Set Election";
                         AutoProximityMapping.OKBtnAction += OKComandHandler;
@@ -522,9 +522,9 @@ namespace DOT_Tool
         }
         public IEnumerable<View> FindAllViewsThatCanDisplayElements()
         {
-            ElementMulticlassFilter ClassFilter1 = new ElementMulticlassFilter(new List<Type>() { typeof(ViewPlan) });
+            ElementMulticlassFilter viewPlanFilter = new ElementMulticlassFilter(new List<Type>() { typeof(ViewPlan) });
             return new FilteredElementCollector(doc)
-               .WherePasses(ClassFilter1).Cast<View>()
+               .WherePasses(viewPlanFilter).Cast<View>()
                .Where(x => x.IsTemplate == false);
         }
 

@@ -130,8 +130,7 @@ namespace GalriDor.ViewModel
         public string GetLinkModelName(string name)
         {
             var strName = name.Substring(0, name.IndexOf(':') + 4);
-            var final = strName.Trim();
-            return final;
+            return strName.Trim();
         }
 
         private void ShowBtnAction(object obj)
