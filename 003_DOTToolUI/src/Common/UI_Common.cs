@@ -578,14 +578,14 @@ namespace GalriDor.Common
                         trans.Start("DataCreation In LinkProereties");
                         FailureHandlingOptions failOpt = trans.GetFailureHandlingOptions();
                         failOpt.SetFailuresPreprocessor(new FailurePreproccessor());
-                        foreach (var dictContent in linkGridIntersections)
+                        foreach (var gridIntersection in linkGridIntersections)
                         {
                             #region offset
-                            XYZ offs1 = dictContent.Item1.XYZPoint;
-                            XYZ offs2 = dictContent.Item1.XYZPoint;
+                            XYZ offs1 = gridIntersection.Item1.XYZPoint;
+                            XYZ offs2 = gridIntersection.Item1.XYZPoint;
                             XYZ basepoint = new XYZ(offs1.X - proximityParameterMapper.outline, offs1.Y - proximityParameterMapper.outline, offs1.Z);
-                            XYZ endpoint = new XYZ(offs2.X + proximityParameterMapper.outline, offs2.Y + proximityParameterMapper.outline, dictContent.Item3);
-                            string intersection_unique = dictContent.Item2[0] + "" + dictContent.Item2[1];
+                            XYZ endpoint = new XYZ(offs2.X + proximityParameterMapper.outline, offs2.Y + proximityParameterMapper.outline, gridIntersection.Item3);
+                            string intersection_unique = gridIntersection.Item2[0] + "" + gridIntersection.Item2[1];
                             #endregion
 
                             #region Boundingbox
