@@ -48,11 +48,11 @@ namespace GalriDor.Common
 
         public List<Grid> gridColl = new List<Grid>();
 
-        public IList<Element> lstMEPSpaceElements { get; set; }
+        public IList<Element> activeViewElements { get; set; }
 
         public List<Tuple<IntersectionResult, List<string>, double>> intersectgrids { get; set; }
 
-        private List<Tuple<IntersectionResult, List<string>, double>> intersectgrid { get; set; }
+        private List<Tuple<IntersectionResult, List<string>, double>> linkGridIntersections { get; set; }
         public double DistFromSrc;
         public string cbxValidationEnabled = "Only the elements whose validation parameter has the selected value will be renumbered.";
         public XYZ parambasePoint { get; set; }
@@ -115,8 +115,8 @@ namespace GalriDor.Common
                                     var lstElements = _allElements.Where(x => x.Key == parameterValueSetter.SelectedDestinationElementType).Select(x => x.Value).FirstOrDefault();
                                     if (parameterValueSetter.SelectedDestinationElementType == ConstantData.GetQualifiedCategoryName(category))
                                     {
-                                        lstMEPSpaceElements = new FilteredElementCollector(doc, doc.ActiveView.Id).WhereElementIsNotElementType().OfCategory(category).ToElements();
-                                        SetConcurrentParameter(doc, lstMEPSpaceElements, parameterValueSetter);
+                                        activeViewElements = new FilteredElementCollector(doc, doc.ActiveView.Id).WhereElementIsNotElementType().OfCategory(category).ToElements();
+                                        SetConcurrentParameter(doc, activeViewElements, parameterValueSetter);
                                     }
                                 }
                                 break;
@@ -157,9 +157,9 @@ namespace GalriDor.Common
             {
                 using (Transaction concurrentTransaction = new Transaction(doc, "SetConcurrentParameter"))
                 {
-                    TransactionStatus concurrentTransactionStatus = concurrentTransaction.Start("DataCreation In SetConcurrentParameter");
+                    concurrentTransaction.Start("DataCreation In SetConcurrentParameter");
                     FailureHandlingOptions failOpt = concurrentTransaction.GetFailureHandlingOptions();
-                    FailureHandlingOptions failureHandlingOptions = failOpt.SetFailuresPreprocessor(new FailurePreproccessor());
+                    failOpt.SetFailuresPreprocessor(new FailurePreproccessor());
 
                     foreach (var element in lstElements)
                     {
@@ -180,10 +180,10 @@ namespace GalriDor.Common
                         CheckAndSetParameter(paramSetterTask.param7, paramSetterTask.value7, element, destinationElementType);
                         CheckAndSetParameter(paramSetterTask.param8, paramSetterTask.value8, element, destinationElementType);
                     }
-                    FailureHandlingOptions failureHandlingOptionss = failOpt.SetClearAfterRollback(true);
+                    failOpt.SetClearAfterRollback(true);
                     concurrentTransaction.SetFailureHandlingOptions(failOpt);
 
-                    TransactionStatus status = concurrentTransaction.Commit();
+                    concurrentTransaction.Commit();
                 }
             }
             catch (Exception ex)
@@ -243,7 +243,7 @@ namespace GalriDor.Common
                 param = typeElement?.GetParameters(destinatonParamName).FirstOrDefault();
             }
 
-            var value = UICommonData.SetParamValue(linkParam, param);
+            UICommonData.SetParamValue(linkParam, param);
         }
 
 
@@ -270,7 +270,7 @@ namespace GalriDor.Common
                     {
                         if (double.TryParse(value, out double parsedDoubleLinkValue))
                         {
-                            var rtn = param.Set(parsedDoubleLinkValue);
+                            param.Set(parsedDoubleLinkValue);
                             newValue = parsedDoubleLinkValue.ToString();
                         }
                     }
@@ -279,7 +279,7 @@ namespace GalriDor.Common
                     {
                         if (int.TryParse(value, out int parsedIntLinkValue))
                         {
-                            var rtn = param.Set(parsedIntLinkValue);
+                            param.Set(parsedIntLinkValue);
                             newValue = parsedIntLinkValue.ToString();
                         }
                     }
@@ -348,9 +348,9 @@ namespace GalriDor.Common
         {
             try
             {
-                if (intersectgrid != null)
+                if (linkGridIntersections != null)
                 {
-                    foreach (var item in intersectgrid)
+                    foreach (var item in linkGridIntersections)
                     {
                         var itemGrid = item.Item2.ToList();
                         if (gridNames[0] == itemGrid[0] && gridNames[1] == itemGrid[1] || gridNames[0] == itemGrid[1] && gridNames[1] == itemGrid[0])
@@ -432,7 +432,7 @@ namespace GalriDor.Common
                 {
                     if ((param.StorageType == StorageType.String) || (param.StorageType == StorageType.ElementId))
                     {
-                        var ok = param.Set(value);
+                        param.Set(value);
                     }
                     else if (param.StorageType == StorageType.Double)
                     {
@@ -442,19 +442,19 @@ namespace GalriDor.Common
 
                             if (UnitFormatUtils.TryParse(unit, SpecTypeId.Length, value, out double newValue))
                             {
-                                var ok = param.Set(newValue);
+                                param.Set(newValue);
                             }
                         }
                         else if (double.TryParse(value, out double parsedParamValue))
                         {
-                            var rtn = param.Set(parsedParamValue);
+                            param.Set(parsedParamValue);
                         }
                     }
                     else if (param.StorageType == StorageType.Integer)
                     {
                         if (int.TryParse(value, out int parsedParamValue))
                         {
-                            var rtn = param.Set(parsedParamValue);
+                            param.Set(parsedParamValue);
                         }
                     }
                 }
@@ -517,12 +517,12 @@ namespace GalriDor.Common
             XmlSerializer serializer = new XmlSerializer(structures.GetType());
             FileStream stm = new FileStream(filePath, FileMode.Open);
             byte[] b = new byte[stm.Length];
-            int temp = stm.Read(b, 0, (int)stm.Length);
+            stm.Read(b, 0, (int)stm.Length);
             stm.Close();
             MemoryStream stmRead = new MemoryStream(b);
-            List<Structure> newRasult = (List<Structure>)serializer.Deserialize(stmRead);
+            List<Structure> result = (List<Structure>)serializer.Deserialize(stmRead);
             stmRead.Close();
-            return newRasult;
+            return result;
         }
 
 
@@ -546,10 +546,10 @@ namespace GalriDor.Common
 
             #endregion Variables
 
-            foreach (var a in ConstantData.GetAllBuiltInCategory())
+            foreach (var category in ConstantData.GetAllBuiltInCategory())
             {
-                if (proximityParameterMapper.SelectedSourceElementType == ConstantData.GetQualifiedCategoryName(a))
-                    coll = new FilteredElementCollector(linkDoc).WhereElementIsNotElementType().OfCategory(a).ToList();
+                if (proximityParameterMapper.SelectedSourceElementType == ConstantData.GetQualifiedCategoryName(category))
+                    coll = new FilteredElementCollector(linkDoc).WhereElementIsNotElementType().OfCategory(category).ToList();
             }
 
             //SourceEle is grid
@@ -557,7 +557,7 @@ namespace GalriDor.Common
             {
                 try
                 {
-                    intersectgrid = new List<Tuple<IntersectionResult, List<string>, double>>();
+                    linkGridIntersections = new List<Tuple<IntersectionResult, List<string>, double>>();
 
                     //get intersecting grids and flatten it into pair<dict>
                     #region get_Flatten_IntersectingPair<dict>
@@ -575,17 +575,17 @@ namespace GalriDor.Common
 
                     using (Transaction trans = new Transaction(doc, "GridCreate"))
                     {
-                        TransactionStatus status = trans.Start("DataCreation In LinkProereties");
+                        trans.Start("DataCreation In LinkProereties");
                         FailureHandlingOptions failOpt = trans.GetFailureHandlingOptions();
-                        FailureHandlingOptions failureHandlingOptions = failOpt.SetFailuresPreprocessor(new FailurePreproccessor());
-                        foreach (var dictContent in intersectgrid)
+                        failOpt.SetFailuresPreprocessor(new FailurePreproccessor());
+                        foreach (var gridIntersection in linkGridIntersections)
                         {
                             #region offset
-                            XYZ offs1 = dictContent.Item1.XYZPoint;
-                            XYZ offs2 = dictContent.Item1.XYZPoint;
+                            XYZ offs1 = gridIntersection.Item1.XYZPoint;
+                            XYZ offs2 = gridIntersection.Item1.XYZPoint;
                             XYZ basepoint = new XYZ(offs1.X - proximityParameterMapper.outline, offs1.Y - proximityParameterMapper.outline, offs1.Z);
-                            XYZ endpoint = new XYZ(offs2.X + proximityParameterMapper.outline, offs2.Y + proximityParameterMapper.outline, dictContent.Item3);
-                            string intersection_unique = dictContent.Item2[0] + "" + dictContent.Item2[1];
+                            XYZ endpoint = new XYZ(offs2.X + proximityParameterMapper.outline, offs2.Y + proximityParameterMapper.outline, gridIntersection.Item3);
+                            string intersection_unique = gridIntersection.Item2[0] + "" + gridIntersection.Item2[1];
                             #endregion
 
                             #region Boundingbox
@@ -596,7 +596,7 @@ namespace GalriDor.Common
                             }
                             #endregion Bounding box
 
-                            IList<Element> ele1 = null;
+                            IList<Element> destinationElements = null;
 
                             var sourceParam1 = proximityParameterMapper.SelectedCmbSrcParam1;
                             var sourceParam2 = proximityParameterMapper.SelectedCmbSrcParam2;
@@ -610,15 +610,15 @@ namespace GalriDor.Common
 
                             var category = ConstantData.GetAllBuiltInCategory().Where(x => ConstantData.GetQualifiedCategoryName(x) == proximityParameterMapper.SelectedDestinationElementType).Select(x => x).FirstOrDefault();
 
-                            ele1 = new FilteredElementCollector(doc)
+                            destinationElements = new FilteredElementCollector(doc)
                                   .WhereElementIsNotElementType()
                                   .OfCategory(category)
                                   .WherePasses(boundingBoxIntersectsFilter)
                                   .ToElements();
 
-                            if (ele1 != null)
+                            if (destinationElements != null)
                             {
-                                foreach (Element element in ele1)
+                                foreach (Element element in destinationElements)
                                 {
                                     proximityAdditionEventElement = element;
 
@@ -668,10 +668,10 @@ namespace GalriDor.Common
                         }
 
 
-                        FailureHandlingOptions failureHandlingOptionss = failOpt.SetClearAfterRollback(true);
+                        failOpt.SetClearAfterRollback(true);
                         trans.SetFailureHandlingOptions(failOpt);
 
-                        TransactionStatus status1 = trans.Commit();
+                        trans.Commit();
                     }
 
                 }
@@ -687,9 +687,9 @@ namespace GalriDor.Common
                     using (Transaction trans = new Transaction(doc, "GridCreate"))
                     {
 
-                        TransactionStatus status = trans.Start("DataCreation In LinkProereties");
+                        trans.Start("DataCreation In LinkProereties");
                         FailureHandlingOptions failOpt = trans.GetFailureHandlingOptions();
-                        FailureHandlingOptions failureHandlingOptions = failOpt.SetFailuresPreprocessor(new FailurePreproccessor());
+                        failOpt.SetFailuresPreprocessor(new FailurePreproccessor());
 
 
                         // taking each element from collector
@@ -734,14 +734,14 @@ namespace GalriDor.Common
                             XYZ basePoint = new XYZ();
                             XYZ endPoint = new XYZ();
 
-                            IList<Element> ele1 = new List<Element>();
+                            IList<Element> linkDestinationElements = new List<Element>();
                             if (ConstantData.GetFamilyInstanceCategory().Contains(proximityParameterMapper.SelectedSourceElementType) || ConstantData.GetSystemInstanceList().Contains(proximityParameterMapper.SelectedSourceElementType))
                             {
-                                double maZ = 0;
-                                double miZ = 0;
-                                GetZValue(boundingBoxXYZ.Min.Z, boundingBoxXYZ.Max.Z, level.Name, proximityParameterMapper.outline, out maZ, out miZ);
-                                basePoint = new XYZ(boundingBoxXYZ.Min.X - proximityParameterMapper.outline, boundingBoxXYZ.Min.Y - proximityParameterMapper.outline, maZ);
-                                endPoint = new XYZ(boundingBoxXYZ.Max.X + proximityParameterMapper.outline, boundingBoxXYZ.Max.Y + proximityParameterMapper.outline, miZ);
+                                double minZ = 0;
+                                double maxZ = 0;
+                                GetZValue(boundingBoxXYZ.Min.Z, boundingBoxXYZ.Max.Z, level.Name, proximityParameterMapper.outline, out minZ, out maxZ);
+                                basePoint = new XYZ(boundingBoxXYZ.Min.X - proximityParameterMapper.outline, boundingBoxXYZ.Min.Y - proximityParameterMapper.outline, minZ);
+                                endPoint = new XYZ(boundingBoxXYZ.Max.X + proximityParameterMapper.outline, boundingBoxXYZ.Max.Y + proximityParameterMapper.outline, maxZ);
                             }
                             #endregion
 
@@ -750,7 +750,7 @@ namespace GalriDor.Common
                             if (proximityParameterMapper.SelectedSourceElementType == SourceElementType.ViewPlans.ToString())
                             {
                                 var viewCollector = new FilteredElementCollector(doc);
-                                var collEle = viewCollector.OfClass(typeof(ViewPlan));
+                                viewCollector.OfClass(typeof(ViewPlan));
 
                                 var collection = viewCollector.Cast<ViewPlan>().ToList();
 
@@ -784,7 +784,7 @@ namespace GalriDor.Common
                                         if (detailName != null && name != null)
                                         {
                                             var category = ConstantData.GetAllBuiltInCategory().Where(x => ConstantData.GetQualifiedCategoryName(x) == proximityParameterMapper.SelectedDestinationElementType).Select(x => x).FirstOrDefault();
-                                            ele1 = new FilteredElementCollector(linkDoc, vi.Id)
+                                            linkDestinationElements = new FilteredElementCollector(linkDoc, vi.Id)
                                                .WhereElementIsNotElementType()
                                                .OfCategory(category)
                                                .ToList();
@@ -817,7 +817,7 @@ namespace GalriDor.Common
                                     foreach (var vi in viewlist)
                                     {
                                         var category = ConstantData.GetAllBuiltInCategory().Where(x => ConstantData.GetQualifiedCategoryName(x) == proximityParameterMapper.SelectedDestinationElementType).Select(x => x).FirstOrDefault();
-                                        ele1 = new FilteredElementCollector(linkDoc, vi.Id)
+                                        linkDestinationElements = new FilteredElementCollector(linkDoc, vi.Id)
                                            .WhereElementIsNotElementType()
                                            .OfCategory(category)
                                            .ToList();
@@ -832,7 +832,7 @@ namespace GalriDor.Common
                             if (proximityParameterMapper.SelectedSourceElementType == ConstantData.ProjectInformation)
                             {
                                 var category = ConstantData.GetAllBuiltInCategory().Where(x => ConstantData.GetQualifiedCategoryName(x) == proximityParameterMapper.SelectedDestinationElementType).Select(x => x).FirstOrDefault();
-                                ele1 = new FilteredElementCollector(linkDoc)
+                                linkDestinationElements = new FilteredElementCollector(linkDoc)
                                    .WhereElementIsNotElementType()
                                    .OfCategory(category)
                                    .ToList();
@@ -897,12 +897,12 @@ namespace GalriDor.Common
                             }
 
                             #endregion
-                            IList<Element> element1 = null;
+                            IList<Element> destinationElements = null;
 
 
                             var category1 = ConstantData.GetAllBuiltInCategory().Where(x => ConstantData.GetQualifiedCategoryName(x) == proximityParameterMapper.SelectedDestinationElementType).Select(x => x).FirstOrDefault();
 
-                            element1 = new FilteredElementCollector(doc)
+                            destinationElements = new FilteredElementCollector(doc)
                                   .WhereElementIsNotElementType()
                                   .OfCategory(category1)
                                   .WherePasses(boundingBoxIntersectsFilter)
@@ -910,14 +910,14 @@ namespace GalriDor.Common
 
                             if (proximityParameterMapper.SelectedSourceElementType == ConstantData.Sheets || proximityParameterMapper.SelectedSourceElementType == ConstantData.Views || proximityParameterMapper.SelectedSourceElementType == ConstantData.ProjectInformation)
                             {
-                                element1 = ele1;
+                                destinationElements = linkDestinationElements;
                             }
 
                             count = dicElementColl.Where(x => x.Item1 == proximityParameterMapper.SelectedDestinationElementType).Select(x => x.Item2).FirstOrDefault();
 
-                            if (element1 != null)
+                            if (destinationElements != null)
                             {
-                                foreach (Element element in element1)
+                                foreach (Element element in destinationElements)
                                 {
                                     proximityAdditionEventElement = element;
                                     DesEleTypeStruct desEleTypeStruct = new DesEleTypeStruct();
@@ -983,10 +983,10 @@ namespace GalriDor.Common
                         {
                             ProximityExport.ProximityParameterMapperExport(exportStructures, proximityParameterMapper.SelectedSourceElementType, proximityParameterMapper.SelectedDestinationElementType, coll.Count.ToString(), count.ToString(), proximityParameterMapper.ExportSrcTxt);
                         }
-                        FailureHandlingOptions failureHandlingOptionss = failOpt.SetClearAfterRollback(true);
+                        failOpt.SetClearAfterRollback(true);
                         trans.SetFailureHandlingOptions(failOpt);
 
-                        TransactionStatus status1 = trans.Commit();
+                        trans.Commit();
                     }
                 }
                 catch (Exception ex)
@@ -1003,7 +1003,7 @@ namespace GalriDor.Common
                 {
                     registerUpdaterEvent.RegisterAdditionEvent(eventElement, BuiltInCategory.OST_Grids);
 
-                    UICommonData.intersectgrids = this.intersectgrid;
+                    UICommonData.intersectgrids = this.linkGridIntersections;
                     UICommonData.gridColl = coll.Cast<Grid>().ToList();
                 }
 
@@ -1101,7 +1101,7 @@ namespace GalriDor.Common
                                 max = gridOutline.MaximumPoint.Z;
                             if (IsContainIntersectingGrids(gridnames) == false)
                             {
-                                intersectgrid.Add(Tuple.Create(iResult, gridnames, max));
+                                linkGridIntersections.Add(Tuple.Create(iResult, gridnames, max));
 
                             }
                         }
@@ -1154,7 +1154,6 @@ namespace GalriDor.Common
         /// <param name="srcParamvalueGrid"></param>
         public void SetDestinationParamGrid(Document doc, string linkParam, string destinationParamName, Element destionationElement, Element typeElement, ProximityParameterMapperViewModel proximityParameterMapper, string srcParamvalueGrid)
         {
-            string gridParamValue = null;
             try
             {
                 //Set DestinationParam1
@@ -1165,7 +1164,7 @@ namespace GalriDor.Common
                 }
                 if (param != null)
                 {
-                    gridParamValue = setParamValueGrid(doc, srcParamvalueGrid, param);
+                    setParamValueGrid(doc, srcParamvalueGrid, param);
                 }
             }
             catch (Exception ex)
@@ -1187,7 +1186,7 @@ namespace GalriDor.Common
             {
                 if (param != null)
                 {
-                    var ok = param.Set(srcParamValue);
+                    param.Set(srcParamValue);
 
                     newValue = srcParamValue;
                 }
@@ -1212,7 +1211,7 @@ namespace GalriDor.Common
             MessageBoxViewModel messageBoxViewModel = new MessageBoxViewModel(mainWindowViewModel, messageBox, message, MessageBoxType.Ok, null, mainWindowViewModel.Title);
             mainWindowViewModel.CurrentViewModel = messageBoxViewModel;
             messageBox.DataContext = mainWindowViewModel;
-            Nullable<bool> dialogResult = messageBox.ShowDialog();
+            messageBox.ShowDialog();
         }
         #endregion
     }

@@ -27,7 +27,7 @@ namespace DOT_Tool
                 eventhandle = new EventHandlerWithAuto();
                 _elementAdditionEvent = this;
 
-                LogWriter_Error log = new LogWriter_Error();
+                new LogWriter_Error();
                 doc = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
                 List<ElementId> lstElements = data.GetAddedElementIds().ToList();
                 foreach (ElementId addedId in lstElements)
@@ -37,15 +37,13 @@ namespace DOT_Tool
                     #region Element Creation || Auto Parameter Mapping
 
                     activeView = doc.ActiveView;
-                    List<Grid> gridmapped = new List<Grid>();
-                    List<Tuple<IntersectionResult, List<string>, double>> mapgrids = new List<Tuple<IntersectionResult, List<string>, double>>();
                     if (UICommonData.auto_ProximityParameterMapper != null && UICommonData.auto_ProximityParameterMapper.autoProximityChecked == true)
                     {
                         #region Grid Intersection
                         if (UICommonData.auto_ProximityParameterMapper.SrcEleType == ele.Category.Name)
                         {
                             Grid grid = ele as Grid;
-                            mapgrids = UICommonData.GridIntersection(grid, UICommonData.gridColl.Cast<Grid>().ToList());
+                            UICommonData.GridIntersection(grid, UICommonData.gridColl.ToList());
                         }
                         #endregion
 
@@ -88,7 +86,7 @@ namespace DOT_Tool
             }
             catch (Exception ex)
             {
-                LogWriter_Error.LogWriter?.Invoke(ex, "Execute" + "", CommonData.CommonDataObj.GetErrorLogDirectory());
+                LogWriter_Error.LogWriter?.Invoke(ex, "Execute", CommonData.CommonDataObj.GetErrorLogDirectory());
             }
         }
 
@@ -120,15 +118,13 @@ namespace DOT_Tool
         AddInId m_appId;
         UpdaterId m_updaterId = null;
 
-        int numberofelementAdded = 0;
-
         public ElementAdditionEvent(AddInId id)
         {
             m_appId = id;
             m_updaterId = new UpdaterId(m_appId, new Guid(Constants.c_DUCT_INSULATION_UPDATER_GUID));
         }
 
-        private List<Tuple<string ,string ,Element>> proximity_params_with_val = new List<Tuple<string, string, Element>>();
+        private List<Tuple<string ,string ,Element>> elementSheets = new List<Tuple<string, string, Element>>();
         public GalriDor.ViewModel.AutoProximityViewModel AutoProximityMapping = null;
         public Document linkDoc = null;
         public Document doc = null;
@@ -171,11 +167,11 @@ namespace DOT_Tool
 
                 Level level = (doc.GetElement(levelParameter?.AsElementId() ?? ele.LevelId) as Level);
 
-                BoundingBoxXYZ abc = ele.get_BoundingBox(null);
+                BoundingBoxXYZ boundingBox = ele.get_BoundingBox(null);
 
-                IList<Element> lstLevel = new List<Element>();
+                IList<Element> sourceElements = new List<Element>();
                 List<Element> sheetElements = new List<Element>();
-                proximity_params_with_val.Clear();
+                elementSheets.Clear();
 
                 min = max = new XYZ();
                 double bottomElevation = 0;
@@ -183,13 +179,13 @@ namespace DOT_Tool
 
                 double Distance = UICommonData.DistFromSrc;
 
-                UICommonData.GetZValue(abc.Min.Z, abc.Max.Z, level.Name, Distance, out bottomElevation, out TopElevation);
+                UICommonData.GetZValue(boundingBox.Min.Z, boundingBox.Max.Z, level.Name, Distance, out bottomElevation, out TopElevation);
 
-                min = new XYZ(abc.Min.X - Distance, abc.Min.Y - Distance, bottomElevation);
-                max = new XYZ(abc.Max.X + Distance, abc.Max.Y + Distance, TopElevation);
+                min = new XYZ(boundingBox.Min.X - Distance, boundingBox.Min.Y - Distance, bottomElevation);
+                max = new XYZ(boundingBox.Max.X + Distance, boundingBox.Max.Y + Distance, TopElevation);
 
-                List<Element> grids_get = new List<Element>();
-                List<XYZ> mindistpt = new List<XYZ>();
+                List<Element> projectInfoElements = new List<Element>();
+                List<XYZ> collidingPoints = new List<XYZ>();
                 List<Tuple<IntersectionResult, List<string>>> mappedgrids = new List<Tuple<IntersectionResult, List<string>>>();
 
                 #region Category
@@ -199,11 +195,11 @@ namespace DOT_Tool
                         .Where(x => ConstantData.GetQualifiedCategoryName(x) == UICommonData.auto_ProximityParameterMapper.SrcEleType)
                         .Select(x => x).FirstOrDefault();
 
-                    grids_get = new FilteredElementCollector(linkDoc)
+                    projectInfoElements = new FilteredElementCollector(linkDoc)
                     .WhereElementIsNotElementType()
                     .OfCategory(builtInCategory).ToList();
 
-                    lstLevel = grids_get.ToList();
+                    sourceElements = projectInfoElements.ToList();
                 }
                 #endregion
 
@@ -216,46 +212,44 @@ namespace DOT_Tool
                     Level level_1 = (doc.GetElement(levelParameter_1?.AsElementId() ?? ele.LevelId) as Level);
 
                     ElementId id = level_1.FindAssociatedPlanViewId();
-                    View get_ViewElement = (doc.GetElement(id) as View);
-                    lstLevel.Add(get_ViewElement);
+                    View levelView = (doc.GetElement(id) as View);
+                    sourceElements.Add(levelView);
                 }
                 #endregion
 
                 #region Sheets
                 else if (UICommonData.auto_ProximityParameterMapper.SrcEleType == ConstantData.Sheets)
                 {
-                    string viewTitle = null;
-                    string paddedNumberAsString;
+                    string sheetNumber = null;
+                    string sheetName;
                     sheetElements = new FilteredElementCollector(linkDoc)
                             .WhereElementIsNotElementType()
                             .OfCategory(BuiltInCategory.OST_Sheets).ToList();
-
-                    List<View> numbersList = new List<View>();
 
                     IEnumerable<View> allViewsWhereAllElementsVisible = FindAllViewsWhereAllElementsVisible(ele);
 
                     foreach (View view in allViewsWhereAllElementsVisible)
                     {
-                        Parameter viewTitle1 = view.GetParameters("Sheet Number").FirstOrDefault();
-                        Parameter viewName = view.GetParameters("Sheet Name").FirstOrDefault();
+                        Parameter sheetNumberParam = view.GetParameters("Sheet Number").FirstOrDefault();
+                        Parameter sheetNameParam = view.GetParameters("Sheet Name").FirstOrDefault();
 
-                        if ((viewName != null) && (viewTitle1 != null))
+                        if ((sheetNameParam != null) && (sheetNumberParam != null))
                         {
-                            viewTitle = viewTitle1.AsString();
-                            paddedNumberAsString = viewName.AsString();
+                            sheetNumber = sheetNumberParam.AsString();
+                            sheetName = sheetNameParam.AsString();
 
-                            if ((paddedNumberAsString != null) && (viewTitle != null))
+                            if ((sheetName != null) && (sheetNumber != null))
                             {
-                                Element sheet = sheetElements.FirstOrDefault(s => s.GetParameters("Sheet Number").FirstOrDefault()?.AsString() == viewTitle);
-                                if (sheet != null && proximity_params_with_val.Any(t => t.Item1 == viewTitle) == false)
+                                Element sheet = sheetElements.FirstOrDefault(s => s.GetParameters("Sheet Number").FirstOrDefault()?.AsString() == sheetNumber);
+                                if (sheet != null && elementSheets.Any(t => t.Item1 == sheetNumber) == false)
                                 {
-                                    proximity_params_with_val.Add(Tuple.Create(viewTitle, paddedNumberAsString, sheet));
+                                    elementSheets.Add(Tuple.Create(sheetNumber, sheetName, sheet));
                                 }
                             }
                         }
                     }
 
-                    UICommonData.sheetscat = proximity_params_with_val;
+                    UICommonData.sheetscat = elementSheets;
                 }
                 #endregion
 
@@ -282,7 +276,7 @@ namespace DOT_Tool
                                 if (collides == true)
                                 {
                                     SourceParameterValue = list_mapped.Item2[0] + Constants.Colon + list_mapped.Item2[1];
-                                    mindistpt.Add(list_mapped.Item1.XYZPoint);
+                                    collidingPoints.Add(list_mapped.Item1.XYZPoint);
                                     mappedgrids.Add(Tuple.Create(list_mapped.Item1, list_mapped.Item2.ToList()));
                                     UICommonData.gridmap.Add(Tuple.Create(list_mapped.Item1, list_mapped.Item2.ToList()));
                                 }
@@ -307,7 +301,7 @@ namespace DOT_Tool
                             .Where(x => ConstantData.GetQualifiedCategoryName(x) == UICommonData.auto_ProximityParameterMapper.SrcEleType)
                             .Select(x => x).FirstOrDefault();
 
-                        lstLevel = new FilteredElementCollector(linkDoc)
+                        sourceElements = new FilteredElementCollector(linkDoc)
                         .WhereElementIsNotElementType()
                         .OfCategory(builtInCategory).WherePasses(intersectsFilter).ToElements();
                     }
@@ -315,14 +309,14 @@ namespace DOT_Tool
                 #endregion
 
                 #region Grid/Category/System Instance - Number of elements count operation
-                if (mindistpt.Count != 0)
+                if (collidingPoints.Count != 0)
                 {
-                    if (mindistpt.Count == 1)
+                    if (collidingPoints.Count == 1)
                     {
                         newElements.Add(new NewElement { sourceElement = null, destionationElement = ele, sourceParamValue = SourceParameterValue, autoSelection = AutoSelection.AutoProximity, });
 
                     }
-                    else if (mindistpt.Count > 1)
+                    else if (collidingPoints.Count > 1)
                     {
                         List<string> mappedvalues = new List<string>();
 
@@ -344,12 +338,12 @@ namespace DOT_Tool
 
                             mainWindow.DataContext = viewModel;
 
-                            bool done = CommonData.CommonDataObj.GetRevitHandle();
+                            CommonData.CommonDataObj.GetRevitHandle();
                             viewModel.SetOwner(mainWindow, CommonData.CommonDataObj.windowHandle);
                             mainWindow.Show();
                         }
                     }
-                    else if (mindistpt.Count == 0)
+                    else if (collidingPoints.Count == 0)
                     {
                         newElements.Add(new NewElement { sourceElement = null, destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
 
@@ -358,17 +352,17 @@ namespace DOT_Tool
                 #endregion
 
                 #region Count operation for Categories which has Sheet number and Sheet name
-                else if (proximity_params_with_val.Count != 0) //sheets element 
+                else if (elementSheets.Count != 0) //sheets element 
                 {
-                    if (proximity_params_with_val.Count == 1)
+                    if (elementSheets.Count == 1)
                     {
-                        newElements.Add(new NewElement { sourceElement = proximity_params_with_val[0].Item3, destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
+                        newElements.Add(new NewElement { sourceElement = elementSheets[0].Item3, destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
                     }
-                    else if (proximity_params_with_val.Count > 1)
+                    else if (elementSheets.Count > 1)
                     {
                         List<string> mappedvalues = new List<string>();
 
-                        foreach (var getmappedvalue in proximity_params_with_val)
+                        foreach (var getmappedvalue in elementSheets)
                         {
                             mappedvalues.Add(getmappedvalue.Item1);
                         }
@@ -384,13 +378,13 @@ namespace DOT_Tool
 
                         mainWindow.DataContext = viewModel;
 
-                        bool done = CommonData.CommonDataObj.GetRevitHandle();
+                        CommonData.CommonDataObj.GetRevitHandle();
                         viewModel.SetOwner(mainWindow, CommonData.CommonDataObj.windowHandle);
                         mainWindow.Show();
 
                         
                     }
-                    else if (proximity_params_with_val.Count == 0)
+                    else if (elementSheets.Count == 0)
                     {
                         newElements.Add(new NewElement { sourceElement = null, destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
 
@@ -401,18 +395,18 @@ namespace DOT_Tool
                 #region Count operation for Categories other than Grid/System instance/Category/Not mapped with View or Sheet
                 else
                 {
-                    if (lstLevel.Count == 1)
+                    if (sourceElements.Count == 1)
                     {
-                        newElements.Add(new NewElement { sourceElement = lstLevel[0], destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
+                        newElements.Add(new NewElement { sourceElement = sourceElements[0], destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
                     }
-                    else if (lstLevel.Count > 1)
+                    else if (sourceElements.Count > 1)
                     {
-                        var value = lstLevel.Select(x => x.Id.ToString()).ToList();
+                        var elementIds = sourceElements.Select(x => x.Id.ToString()).ToList();
 
                         MainWindow mainWindow = new MainWindow(DOT_PushButton.None);
                         MainWindowViewModel viewModel = new MainWindowViewModel();
 
-                        AutoProximityMapping = new GalriDor.ViewModel.AutoProximityViewModel(viewModel, mainWindow, elementIds: value, dataGridVisibilityGrid: Visibility.Visible, sheetdataGridVisibilityGrid: Visibility.Collapsed, gridVisibilityDataGrid: Visibility.Collapsed, view: activeView,doc:doc,linkDoc:linkDoc);
+                        AutoProximityMapping = new GalriDor.ViewModel.AutoProximityViewModel(viewModel, mainWindow, elementIds: elementIds, dataGridVisibilityGrid: Visibility.Visible, sheetdataGridVisibilityGrid: Visibility.Collapsed, gridVisibilityDataGrid: Visibility.Collapsed, view: activeView,doc:doc,linkDoc:linkDoc);
 
                         viewModel.Title = "Auto Set Election";
                         AutoProximityMapping.OKBtnAction += OKComandHandler;
@@ -420,11 +414,11 @@ namespace DOT_Tool
 
                         mainWindow.DataContext = viewModel;
 
-                        bool done = CommonData.CommonDataObj.GetRevitHandle();
+                        CommonData.CommonDataObj.GetRevitHandle();
                         viewModel.SetOwner(mainWindow, CommonData.CommonDataObj.windowHandle);
                         mainWindow.Show();
                     }
-                    else if (lstLevel.Count == 0)
+                    else if (sourceElements.Count == 0)
                     {
                         newElements.Add(new NewElement { sourceElement = null, destionationElement = ele, autoSelection = AutoSelection.None, });
                     }
@@ -434,7 +428,7 @@ namespace DOT_Tool
             }
             catch (Exception ex)
             {
-                LogWriter_Error.LogWriter?.Invoke(ex, "Execute" + "", CommonData.CommonDataObj.GetErrorLogDirectory());
+                LogWriter_Error.LogWriter?.Invoke(ex, "Execute", CommonData.CommonDataObj.GetErrorLogDirectory());
             }
         }
 
@@ -445,18 +439,18 @@ namespace DOT_Tool
             {
                 if (AutoProximityView.dataGrid2.SelectedItem != null)
                 {
-                    Document doc_1 = null;
+                    Document sourceDoc = null;
                     if (UICommonData.auto_ProximityParameterMapper.RadioBtnLink)
                     {
-                        doc_1 = UICommonData.linkDoc;
+                        sourceDoc = UICommonData.linkDoc;
                     }
                     else if (UICommonData.auto_ProximityParameterMapper.RadioBtnHost)
                     {
-                        doc_1 = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
+                        sourceDoc = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
                     }
 
                     GridIntersection gridIntersection = AutoProximityView.dataGrid2.SelectedItem as GridIntersection;
-                    if (doc_1 != null)
+                    if (sourceDoc != null)
                     {
                         string nameparameter = gridIntersection.IntersectingGrids;
                         newElements.Add(new NewElement { sourceElement = null, destionationElement = ele, sourceParamValue = nameparameter, autoSelection = AutoSelection.AutoProximity, });
@@ -468,21 +462,21 @@ namespace DOT_Tool
             {
                 if (AutoProximityView.dataGrid3?.SelectedItem != null)
                 {
-                    Document doc_1 = null;
+                    Document sourceDoc = null;
                     if (UICommonData.auto_ProximityParameterMapper.RadioBtnLink)
                     {
-                        doc_1 = UICommonData.linkDoc;
+                        sourceDoc = UICommonData.linkDoc;
                     }
                     else if (UICommonData.auto_ProximityParameterMapper.RadioBtnHost)
                     {
-                        doc_1 = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
+                        sourceDoc = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
                     }
 
                     SheetElementData sheetElement = AutoProximityView.dataGrid3.SelectedItem as SheetElementData;
                     ElementId elementId = new ElementId(int.Parse(sheetElement.elementId));
-                    if (doc_1 != null)
+                    if (sourceDoc != null)
                     {
-                        srcElement = doc_1.GetElement(elementId);
+                        srcElement = sourceDoc.GetElement(elementId);
                         newElements.Add(new NewElement { sourceElement = srcElement, destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
                     }
                 }
@@ -491,21 +485,21 @@ namespace DOT_Tool
             {
                 if (AutoProximityView.dataGrid1.SelectedItem != null)
                 {
-                    Document doc_1 = null;
+                    Document sourceDoc = null;
                     if (UICommonData.auto_ProximityParameterMapper.RadioBtnLink)
                     {
-                        doc_1 = UICommonData.linkDoc;
+                        sourceDoc = UICommonData.linkDoc;
                     }
                     else if (UICommonData.auto_ProximityParameterMapper.RadioBtnHost)
                     {
-                        doc_1 = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
+                        sourceDoc = CommonData.CommonDataObj.uiApp.ActiveUIDocument.Document;
                     }
 
                     LinearElementData linearElement = AutoProximityView.dataGrid1.SelectedItem as LinearElementData;
                     ElementId elementId = new ElementId(int.Parse(linearElement.elementId));
-                    if (doc_1 != null)
+                    if (sourceDoc != null)
                     {
-                        srcElement = doc_1.GetElement(elementId);
+                        srcElement = sourceDoc.GetElement(elementId);
                         newElements.Add(new NewElement { sourceElement = srcElement, destionationElement = ele, autoSelection = AutoSelection.AutoProximity, });
                     }
                 }
@@ -528,9 +522,9 @@ namespace DOT_Tool
         }
         public IEnumerable<View> FindAllViewsThatCanDisplayElements()
         {
-            ElementMulticlassFilter ClassFilter1 = new ElementMulticlassFilter(new List<Type>() { typeof(ViewPlan) });
+            ElementMulticlassFilter viewPlanFilter = new ElementMulticlassFilter(new List<Type>() { typeof(ViewPlan) });
             return new FilteredElementCollector(doc)
-               .WherePasses(ClassFilter1).Cast<View>()
+               .WherePasses(viewPlanFilter).Cast<View>()
                .Where(x => x.IsTemplate == false);
         }
 

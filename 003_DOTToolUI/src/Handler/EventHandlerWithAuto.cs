@@ -38,12 +38,12 @@ namespace DOT_Tool.Handler
                 {
                     using (Transaction t = new Transaction(doc, "mapping"))
                     {
-                        TransactionStatus tStatus = t.Start("Start");
+                        t.Start("Start");
 
                         FailureHandlingOptions failOptions = t.GetFailureHandlingOptions();
                         //setting up the FailurePreproccessor error.
                         // definetly using the Fail Preproccessor indicates the internal process error or for future Genreated errors which is the minimum error score one.
-                        FailureHandlingOptions failurePreproccessor = failOptions
+                        failOptions
                           .SetFailuresPreprocessor(new FailurePreproccessor());
 
 
@@ -79,12 +79,12 @@ namespace DOT_Tool.Handler
                         ElementAdditionEvent.newElements.Clear();
 
                         // Set ClearAfterRollback to TRUE.
-                        FailureHandlingOptions clearAfterRollback = failOptions
+                        failOptions
                           .SetClearAfterRollback(true);
 
                         // commiting the failOptions inside the transaction
                         t.SetFailureHandlingOptions(failOptions);
-                        TransactionStatus tStatus1 = t.Commit();
+                        t.Commit();
                     }
                 }
                 catch (Exception ex)
@@ -215,39 +215,38 @@ namespace DOT_Tool.Handler
 
         public void SetParameterGridAutoProximityMapping(Element element, Element typeElement)
         {
-            string DesParam1 = UICommonData.auto_ProximityParameterMapper.SrcParam1;
-            string DesParam2 = UICommonData.auto_ProximityParameterMapper.SrcParam2;
-            string DesParam3 = UICommonData.auto_ProximityParameterMapper.SrcParam3;
-            string DesParam4 = UICommonData.auto_ProximityParameterMapper.SrcParam4;
-            string DesParam5 = UICommonData.auto_ProximityParameterMapper.SrcParam5;
+            string srcParam1 = UICommonData.auto_ProximityParameterMapper.SrcParam1;
+            string srcParam2 = UICommonData.auto_ProximityParameterMapper.SrcParam2;
+            string srcParam3 = UICommonData.auto_ProximityParameterMapper.SrcParam3;
+            string srcParam4 = UICommonData.auto_ProximityParameterMapper.SrcParam4;
+            string srcParam5 = UICommonData.auto_ProximityParameterMapper.SrcParam5;
 
-            string DesParam6 = UICommonData.auto_ProximityParameterMapper.SrcParam6;
-            string DesParam7 = UICommonData.auto_ProximityParameterMapper.SrcParam7;
-            string DesParam8 = UICommonData.auto_ProximityParameterMapper.SrcParam8;
+            string srcParam6 = UICommonData.auto_ProximityParameterMapper.SrcParam6;
+            string srcParam7 = UICommonData.auto_ProximityParameterMapper.SrcParam7;
+            string srcParam8 = UICommonData.auto_ProximityParameterMapper.SrcParam8;
 
 
-            if (DesParam1 != " ")
+            if (srcParam1 != " ")
                 SetDestinationGrids(element, typeElement, srcParamValueGrid, UICommonData.auto_ProximityParameterMapper.DesParam1);
-            if (DesParam2 != " ")
+            if (srcParam2 != " ")
                 SetDestinationGrids(element, typeElement, srcParamValueGrid, UICommonData.auto_ProximityParameterMapper.DesParam2);
-            if (DesParam3 != " ")
+            if (srcParam3 != " ")
                 SetDestinationGrids(element, typeElement, srcParamValueGrid, UICommonData.auto_ProximityParameterMapper.DesParam3);
-            if (DesParam4 != " ")
+            if (srcParam4 != " ")
                 SetDestinationGrids(element, typeElement, srcParamValueGrid, UICommonData.auto_ProximityParameterMapper.DesParam4);
-            if (DesParam5 != " ")
+            if (srcParam5 != " ")
                 SetDestinationGrids(element, typeElement, srcParamValueGrid, UICommonData.auto_ProximityParameterMapper.DesParam5);
-            if (DesParam6 != " ")
+            if (srcParam6 != " ")
                 SetDestinationGrids(element, typeElement, srcParamValueGrid, UICommonData.auto_ProximityParameterMapper.DesParam6);
-            if (DesParam7 != " ")
+            if (srcParam7 != " ")
                 SetDestinationGrids(element, typeElement, srcParamValueGrid, UICommonData.auto_ProximityParameterMapper.DesParam7);
-            if (DesParam8 != " ")
+            if (srcParam8 != " ")
                 SetDestinationGrids(element, typeElement, srcParamValueGrid, UICommonData.auto_ProximityParameterMapper.DesParam8);
 
         }
 
         public void SetDestinationGrids(Element destionationElement, Element typeElement, string srcParamValue, string destinationParamName)
         {
-            string assignedValue = null;
             Parameter des_param = destionationElement.GetParameters(destinationParamName).FirstOrDefault();
             if (des_param == null)
             {
@@ -255,7 +254,7 @@ namespace DOT_Tool.Handler
 
             }
 
-            assignedValue = setParamValueGrid(srcParamValue, des_param);
+            setParamValueGrid(srcParamValue, des_param);
 
         }
         public string setParamValueGrid(string srcParamValue, Parameter param)
@@ -263,10 +262,8 @@ namespace DOT_Tool.Handler
             string Parameter_value = string.Empty;
             if (param != null)
             {
-                string paramValue = srcParamValue;
-
-                bool isAssigned = param.Set(paramValue);
-                Parameter_value = paramValue;
+                param.Set(srcParamValue);
+                Parameter_value = srcParamValue;
 
             }
             return Parameter_value;

@@ -42,7 +42,7 @@ namespace GalriDor.ViewModel
         {
             _mainVM = mainVM;
             _mainWindow = mainWindow;
-            LogWriter_Error logError = new LogWriter_Error();
+            new LogWriter_Error();
             _uiApp = uiApp;
             _RvtLinkMnames = rvtlinkName;
             _proximityParameterMapper = proximityParameterMapper;
@@ -130,8 +130,7 @@ namespace GalriDor.ViewModel
         public string GetLinkModelName(string name)
         {
             var strName = name.Substring(0, name.IndexOf(':') + 4);
-            var final = strName.Trim();
-            return final;
+            return strName.Trim();
         }
 
         private void ShowBtnAction(object obj)
@@ -151,10 +150,8 @@ namespace GalriDor.ViewModel
         {
             try
             {
-                ObservableCollection<LinkElementData> list = new ObservableCollection<LinkElementData>();
                 foreach (LinkElementData dataObj in datagrid1.ItemsSource)
                 {
-                    list.Add(new LinkElementData() { Checked = true, number = dataObj.number, name = dataObj.name, elementId = dataObj.elementId });
                     foreach (var data in LinkElementDataList)
                     {
                         if (dataObj.elementId == data.elementId)
@@ -175,10 +172,8 @@ namespace GalriDor.ViewModel
         {
             try
             {
-                ObservableCollection<LinkElementData> list = new ObservableCollection<LinkElementData>();
                 foreach (LinkElementData dataObj in datagrid1.ItemsSource)
                 {
-                    list.Add(new LinkElementData() { Checked = false, number = dataObj.number, name = dataObj.name, elementId = dataObj.elementId });
                     foreach (var data in LinkElementDataList)
                     {
                         if (dataObj.elementId == data.elementId)
@@ -199,15 +194,15 @@ namespace GalriDor.ViewModel
         private void OKBtnCommandAction(object obj)
         {
             _LElemntIds = new List<ElementId>();
-            var linkElement = LinkElementDataList.Where(LinkElementObj => LinkElementObj.Checked == true).ToList();
-            if (linkElement.Count == 0)
+            var checkedLinks = LinkElementDataList.Where(LinkElementObj => LinkElementObj.Checked == true).ToList();
+            if (checkedLinks.Count == 0)
             {
                 LblVisibility();
             }
             else
             {
                 _mainWindow.Close();
-                foreach (var dataObj in linkElement)
+                foreach (var dataObj in checkedLinks)
                 {
                     var eIdStr = dataObj.elementId;
                     int eId = int.Parse(eIdStr);
