@@ -54,7 +54,7 @@ namespace GalriDor.Common
 
         private List<Tuple<IntersectionResult, List<string>, double>> linkGridIntersections { get; set; }
         public double DistFromSrc;
-        public string cbxValidationEnabled = "Only the elements whose validation parameter has the selected value will be renumbered.";
+        public string ValidationEnabledMessage = "Only the elements whose validation parameter has the selected value will be renumbered.";
         public XYZ parambasePoint { get; set; }
 
         Document doc;

@@ -121,7 +121,7 @@ namespace DOT_Tool
         public ElementAdditionEvent(AddInId id)
         {
             m_appId = id;
-            m_updaterId = new UpdaterId(m_appId, new Guid(Constants.c_DUCT_INSULATION_UPDATER_GUID));
+            m_updaterId = new UpdaterId(m_appId, new Guid(Constants.c_ELEMENT_ADDITION_UPDATER_GUID));
         }
 
         private List<Tuple<string ,string ,Element>> elementSheets = new List<Tuple<string, string, Element>>();

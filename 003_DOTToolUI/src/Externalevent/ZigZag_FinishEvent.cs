@@ -1,115 +1,108 @@
+using EvtaRia;
+using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using System;
-using System.Collections.Generic;
-using EvtaRia;
-using static GalriDor.Common.UI_Common;
 using GalriDor.ViewModel;
-using Autodesk.Revit.Attributes;
 using DOT_Tool_Utils.CommonData;
 using DOT_Tool_Utils.Extension;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UI_Common = GalriDor.Common.UI_Common;
 
 namespace GalriDor.Externalevent
 {
-    public abstract class ExternalEvents_ZigZagFinish<TType> : IExternalEventHandler
+    [Regeneration(RegenerationOption.Manual)]
+    [Transaction(TransactionMode.Manual)]
+    public class ZigZag_FinishEvent : ExternalEvents_ZigZagFinish<RenumberParameterHelperViewModel>
     {
-        private UIApplication _uIApplication = null;
-
-        // Object lock
-        private readonly object
-        _locker;
-
-        // Waiting execution queue single instance field
-        private TType
-        _args;
-
-        // ExternalEvent object used for raising this event
-        private readonly ExternalEvent
-        _myExEvent;
-
-        List<string> _numberingList;
-        string _destinationParam;
-        SortingFilter _sortingFilter;
-        List<Element> _lstSelectedElements;
-        RenumberParameterViewModel _renumberParameterViewModel;
-
-        protected ExternalEvents_ZigZagFinish()
+        public ZigZag_FinishEvent()
         {
+        }
+
+        /// <summary>
+        /// This Method is invoked from ExternalEventRequest. with the help of ExternalEvent.Raise() method.
+        /// therefore this Method is executed in Revit API Context.
+        /// </summary>
+        /// <param name="uiApp">UIApplication</param>
+        /// <param name="args">Arguments</param>
+        public override void Execute(UIApplication uiApp, RenumberParameterHelperViewModel helperUI, RenumberParameterViewModel renumberParameterViewModel, List<string> numberingList, List<Element> lstSelectedElements, string destinationParam, SortingFilter sortingFilter)
+        {
+            Document doc = uiApp.ActiveUIDocument.Document;
+
+            // Dictionary will is then set as defaultSource to datgrid
+            // This list is passed to code, that is invoked when user presses proceed
+            var tempDictionaryElementIdToValues = new Dictionary<ElementId, string>();
+
             try
             {
-                _myExEvent = ExternalEvent.Create(this);
-                _locker = new object();
-                new LogWriter_Error();
+                IList<Element> sortedElements = UI_Common.UICommonData.SortElementsBasedOnXYZ(lstSelectedElements, sortingFilter) ?? lstSelectedElements;
+
+                int i = 0;
+                using (var trans = new Transaction(doc, "Renumbering"))
+                {
+                    trans.Start("Renumber elements");
+                    var failOpt = trans.GetFailureHandlingOptions();
+                    failOpt.SetFailuresPreprocessor(new GalriDor.Common.FailurePreprocessor.FailurePreproccessor());
+                    foreach (Element ele in sortedElements)
+                    {
+                        Element type = doc.GetElement(ele.GetTypeId());
+                        if (renumberParameterViewModel.ValidationCheckbox_IsChecked)
+                        {
+                            if (!UI_Common.UICommonData.IsValidationSuccess(ele, type, renumberParameterViewModel.SelectedValidationParam, renumberParameterViewModel.SelectedValidationParamValue))
+                            {
+                                continue;
+                            }
+                        }
+
+                        var param = ele.GetParameters(destinationParam).FirstOrDefault();
+                        if (param == null)
+                            param = type?.GetParameters(destinationParam).FirstOrDefault();
+
+                        if (param != null)
+                        {
+                            var value = UI_Common.UICommonData.GetParameterValue(param);
+                            tempDictionaryElementIdToValues.Add(ele.Id, value);
+
+                            UI_Common.UICommonData.SetParamValue(numberingList[i], param);
+                            i++;
+                        }
+                    }
+                    failOpt.SetClearAfterRollback(true);
+                    trans.SetFailureHandlingOptions(failOpt);
+                    trans.Commit();
+                }
             }
-            catch (Exception ex)
+            catch (Exception appCrash)
             {
-                LogWriter_Error.LogWriter?.Invoke(ex, DOT_Tool_Utils.CommonData.CommonDataObj.ErrorLogPath, CommonDataObj.GetErrorLogDirectory());
+                LogWriter_Error.LogWriter?.Invoke(appCrash, CommonMessages.APPLICATION_CRASH_MESSAGE, CommonDataObj.GetErrorLogDirectory());
             }
-        }
 
-        /// <summary>
-        /// Execution method
-        /// </summary>
-        /// <param name="uiApp">UI Application</param>
-        public void Execute(UIApplication uiApp)
-        {
-            TType localArgs;
+            helperUI.DicElementIds = tempDictionaryElementIdToValues;
 
-            // Get a local copy of args inside the lock
-            lock (_locker)
+            // Reset the graphic overrides of the renumbered elements.
+            try
             {
-                localArgs = _args;
-                // Clean up waiting Queue
-                _args = default;
-                _uIApplication = uiApp;
+                var setting = new OverrideGraphicSettings();
+                using (Transaction tran = new Transaction(doc))
+                {
+                    tran.Start("reset colour");
+                    var failOpt = tran.GetFailureHandlingOptions();
+                    failOpt.SetFailuresPreprocessor(new GalriDor.Common.FailurePreprocessor.FailurePreproccessor());
+
+                    foreach (ElementId eleId in tempDictionaryElementIdToValues.Keys)
+                    {
+                        doc.ActiveView.SetElementOverrides(eleId, setting);
+                    }
+                    failOpt.SetClearAfterRollback(true);
+                    tran.SetFailureHandlingOptions(failOpt);
+                    tran.Commit();
+                }
             }
-            Execute(uiApp, localArgs, _renumberParameterViewModel, _numberingList, _lstSelectedElements, _destinationParam, _sortingFilter);
-        }
-
-        /// <summary>
-        /// Subclass to implement
-        /// </summary>
-        /// <param name="app">UI Application</param>
-        /// <param name="args">Command args</param>
-        /// <param name="renumberParameterViewModel">Renumber parameter view model</param>
-        /// <param name="numberingList">Numbering values</param>
-        /// <param name="lstSelectedElements">Selected elements</param>
-        /// <param name="destinationParam">Destination parameter name</param>
-        /// <param name="sortingFilter">Sorting filter</param>
-        public abstract void Execute(UIApplication app, TType args, RenumberParameterViewModel renumberParameterViewModel, List<string> numberingList, List<Element> lstSelectedElements, string destinationParam, SortingFilter sortingFilter);
-
-        /// <summary>
-        /// Method called by user form, used for executing Revit API code
-        /// </summary>
-        /// <param name="args">Command args</param>
-        /// <param name="uiApp">UI Application</param>
-        /// <param name="renumberParameterViewModel">Renumber parameter view model</param>
-        /// <param name="numberingList">Numbering values</param>
-        /// <param name="lstSelectedElements">Selected elements</param>
-        /// <param name="destinationParam">Destination parameter name</param>
-        /// <param name="sortingFilter">Sorting filter</param>
-        public void Raise(TType args, UIApplication uiApp, RenumberParameterViewModel renumberParameterViewModel, List<string> numberingList, List<Element> lstSelectedElements,
-            string destinationParam, SortingFilter sortingFilter)
-        {
-            // Enter args in waiting queue
-            lock (_locker)
+            catch (Exception appCrash)
             {
-                _args = args;
-                _uIApplication = uiApp;
-                _numberingList = numberingList;
-                _destinationParam = destinationParam;
-                _sortingFilter = sortingFilter;
-                _lstSelectedElements = lstSelectedElements;
-                _renumberParameterViewModel = renumberParameterViewModel;
+                LogWriter_Error.LogWriter?.Invoke(appCrash, CommonMessages.APPLICATION_CRASH_MESSAGE, CommonDataObj.GetErrorLogDirectory());
             }
-
-            // Call Execute
-            _myExEvent.Raise();
-        }
-
-        public string GetName()
-        {
-            return "CF_TTN";
         }
     }
 }

@@ -413,9 +413,9 @@ namespace GalriDor.ViewModel
         {
             _mainWindow.SizeToContent = SizeToContent.WidthAndHeight;
             _mainWindow.Title = "Select an Element for Auto Proximity Mapping";
-            CenterWindowOnScreen(_mainWindow);
+            PlaceWindowAtTopLeft(_mainWindow);
         }
-        public void CenterWindowOnScreen(MainWindow mainWindow)
+        public void PlaceWindowAtTopLeft(MainWindow mainWindow)
         {
             Rect workArea = SystemParameters.WorkArea;
             mainWindow.WindowStartupLocation = WindowStartupLocation.Manual; // Set startup location to Manual

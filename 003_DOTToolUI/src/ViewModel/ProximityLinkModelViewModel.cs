@@ -226,10 +226,10 @@ namespace GalriDor.ViewModel
         {
             _mainWindow.SizeToContent = SizeToContent.WidthAndHeight;
             _mainWindow.Title = "Pick Revit link";
-            CenterWindowOnScreen(_mainWindow);
+            PlaceWindowAtTopLeft(_mainWindow);
         }
 
-        public void CenterWindowOnScreen(MainWindow mainWindow)
+        public void PlaceWindowAtTopLeft(MainWindow mainWindow)
         {
             System.Windows.Rect workingArea = System.Windows.SystemParameters.WorkArea;
             mainWindow.WindowStartupLocation = WindowStartupLocation.Manual;

@@ -285,14 +285,14 @@ namespace GalriDor.ViewModel
 		{
             _mainWindow.SizeToContent = SizeToContent.WidthAndHeight;
             _mainWindow.Title = "Linear Renumbering";
-            CenterWindowOnScreen(_mainWindow);
+            PlaceWindowAtTopLeft(_mainWindow);
         }
 
 		#region -----------------> Center Window On Screen <-------------------
 		/// <summary>
 		/// Places the main window at the top-left corner of the work area.
 		/// </summary>
-		public void CenterWindowOnScreen(MainWindow mainWindow)
+		public void PlaceWindowAtTopLeft(MainWindow mainWindow)
         {
             // Get the work area of the primary screen
             var workingArea = SystemParameters.WorkArea;

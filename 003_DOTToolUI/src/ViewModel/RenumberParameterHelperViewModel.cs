@@ -169,13 +169,13 @@ namespace GalriDor.ViewModel
             _mainWindowViewModel.Title = _title; _mainWindowViewModel.Height = 140; _mainWindowViewModel.Width = 270;
 
             _mainWindow.Title = _title; _mainWindow.Height = 140; _mainWindow.Width = 270;
-            CenterWindowOnScreen(_mainWindow);
+            PlaceWindowAtTopLeft(_mainWindow);
         }
         #region -----------------> Center Window On Screen <-------------------
         /// <summary>
         /// Places the main window at the top-left corner of the work area.
         /// </summary>
-        public void CenterWindowOnScreen(MainWindow mainWindow)
+        public void PlaceWindowAtTopLeft(MainWindow mainWindow)
         {
             // Get the work area of the primary screen
             var workingArea = SystemParameters.WorkArea;

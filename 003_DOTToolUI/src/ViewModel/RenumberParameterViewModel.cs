@@ -656,7 +656,7 @@ namespace GalriDor.ViewModel
       if (this.isBindingCBXValidationParam)
         this.isBindingCBXValidationParam = false;
       else if (!this.isBindingCBXValidationParam)
-        this.ShowErrorMessage(GalriDor.Common.UI_Common.UICommonData.cbxValidationEnabled);
+        this.ShowErrorMessage(GalriDor.Common.UI_Common.UICommonData.ValidationEnabledMessage);
     }
 
     public void ValidateUnCheckBox()
