@@ -288,7 +288,7 @@ namespace GalriDor.ViewModel
             PlaceWindowAtTopLeft(_mainWindow);
         }
 
-		#region -----------------> Center Window On Screen <-------------------
+		#region -----------------> Place Window At Top Left <-------------------
 		/// <summary>
 		/// Places the main window at the top-left corner of the work area.
 		/// </summary>

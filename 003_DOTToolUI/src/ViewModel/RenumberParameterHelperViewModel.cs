@@ -171,7 +171,7 @@ namespace GalriDor.ViewModel
             _mainWindow.Title = _title; _mainWindow.Height = 140; _mainWindow.Width = 270;
             PlaceWindowAtTopLeft(_mainWindow);
         }
-        #region -----------------> Center Window On Screen <-------------------
+        #region -----------------> Place Window At Top Left <-------------------
         /// <summary>
         /// Places the main window at the top-left corner of the work area.
         /// </summary>
